@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// With no overrides, it behaves exactly like StateMachineBehaviour.
+/// </summary>
+public class AnimationRandomizerTest : StateMachineBehaviour {
+}

@@ -1,0 +1,9 @@
+namespace DeadlyRun.UI.Game.Items
+{
+    /// <summary>
+    /// Holds no members.
+    /// </summary>
+    public class Nutrition
+    {
+    }
+}

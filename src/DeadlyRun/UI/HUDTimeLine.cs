@@ -1,0 +1,67 @@
+using System.Collections.Generic;
+using DeadlyRun.Game.Players;
+using DeadlyRun.UI.Abstract;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace DeadlyRun.UI
+{
+public class HUDTimeLine : MonoBehaviour
+{
+    public Image timeLineBack;
+    public GameObject iconPrefab;
+    public Transform start;
+    public Transform finish;
+
+    private float startX, finishX;
+ 
+
+    /// <summary>
+    /// Must be called before AddIcon, since each icon copies these bounds when it is created.
+    /// </summary>
+    public void Init(float startX, float finishX)
+    {
+        this.startX = startX;
+        this.finishX = finishX;
+    }
+    
+    public void AddIcon(PlayerController player, bool isLocalPlayer)
+    {
+        var icon = Instantiate(iconPrefab);
+
+        // Tracked so Clear can destroy every icon created by this timeline.
+        icons.Add(icon);
+
+        icon.transform.SetParent(this.transform);
+        // Icons start at the start marker and are moved along by PlayerIcon using the start and
+        // finish bounds.
+        icon.transform.localPosition = start.localPosition;
+        
+        var scale = 1f;
+        icon.transform.localScale = new Vector3(scale, scale);
+
+        var playerIcon = icon.GetComponent<PlayerIcon>();
+
+        playerIcon.Player = player;
+        playerIcon.IsHighlighted = isLocalPlayer;
+
+        playerIcon.StartTransform = start;
+        playerIcon.FinishTransform = finish;
+        playerIcon.StartX = startX;
+        playerIcon.FinishX = finishX;
+    }
+
+    /// <summary>
+    /// The list is not emptied, so destroyed entries stay in it after Clear.
+    /// </summary>
+    public void Clear()
+    {
+        foreach (var icon in icons)
+        {
+            Destroy(icon.gameObject);
+        }
+    }
+
+    List<GameObject> icons = new List<GameObject>();
+}
+}

@@ -1,0 +1,15 @@
+using DeadlyRun.Game;
+
+namespace DeadlyRun.UI.States
+{
+    public class ArenaClickedState : ScreenState
+    {
+        protected override void StartState()
+        {
+            var sm = MenuFlowController.MenuStateMachine;
+            sm.SetRandomLevel(true);
+            // Random level selection is switched on before the mode is chosen.
+            MenuSceneController.SelectGameMode(new ArenaMode());
+        }
+    }
+}

@@ -1,0 +1,38 @@
+using DeadlyRun;
+using DeadlyRun.Utils;
+using JetBrains.Annotations;
+using UnityEngine;
+
+namespace Utils
+{
+	/// <summary>
+	/// Sets the single instance in Awake, so a later Awake replaces it. Any destroy clears
+	/// Instance, even if the object destroyed is not the current instance.
+	/// </summary>
+	public class SingletonMonoBehaviour<TSelf> : MonoBehaviour, ISingleton where TSelf : SingletonMonoBehaviour<TSelf>
+	{
+		public static TSelf Instance { get; private set; }
+
+		[UsedImplicitly]
+		protected virtual void Awake()
+		{
+			Instance = (TSelf)this;
+
+			AppController.RegisterSingleton(this);
+		}
+
+		[UsedImplicitly]
+		protected virtual void OnDestroy()
+		{
+			Instance = null;
+		}
+
+		/// <summary>
+		/// Lets outside code drop the static reference without destroying the object.
+		/// </summary>
+		public void RemoveInstanceReference()
+		{
+			Instance = null;
+		}
+	}
+}
