@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using UI.Views;
 using DeadlyRun.Utils;
 using JetBrains.Annotations;
 using UnityEngine;

@@ -12,7 +12,6 @@ using DeadlyRun.UI;
 using DeadlyRun.UI.States;
 using DeadlyRun.UI.Windows.Abstract;
 using DeadlyRun.UI.Windows.Abstract.Menu;
-using DeadlyRun.UI.Windows.Customize;
 using DeadlyRun.UI.Windows.Leaderbords;
 using DeadlyRun.UI.Windows.WeaponryWindows;
 using DeadlyRun.Utils;

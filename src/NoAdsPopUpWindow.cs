@@ -1,9 +1,5 @@
 using DeadlyRun.UI;
-using DeadlyRun.UI.Buttons;
 using DeadlyRun.UI.Components;
-using DeadlyRun.UI.Forms.ElementForms;
-using DeadlyRun.UI.Forms.ElementForms.Abstract;
-using DeadlyRun.UI.Misc;
 using UnityEngine;
 
 /// <summary>

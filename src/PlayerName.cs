@@ -1,10 +1,8 @@
 using System.Collections;
 using DeadlyRun.Game.Players.Networking;
 using DG.Tweening;
-using DG.Tweening.Plugins.Options;
 using DeadlyRun.UI.Game;
 using JetBrains.Annotations;
-using UI.Coffee.UIExtensions;
 
 using UnityEngine;
 using UnityEngine.UI;

@@ -4,7 +4,6 @@ using DeadlyRun.Tools.Ads;
 using DeadlyRun.UI.Components;
 using DeadlyRun.UI.Faders;
 using DeadlyRun.UI.Windows.Abstract.Menu;
-using DeadlyRun.UI.Windows.Messages;
 using DeadlyRun.Utils;
 using DG.Tweening;
 using JetBrains.Annotations;

@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
 using DeadlyRun.Game.Players.Rewards;
-using DeadlyRun.Game.Players.Rewards.Paid;
 using DeadlyRun.PlayFabIntegration.PlayFabMessaging;
 using DeadlyRun.Tools;
 using DeadlyRun.UI.Components;
 using DeadlyRun.UI.Windows.Abstract.Menu;
-using DeadlyRun.UI.Windows.Messages;
 using DeadlyRun.Utils;
 using DG.Tweening;
 using JetBrains.Annotations;

@@ -4,7 +4,6 @@ using GameOfWhales;
 using Newtonsoft.Json;
 using PlayFab.ClientModels;
 using Base.Store;
-using Base.PFB;
 using DeadlyRun.Utils;
 using PlayFab;
 using UnityEngine.Purchasing;

@@ -1,10 +1,8 @@
-using DeadlyRun.Bootstrap;
 using DeadlyRun.Core.Players.Profile;
 using DeadlyRun.Menu.Controllers;
 using DeadlyRun.Utils;
 using DG.Tweening;
 using JetBrains.Annotations;
-using Unity.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 namespace DeadlyRun.Cheats

@@ -1,5 +1,4 @@
 using DeadlyRun.Configs;
-using DeadlyRun.Game.BotPool;
 using DeadlyRun.Game.Players.BotController;
 using DeadlyRun.Utils;
 using JetBrains.Annotations;

@@ -1,4 +1,3 @@
-using DeadlyRun.Analytics;
 using DeadlyRun.Core.Players;
 using DeadlyRun.Core.Players.Models;
 using DeadlyRun.UI;

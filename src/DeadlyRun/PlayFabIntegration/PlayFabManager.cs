@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using UnityEngine;
 using PlayFab;
 using PlayFab.ClientModels;
-using DeadlyRun.Exceptions;
 using DeadlyRun.Utils;
 using DeadlyRun.Social;
 using DeadlyRun.PlayFabIntegration.Lobby;

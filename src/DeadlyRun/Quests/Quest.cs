@@ -1,7 +1,6 @@
 using System;
 using DeadlyRun.Configs;
 using DeadlyRun.Game.Items.PlayerItems;
-using DeadlyRun.UI.Quests;
 using JetBrains.Annotations;
 using Newtonsoft.Json.Linq;
 using UnityEngine;

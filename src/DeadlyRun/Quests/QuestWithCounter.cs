@@ -1,6 +1,5 @@
 using System.Runtime.Serialization;
 using DeadlyRun.Game.Items.PlayerItems;
-using DeadlyRun.UI.Quests;
 using JetBrains.Annotations;
 using Newtonsoft.Json.Linq;
 using UnityEngine;

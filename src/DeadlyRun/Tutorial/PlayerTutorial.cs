@@ -11,7 +11,6 @@ using DeadlyRun.UI.Game;
 using DeadlyRun.Utils;
 using Newtonsoft.Json;
 using PlayFab.ClientModels;
-using Toast.IAP;
 using Utils;
 
 namespace DeadlyRun.Tutorial

@@ -1,5 +1,4 @@
 using System.Linq;
-using Assets.Scripts.Models;
 using DeadlyRun.Core.Players.Boosters;
 using DeadlyRun.Core.Players.Profile;
 using DeadlyRun.UI;

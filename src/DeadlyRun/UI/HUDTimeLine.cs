@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using DeadlyRun.Game.Players;
-using DeadlyRun.UI.Abstract;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,5 +1,4 @@
 using System;
-using DeadlyRun.UI.UiStates;
 using DeadlyRun.Utils;
 using JetBrains.Annotations;
 

@@ -6,7 +6,6 @@ using DeadlyRun.UI.Windows;
 using DeadlyRun.Utils;
 using System.Collections.Generic;
 using UnityEngine;
-using Analytics = DeadlyRun.Utils.LoggingSystem.Analytics;
 
 namespace DeadlyRun.UI
 {

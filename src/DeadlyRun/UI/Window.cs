@@ -1,6 +1,5 @@
 using System;
 using DeadlyRun.UI.Windows.Abstract.Menu;
-using DeadlyRun.UI.UiStates;
 using DeadlyRun.UI.Faders;
 using DeadlyRun.Utils;
 using JetBrains.Annotations;

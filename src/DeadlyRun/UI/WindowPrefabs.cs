@@ -4,7 +4,6 @@ using DeadlyRun.Core.Players.Profile;
 using DeadlyRun.Game.Players.Rewards;
 using DeadlyRun.Quests;
 using DeadlyRun.UI.Windows.Abstract;
-using DeadlyRun.UI.Windows.Shop;
 using JetBrains.Annotations;
 using UnityEngine;
 using Random = System.Random;

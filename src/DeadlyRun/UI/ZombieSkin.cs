@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using DeadlyRun.Bootstrap;
 using DeadlyRun.Game.Players;
 using JetBrains.Annotations;
 using Photon;

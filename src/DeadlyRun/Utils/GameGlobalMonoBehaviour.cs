@@ -3,7 +3,6 @@ using System;
 using DeadlyRun.Utils;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.PostProcessing;
 using Random = UnityEngine.Random;
 
 namespace DeadlyRun.Utils

@@ -11,8 +11,6 @@ using DeadlyRun.PlayFabIntegration.Lobby;
 using DeadlyRun.Social;
 using DeadlyRun.Tools.Ads;
 using DeadlyRun.Tutorial;
-using DeadlyRun.UI.Views.GameUI.ChestSystem;
-using DeadlyRun.UI.Views.Main;
 using DeadlyRun.Utils;
 using DeadlyRun.Weapons;
 using DG.Tweening;

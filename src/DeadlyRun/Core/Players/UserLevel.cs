@@ -9,7 +9,6 @@ using UnityEngine;
 
 using DeadlyRun.Utils;
 
-using Analytics = DeadlyRun.Core.Monetization.Analytics;
 using DeadlyRun.Core.Players.Saves;
 
 namespace DeadlyRun.Core.Players

@@ -2,12 +2,10 @@ using System;
 using System.Collections.Generic;
 using Analytics;
 using DeadlyRun.Configs;
-using DeadlyRun.Core.Loggers;
 using DeadlyRun.Core.Players;
 using DeadlyRun.Game.Players.Modifiers;
 using DeadlyRun.UI.Game.Items;
 using DG.Tweening;
-using Monetization.Ads;
 using UnityEngine;
 
 namespace DeadlyRun.Game.Players

@@ -1,15 +1,11 @@
 using System.Collections;
 using DeadlyRun.Queue;
 using DeadlyRun.Game;
-using DeadlyRun.TargetAchievements.TargetsSystem;
-using DeadlyRun.TutorialSystem;
 using DeadlyRun.Utils;
 using DeadlyRun.Core.Players;
-using DeadlyRun.Extensions;
 using DeadlyRun.Game.Items.PlayerItems;
 using JetBrains.Annotations;
 using UnityEngine;
-using EventType = DeadlyRun.Analytics.EventType;
 using Player = DeadlyRun.Core.Players.Player;
 
 namespace DeadlyRun.Menu.Controllers

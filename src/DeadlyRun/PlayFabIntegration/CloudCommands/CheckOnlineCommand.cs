@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using DeadlyRun.Scripts;
 using DeadlyRun.PlayFabIntegration.CloudCommands;
 using DeadlyRun.Utils;
 

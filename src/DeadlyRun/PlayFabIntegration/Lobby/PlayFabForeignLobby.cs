@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using AsyncCompatLib;
-using DeadlyRun.Diagnostic;
 using DeadlyRun.Utils;
 using UnityEngine;
 

@@ -7,11 +7,6 @@ using PlayFab.ClientModels;
 using DeadlyRun.Core.Players;
 using DeadlyRun.Utils;
 using UnityEngine;
-using DeadlyRun.Core.Services;
-using DeadlyRun.Core.Game;
-using DeadlyRun.ScriptableData.Data;
-using DeadlyRun.Interfaces.SaveSources;
-using DeadlyRun.PlayFabIntegration.Sources;
 
 namespace DeadlyRun.PlayFabIntegration.Lobby
 {

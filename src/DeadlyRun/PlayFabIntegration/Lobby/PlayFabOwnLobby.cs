@@ -7,7 +7,6 @@ using PlayFab.ClientModels;
 using UnityEngine;
 using DeadlyRun.PlayFabIntegration.CloudCommands;
 using DeadlyRun.Utils;
-using DeadlyRun.Scripts;
 
 namespace DeadlyRun.PlayFabIntegration.Lobby
 {

@@ -1,5 +1,4 @@
 using System;
-using Core.Races.Modes;
 using DeadlyRun.UI.Game;
 using DG.Tweening;
 using JetBrains.Annotations;

@@ -5,8 +5,6 @@ using DeadlyRun.Game.Players;
 using DeadlyRun.UI.Components;
 using DeadlyRun.UI.Game;
 using DG.Tweening;
-using DG.Tweening.Core;
-using DG.Tweening.Plugins.Options;
 using Gameplay.Appear;
 using JetBrains.Annotations;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using DeadlyRun.GameSerializer;
 using DeadlyRun.Tools;
 using DG.Tweening;
 

@@ -4,7 +4,6 @@ namespace DeadlyRun.UI.Components
     using DeadlyRun.Configs;
     using DeadlyRun.Game.Items.PlayerItems;
     using DeadlyRun.UI.Game;
-    using DeadlyRun.UI.Menu.Quests;
     using JetBrains.Annotations;
     using DeadlyRun.Tools;
     using UnityEngine;

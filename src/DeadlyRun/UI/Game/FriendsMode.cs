@@ -2,11 +2,9 @@ using System.Collections.Generic;
 using DeadlyRun.Core.Players.Profile;
 using DeadlyRun.Game;
 using DeadlyRun.Game.Players.Rewards;
-using DeadlyRun.Game.Rewards;
 using DeadlyRun.Utils;
 using DG.Tweening;
 using JetBrains.Annotations;
-using Timer = DeadlyRun.Utils.Timer;
 
 namespace DeadlyRun.UI.Game
 {

@@ -1,9 +1,6 @@
-using DeadlyRun.Game.Others;
-using DeadlyRun.Multiplayer;
 using DeadlyRun.Network.NetworkApplications;
 using DeadlyRun.PlayFabIntegration.Lobby;
 using DeadlyRun.Queue;
-using DeadlyRun.Queue.Commands.Multiplayer;
 using DeadlyRun.Utils;
 using System.Linq;
 using DeadlyRun.PlayFabIntegration;

@@ -1,10 +1,7 @@
 using DeadlyRun.Configs;
-using DeadlyRun.Core.Configs;
 using DeadlyRun.Core.Players.Profile;
 using DeadlyRun.Game;
-using DeadlyRun.Game.Others;
 using DeadlyRun.Network.NetworkApplications;
-using DeadlyRun.UI.Ads.Controllers;
 using DeadlyRun.UI.Game;
 using DeadlyRun.Utils;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using DeadlyRun.Network.NetworkApplications;
 using DeadlyRun.Queue;
-using DeadlyRun.Queue.Commands.Multiplayer;
 using DeadlyRun.Utils;
 using JetBrains.Annotations;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using DeadlyRun.Game.Others;
 using DeadlyRun.Tutorial.Controllers;
 using UnityEngine;
 

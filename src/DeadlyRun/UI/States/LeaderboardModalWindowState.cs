@@ -1,9 +1,6 @@
-using DeadlyRun.Assets.Source.DeadlyRun.PlayFabIntegration.Get;
 using DeadlyRun.Core.Players.Profile;
-using DeadlyRun.Core.Players.UNET;
 using DeadlyRun.PlayFabIntegration;
 using DeadlyRun.UI.Windows.Abstract;
-using DeadlyRun.UI.Windows.Abstract.Leaderboards;
 using DeadlyRun.Utils;
 using JetBrains.Annotations;
 using UnityEngine;

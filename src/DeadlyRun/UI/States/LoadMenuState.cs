@@ -1,5 +1,4 @@
 using System.Security.Policy;
-using DeadlyRun.Game.LevelLoad;
 using DeadlyRun.Utils;
 using JetBrains.Annotations;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using DeadlyRun.Game.LevelLoad;
 using DeadlyRun.Utils;
 using JetBrains.Annotations;
 using UnityEngine;

@@ -1,7 +1,6 @@
 using DG.Tweening;
 using DeadlyRun.UI.Components;
 using DeadlyRun.UI.Windows.Abstract;
-using DeadlyRun.Game.AI.Helps;
 using DeadlyRun.Utils;
 using UnityEngine;
 using UnityEngine.SceneManagement;

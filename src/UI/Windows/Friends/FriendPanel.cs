@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using DeadlyRun.Game.Friends;
 using DeadlyRun.PlayFabIntegration;
 using DeadlyRun.PlayFabIntegration.Lobby;
 using DeadlyRun.UI;

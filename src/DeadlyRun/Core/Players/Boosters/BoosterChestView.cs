@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DeadlyRun.Assets.Source.Base.Utils;
-using DeadlyRun.Configs.ABTesting;
 using DeadlyRun.Menu.Controllers;
 using DeadlyRun.UI.Components;
 using DeadlyRun.Utils;

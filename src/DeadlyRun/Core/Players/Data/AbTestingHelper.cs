@@ -1,4 +1,3 @@
-using Common.Config;
 
 namespace DeadlyRun.Core.Players.Data
 {

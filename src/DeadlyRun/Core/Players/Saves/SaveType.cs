@@ -1,12 +1,10 @@
 using System;
 using DeadlyRun.Configs;
 using DeadlyRun.Core.Players.Data;
-using DeadlyRun.Core.Player.Quests;
 using DeadlyRun.Core.Players.Saves;
 using DeadlyRun.Core.Players;
 using DeadlyRun.Game.Players.Clothes;
 using DeadlyRun.Game.Players.Wallet;
-using DeadlyRun.Game.PlayerStates;
 using DeadlyRun.Tutorial;
 
 namespace DeadlyRun.Core.Players.Saves

@@ -5,10 +5,8 @@ using DeadlyRun.Game.Items.PlayerItems;
 using DeadlyRun.Game.Players;
 using DeadlyRun.Game.Players.Commands;
 using DeadlyRun.Game.Players.States;
-using DeadlyRun.SceneFlow;
 using DeadlyRun.UI.Game;
 using DG.Tweening;
-using DG.Tweening.Core;
 using JetBrains.Annotations;
 using UnityEngine;
 

@@ -2,7 +2,6 @@ namespace DeadlyRun.Game.Players.Clothes
 {
 	using Configs;
 	using Core.Players.Profile;
-	using PlayFab.ClientModels;
 	using DeadlyRun.Game.Players.States;
 	using PlayFabIntegration;
 	using System;

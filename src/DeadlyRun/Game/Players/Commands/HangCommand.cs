@@ -1,5 +1,4 @@
 using System;
-using DeadlyRun.Core.Audio;
 using DeadlyRun.Game.Players.States;
 using DG.Tweening;
 using UnityEngine;

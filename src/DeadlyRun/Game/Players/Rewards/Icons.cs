@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using DeadlyRun.Core.Players.Boosters;
 using DeadlyRun.Game.Items.PlayerItems;
 using DeadlyRun.UI.Components.Views;
-using DeadlyRun.UI.Panels.Screens.HUDs;
 using DeadlyRun.Utils;
 using JetBrains.Annotations;
 using UnityEngine;

@@ -6,7 +6,6 @@ using DeadlyRun.Core.Players.Boosters;
 using DeadlyRun.Core.Players.Profile;
 using DeadlyRun.Core.Players.Saves;
 using DeadlyRun.Data;
-using DeadlyRun.Monetization;
 using DeadlyRun.PlayFabIntegration;
 using DeadlyRun.Utils;
 using PlayFab;

@@ -1,4 +1,3 @@
-using DeadlyRun.Core.Initialization;
 using DeadlyRun.UI.Game;
 
 namespace DeadlyRun.UI.Components.Indicators

@@ -1,14 +1,6 @@
 using System.Diagnostics.CodeAnalysis;
-using DeadlyRun.Configs.ShopItems;
 using DeadlyRun.Core.Graphics;
-using DeadlyRun.Core.Others.Loading;
 using DeadlyRun.Core.Players.Profile;
-using DeadlyRun.Core.Players.Profile.Providers;
-using DeadlyRun.UI.Others;
-using DeadlyRun.UI.Others.Infopopups;
-using DeadlyRun.UI.Popups;
-using DeadlyRun.UI.Screens.RoomNavigator;
-using DeadlyRun.UI.Screens.RoomNavigator.Rooms;
 using DG.Tweening;
 using JetBrains.Annotations;
 using UnityEngine;

@@ -1,7 +1,6 @@
 using DeadlyRun.Controllers;
 using DeadlyRun.Core.Players;
 using DeadlyRun.UI.Windows.Abstract;
-using DeadlyRun.UI.WindowsScripts.Abstract;
 using DeadlyRun.Utils;
 using JetBrains.Annotations;
 using UnityEngine;

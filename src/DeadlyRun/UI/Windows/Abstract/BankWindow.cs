@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using DeadlyRun.Game.Players.Store;
 using DeadlyRun.Game.Players.Wallet;
-using DeadlyRun.Tools.InAppPurchase;
 using DeadlyRun.UI.Windows.InventoryWindow;
 using DG.Tweening;
 using JetBrains.Annotations;

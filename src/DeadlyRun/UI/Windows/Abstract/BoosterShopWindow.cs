@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using DeadlyRun.Core.Players.Boosters;
 using DeadlyRun.Game.Players.Store;
-using DeadlyRun.Tools.InAppPurchase;
 using DeadlyRun.UI.Windows.InventoryWindow;
 using DG.Tweening;
 using JetBrains.Annotations;

@@ -12,8 +12,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Linq;
 using UnityEngine.EventSystems;
-using DeadlyRun.Analytics;
-using DeadlyRun.Tools.FacebookUtils;
 
 namespace DeadlyRun.UI.Windows.Abstract
 {

@@ -102,7 +102,7 @@ namespace DeadlyRun.UI.Windows.Abstract
             // Purchase prices are in gems for premium items and in coins otherwise.
             if (!model.IsPurchased)
             {
-                price.Init(clothData.premium ? CurrencyType.Gems : CurrencyType.Coins, model.Price);
+                price.Init(clothData.premium ? CurrencyType.Teeth : CurrencyType.CoinZ, model.Price);
                 price.gameObject.SetActive(true);
             }
         }

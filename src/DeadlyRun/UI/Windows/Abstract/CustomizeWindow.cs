@@ -4,7 +4,6 @@ using System.Linq;
 using GartaVel;
 using DeadlyRun.Assets.Source.Tools;
 using DeadlyRun.Core.Players;
-using DeadlyRun.Game.Camera;
 using DeadlyRun.Game.Items.PlayerItems;
 using DeadlyRun.Game.Players;
 using DeadlyRun.Game.Players.Clothes;
@@ -332,8 +331,8 @@ namespace DeadlyRun.UI.Windows.Abstract
         {
             ClothData cloth = selected.Cloth;
 
-            PurchaseResult purchaseResult = Profile.Wallet.BuyCloth(cloth.id);
-            if (purchaseResult != PurchaseResult.Success)
+            BuyResult purchaseResult = Profile.Wallet.BuyCloth(cloth.id);
+            if (purchaseResult != BuyResult.Successfull)
             {
                 return;
             }

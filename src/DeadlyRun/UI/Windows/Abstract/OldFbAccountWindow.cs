@@ -1,11 +1,8 @@
 using System;
 using DeadlyRun.PlayFabIntegration;
 using DeadlyRun.Tutorial;
-using DeadlyRun.YouWin.Social;
 using Facebook.Unity;
-using Helpers;
 using JetBrains.Annotations;
-using UI.Windows.Login;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -5,8 +5,6 @@ using DeadlyRun.Tools;
 using DeadlyRun.Utils;
 using DG.Tweening;
 using JetBrains.Annotations;
-using UI.Effects;
-using UI.Windows.Shop;
 using UnityEngine;
 using UnityEngine.UI;
 using Random = UnityEngine.Random;

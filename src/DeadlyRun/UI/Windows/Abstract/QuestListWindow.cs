@@ -7,7 +7,6 @@ using DeadlyRun.Utils;
 using DG.Tweening;
 using JetBrains.Annotations;
 using Newtonsoft.Json.Utilities;
-using UI.Effects;
 using UnityEngine;
 
 namespace DeadlyRun.UI.Windows.Abstract

@@ -1,6 +1,4 @@
 using System;
-using GartaVel.Sequence;
-using DeadlyRun.Analytics;
 using DeadlyRun.Assets.Source.DeadlyRun.Tutorial.Tools;
 using DeadlyRun.Core.Players;
 using DeadlyRun.Core.Players.Data;

@@ -1,14 +1,11 @@
 using System;
 using System.Collections.Generic;
-using DeadlyRun.Core.Configs;
 using DeadlyRun.Core.Players;
-using DeadlyRun.Core.Quests;
 using DeadlyRun.Data;
 using DeadlyRun.Game;
 using DeadlyRun.Game.Items.PlayerItems;
 using DeadlyRun.Menu.Controllers;
 using DeadlyRun.PlayFabIntegration.Lobby;
-using DeadlyRun.PrefabsConfigs;
 using DeadlyRun.Tools;
 using DeadlyRun.Tutorial;
 using DeadlyRun.UI.Components;

@@ -58,7 +58,7 @@ namespace DeadlyRun.UI.Windows.InventoryWindow
 		{
 			var r = Core.Players.Profile.Wallet.BuyBooster(boosterType);
 			// Nothing updates or fires unless the wallet reports a successful purchase.
-			if (r != Core.Players.Profile.Wallet.BuyResult.Ok) return;
+			if (r != BuyResult.Successfull) return;
 			currentAmount.text = Core.Players.Profile.Inventory.Chest.GetBoosterAmounts(boosterType)
 				.ToString();
 			// Completing any running punch first stops tweens stacking and leaving the scale off

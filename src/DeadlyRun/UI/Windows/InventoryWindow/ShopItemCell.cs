@@ -11,7 +11,6 @@ using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
-using Wallet = DeadlyRun.Core.Players.Profile.Wallet;
 
 namespace DeadlyRun.UI.Windows.InventoryWindow
 {

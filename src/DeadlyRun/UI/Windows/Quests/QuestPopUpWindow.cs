@@ -2,7 +2,6 @@ using System;
 using DeadlyRun.Quests;
 using DeadlyRun.UI.Components;
 using DG.Tweening;
-using DG.Tweening.Core.Easing;
 using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.UI;

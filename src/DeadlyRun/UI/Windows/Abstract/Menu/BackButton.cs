@@ -1,4 +1,3 @@
-using DeadlyRun.Audio;
 using DeadlyRun.Utils;
 using DG.Tweening;
 using JetBrains.Annotations;

@@ -1,5 +1,4 @@
 using System;
-using DeadlyRun.Audio;
 using DG.Tweening;
 using JetBrains.Annotations;
 using UnityEngine;

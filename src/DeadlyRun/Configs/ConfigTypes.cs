@@ -1,0 +1,43 @@
+namespace DeadlyRun.Configs
+{
+    public enum ClothType
+    {
+        Hat,
+        Top,
+        Gloves,
+        Pants,
+        Legs,
+        Shoes
+    }
+
+    /// <summary>
+    /// A tunable player or game value, read through PlayerValues.
+    /// </summary>
+    public enum PlayerParam
+    {
+        Speed,
+        Acceleration,
+        Jump,
+        LongJump,
+        SlideDistance,
+        RecoveryTime,
+        RespawnTime,
+        WeaponCooldownTime,
+        AdditionalCoins,
+        AdditionalXp,
+        ImmortalityDuration,
+        WingsDuration,
+        UfoDuration,
+        DiscoBallDuration,
+        TobascoDuration,
+        TobascoDistance,
+        LegoDeceleration,
+        MissileDistance,
+        LandMineRadius,
+        FirstBotStrength,
+        SecondBotStrength,
+        ThirdBotStrength,
+        Bot1JumpProb,
+        BotJumpProbability_01
+    }
+}

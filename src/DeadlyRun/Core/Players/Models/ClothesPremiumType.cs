@@ -1,0 +1,8 @@
+namespace DeadlyRun.Core.Players.Models
+{
+    public enum ClothesPremiumType
+    {
+        Demo,
+        Premium
+    }
+}

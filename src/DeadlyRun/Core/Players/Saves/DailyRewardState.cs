@@ -1,0 +1,8 @@
+namespace DeadlyRun.Core.Players.Saves
+{
+    public enum DailyRewardState
+    {
+        TutorialReward,
+        NormalDaily
+    }
+}

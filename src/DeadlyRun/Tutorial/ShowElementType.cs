@@ -1,0 +1,9 @@
+namespace DeadlyRun.Tutorial
+{
+    public enum ShowElementType
+    {
+        DontShow,
+        JustShow,
+        Highlight
+    }
+}
