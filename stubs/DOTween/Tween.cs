@@ -164,7 +164,7 @@ namespace DG.Tweening
             float from = time;
             time = e * duration;
             foreach (var (at, t) in items.ToArray())
-                if (t.active && time >= at) t.Step(time - Math.Max(from, at));
+                if (t.active && time >= at && !(quiet && t is CallbackTween)) t.Step(time - Math.Max(from, at));
             if (!done) return;
             foreach (var (_, t) in items.ToArray())
                 if (t.active) { if (quiet && t is CallbackTween) t.active = false; else t.DoComplete(true); }

@@ -151,7 +151,7 @@ namespace UnityEngine
         void AddBehaviour(Node node, JToken b, JToken fields)
         {
             string typeName = b.Type == JTokenType.Object ? (string)b["type"] : (string)b;
-            var type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(typeName)).FirstOrDefault(t => t != null);
+            var type = Fields.FindType(typeName);
             if (type == null || !typeof(StateMachineBehaviour).IsAssignableFrom(type) || type.IsAbstract)
             {
                 Debug.LogError($"Animator '{controllerPath}': no StateMachineBehaviour type '{typeName}' for state '{node.path}'");
@@ -160,6 +160,7 @@ namespace UnityEngine
             var behaviour = (StateMachineBehaviour)ScriptableObject.Create(type);
             behaviour.name = type.Name;
             if (fields is JObject f) GameObjectDefinition.SetFields(behaviour, f);
+            Placeholders.Fill(behaviour, null, 0);
             node.behaviours.Add(behaviour);
         }
 

@@ -13,25 +13,22 @@ namespace UnityEngine
     {
         public static GameObject Build(string json, Transform parent = null)
         {
+            // Every root exists before the first Awake, as in a loaded scene.
             var tok = JToken.Parse(json);
-            GameObject first = null;
-            foreach (var def in tok is JArray a ? a.OfType<JObject>() : new[] { (JObject)tok })
-            {
-                var go = Create(def, parent, false);
-                if (first == null) first = go;
-            }
-            return first;
+            var roots = (tok is JArray a ? a.OfType<JObject>() : new[] { (JObject)tok }).Select(d => Create(d, parent, false, true)).ToList();
+            foreach (var r in roots) Lifecycle.Refresh(r);
+            return roots.FirstOrDefault();
         }
 
         internal static void SetFields(object target, JObject fields, GameObject root = null) => Fields.Apply(target, fields, root);
 
-        internal static GameObject Create(JObject def, Transform parent, bool template)
+        internal static GameObject Create(JObject def, Transform parent, bool template, bool deferAwake = false)
         {
             var pending = new List<(Component comp, JObject fields)>();
             var root = Make(def, parent, template, pending);
             foreach (var (comp, fields) in pending) Fields.Apply(comp, fields, root);
             foreach (var (comp, _) in pending) Placeholders.Fill(comp, comp, 0);
-            if (!template) Lifecycle.Refresh(root);
+            if (!template && !deferAwake) Lifecycle.Refresh(root);
             return root;
         }
 

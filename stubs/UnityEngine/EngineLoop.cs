@@ -90,6 +90,7 @@ namespace UnityEngine
             if (FrameUpdate != null) foreach (Action a in FrameUpdate.GetInvocationList()) Safe(a);
             Coroutine.Run(Coroutine.Phase.Normal);
             Lifecycle.Broadcast("LateUpdate");
+            Lifecycle.Broadcast("OnGUI");
             Coroutine.Run(Coroutine.Phase.EndOfFrame);
             var now = pendingDestroys.Where(p => Time.Reached(p.at)).ToList();
             pendingDestroys.RemoveAll(p => Time.Reached(p.at));

@@ -161,14 +161,14 @@ namespace UnityEngine
         // Unity sends the message to the collider's object and, when the collider belongs to a body on another object, there too.
         static void Notify(Collider2D self, Collider2D other, bool trigger, string phase, Vector2 point)
         {
-            if (self == null) return;
+            if (self == null || !self.gameObject.activeInHierarchy) return;
             object arg = other;
             if (!trigger)
                 arg = new Collision2D { collider = other, rigidbody = other ? other.attachedRigidbody : null, contacts = new[] { new ContactPoint2D { point = point } } };
             string method = (trigger ? "OnTrigger" : "OnCollision") + phase + "2D";
             EngineMessages.Send(self.gameObject, method, arg);
             var body = self.attachedRigidbody;
-            if (body != null && body.gameObject != self.gameObject) EngineMessages.Send(body.gameObject, method, arg);
+            if (body != null && body.gameObject != self.gameObject && body.gameObject.activeInHierarchy) EngineMessages.Send(body.gameObject, method, arg);
         }
     }
 }

@@ -1,0 +1,7 @@
+namespace Base.Data
+{
+    public interface ISerializer
+    {
+        T RestoreFromString<T>(string objectData);
+    }
+}

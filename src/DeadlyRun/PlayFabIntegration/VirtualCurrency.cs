@@ -1,0 +1,11 @@
+namespace DeadlyRun.PlayFabIntegration
+{
+    /// <summary>
+    /// The title's virtual currencies: CoinZ and golden teeth.
+    /// </summary>
+    public enum VirtualCurrency
+    {
+        CZ,
+        GT
+    }
+}
