@@ -13,6 +13,18 @@ namespace Host
         private static readonly Dictionary<string, string> Table = new Dictionary<string, string>
         {
             { "LoadingScene", "LoadingScene" },
+            { "LevelScene", "LevelScene" },
+            { "Level1", "Track" },
+            { "Level2", "Track" },
+            { "Level3", "Track" },
+            { "Level4", "Track" },
+            { "Level5", "Track" },
+            { "Level6", "Track" },
+            { "Level7", "Track" },
+            { "Level8", "Track" },
+            { "Level9", "Track" },
+            { "Cemetary", "Cemetary" },
+            { "MainMenu", "MainMenu" },
         };
 
         public static void Register()

@@ -149,3 +149,13 @@ public class L10n : GameGlobalMonoBehaviour<L10n>
 	    return text;
     }
 }
+
+/// <summary>
+/// L10n's lookups called on the key, as "key".Localize().
+/// </summary>
+public static class L10nExtensions
+{
+    public static string Localize(this string key) => L10n.Localize(key);
+
+    public static string LocalizeFormat(this string key, params object[] args) => L10n.LocalizeFormat(key, args);
+}

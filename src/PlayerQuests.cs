@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using DeadlyRun.Core.Players.Profile;
+using static DeadlyRun.Core.Players.Profile;
 using DeadlyRun.Core.Players.Saves;
 using DeadlyRun.Game.Items.PlayerItems;
 using DeadlyRun.Game.Players.Rewards;

@@ -9,7 +9,6 @@ using DG.Tweening;
 using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.Advertisements;
-using Logger = DeadlyRun.Tools.Logger;
 
 /// <summary>
 /// Starts with a closed chest and no rewards; the rewards only appear after a video ad plays to the

@@ -112,8 +112,8 @@ namespace DeadlyRun.Tests
             EngineLoop.Step(2);
 
             Assert.True(coroutiner == null);
-            Assert.Null(Coroutiner.Instance);
-            Assert.NotNull(AppController.Instance);
+            Assert.NotSame(coroutiner, Coroutiner.Instance);
+            Assert.True(AppController.Instance != null);
         }
     }
 }

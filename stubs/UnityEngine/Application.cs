@@ -18,7 +18,14 @@ namespace UnityEngine
         public static string version => "1.0";
         public static void Quit() { Debug.Log("Application.Quit"); EngineLoop.QuitRequested = true; }
         public static void OpenURL(string url) => Debug.Log("Application.OpenURL: " + url);
+        // The setter is the stand-in's own: a test (or DEADLYRUN_OFFLINE=1 at the start) takes the network away.
+        public static NetworkReachability internetReachability { get; set; } = StartReachability();
+        internal static void Reset() => internetReachability = StartReachability();
+        static NetworkReachability StartReachability() => Environment.GetEnvironmentVariable("DEADLYRUN_OFFLINE") == "1"
+            ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
     }
+
+    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
     public static class SleepTimeout { public const int NeverSleep = -1, SystemSetting = -2; }
 

@@ -120,6 +120,7 @@ namespace UnityEngine
             Random.Reset();
             PlayerPrefs.Reset();
             SystemInfo.Reset();
+            Application.Reset();
             Resources.Reset();
             SceneManagement.SceneManager.Reset();
             Resetting?.Invoke();

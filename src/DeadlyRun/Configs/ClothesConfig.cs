@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json;
-using DeadlyRun.Game.Players.Store;
 
 namespace DeadlyRun.Configs
 {

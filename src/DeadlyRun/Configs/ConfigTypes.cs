@@ -6,8 +6,8 @@ namespace DeadlyRun.Configs
         Top,
         Gloves,
         Pants,
-        Legs,
-        Shoes
+        Shoes,
+        Legs
     }
 
     /// <summary>

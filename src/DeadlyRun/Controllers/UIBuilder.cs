@@ -1,6 +1,7 @@
 using DeadlyRun.UI;
+using DeadlyRun.UI.Windows.Abstract.Menu;
+using DeadlyRun.Utils;
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace DeadlyRun.Controllers
 {
@@ -35,29 +36,26 @@ namespace DeadlyRun.Controllers
 
         public static T CreateWindowWithBackButton<T>(T prefab) where T : Window
         {
-            return WithBackgroundButton(CreateWindow(prefab), true);
+            return WithBackButton(CreateWindow(prefab));
         }
 
-        public static T CreatePopUpWithBackButton<T>(T prefab, bool closeOnOutsideClick, string layer = PopUpWindows) where T : Window
+        public static T CreatePopUpWithBackButton<T>(T prefab, bool show, string layer = PopUpWindows) where T : Window
         {
-            return WithBackgroundButton(CreateWindow(prefab, layer), closeOnOutsideClick);
+            return WithBackButton(CreateWindow(prefab, layer, false, show));
         }
 
         /// <summary>
-        /// A full-screen "BackgroundButton" right behind the window takes the clicks outside it and
-        /// hands them to the window's OnOutsideClick; it goes when the window starts closing.
+        /// Shows the menu's Back button with the window; a Back button shown for it goes when the
+        /// window starts closing.
         /// </summary>
-        private static T WithBackgroundButton<T>(T window, bool closeOnOutsideClick) where T : Window
+        private static T WithBackButton<T>(T window) where T : Window
         {
-            var background = new GameObject("BackgroundButton");
-            background.transform.SetParent(window.transform.parent, false);
-            window.transform.SetAsLastSibling();
-
-            var button = background.AddComponent<Button>();
-            if (closeOnOutsideClick)
-                button.onClick.AddListener(window.OnOutsideClick);
-
-            window.Closing += () => Object.Destroy(background);
+            var menu = GameGlobalMonoBehaviour<MenuFlowController>.Instance;
+            if (menu != null && !Object.FindObjectOfType<BackButton>())
+            {
+                menu.ShowBackButton();
+                window.Closing += menu.HideBackButton;
+            }
             return window;
         }
     }

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using DeadlyRun.Core.Players.Profile;
+using static DeadlyRun.Core.Players.Profile;
 using DeadlyRun.Game.Players.Rewards;
 using DeadlyRun.Game.Players.Wallet;
 using DeadlyRun.Utils;
@@ -8,7 +8,7 @@ namespace DeadlyRun.Game
 {
     public class ArenaMode : IGameMode
     {
-        public bool CanLoadGame => Wallet.CanBuyArenaTicket;
+        public bool CanLoadGame => Core.Players.Profile.Wallet.CanBuyArenaTicket;
 
         /// <summary>
         /// Loads the level only while at least one ticket is held; with none it opens the bank on

@@ -3,7 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using DeadlyRun.Configs;
-using DeadlyRun.Core.Players.Profile;
+using DeadlyRun.Core.Players;
+using static DeadlyRun.Core.Players.Profile;
 using DeadlyRun.Game.Players;
 using DeadlyRun.Game.Players.BotController;
 using DeadlyRun.Game.Players.Commands;
@@ -673,7 +674,7 @@ namespace DeadlyRun.Game
 		{
 			var raceType = SingletonMonoBehaviour<GameSceneController>.Instance.GameMode;
 			var rewardEntries = raceType.CreateRewards(Level.Level, UserFinishPlace);
-			Data.PushRewards(rewardEntries);
+			Profile.Data.PushRewards(rewardEntries);
 		}
 
 		public void Failure(string reason)

@@ -1,7 +1,7 @@
 using PlayFab.ClientModels;
 using UnityEngine;
 
-namespace DeadlyRun.PlayFab
+namespace DeadlyRun.PlayFabPush
 {
     using global::PlayFab;
     using global::PlayFab.Json;

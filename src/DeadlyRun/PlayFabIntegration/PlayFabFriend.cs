@@ -7,6 +7,7 @@ using DeadlyRun.Utils;
 using Analytics;
 using DeadlyRun.PlayFabIntegration.PlayFabMessaging;
 using Utils;
+using DG.Tweening;
 using System;
 using System.Collections;
 using System.Collections.Generic;

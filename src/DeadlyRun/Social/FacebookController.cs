@@ -37,7 +37,7 @@ namespace DeadlyRun.Social
             // the callback and the task never completes.
             FB.API("me?fields=name", HttpMethod.GET, result =>
             {
-                tcs.SetResult(result.AsDictionary()["name"].ToString());
+                tcs.SetResult(result.ResultDictionary["name"].ToString());
             });
 
             return await tcs.Task;

@@ -9,6 +9,7 @@ using DG.Tweening;
 using Toast.UI;
 using UnityEngine;
 using UnityEngine.UI;
+using Utils;
 
 namespace DeadlyRun.Tutorial
 {

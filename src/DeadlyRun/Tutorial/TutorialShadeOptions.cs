@@ -63,7 +63,7 @@ namespace DeadlyRun.Tutorial
                 case ExitTriggerEnum.None:
                     break;
                 case ExitTriggerEnum.OnNextClicked:
-                    Menu.NextButton.OnNextClick += OnTriggered;
+                    UI.Windows.Abstract.Menu.NextButton.OnNextClick += OnTriggered;
                     break;
                 case ExitTriggerEnum.OnChestsClick:
                     KeyIndicator.OnChestClicked += OnTriggered;
@@ -105,7 +105,7 @@ namespace DeadlyRun.Tutorial
                 case ExitTriggerEnum.None:
                     break;
                 case ExitTriggerEnum.OnNextClicked:
-                    Menu.NextButton.OnNextClick -= OnTriggered;
+                    UI.Windows.Abstract.Menu.NextButton.OnNextClick -= OnTriggered;
                     break;
                 case ExitTriggerEnum.OnChestsClick:
                     KeyIndicator.OnChestClicked -= OnTriggered;

@@ -1,7 +1,7 @@
 using System.Linq;
 using DeadlyRun.Core.Players.Boosters;
-using DeadlyRun.Core.Players.Profile;
-using DeadlyRun.UI;
+using static DeadlyRun.Core.Players.Profile;
+using DeadlyRun.Game.UI;
 using DeadlyRun.UI.Game;
 using JetBrains.Annotations;
 using UnityEngine;

@@ -45,7 +45,7 @@ namespace DeadlyRun.UI
         /// Spawns through Photon so the object is created on every client. T must be in the prefab
         /// map, and the component is read from the root object only.
         /// </summary>
-        public static T CreateNetworkInstance<T>(Vector3 position, Quaternion rotation, int group)
+        public static T CreateNetworkInstance<T>(Vector3 position, Quaternion rotation, int group = 0)
             where T: UnityEngine.Object
         {
             if(_prefabMap.ContainsKey(typeof(T)))

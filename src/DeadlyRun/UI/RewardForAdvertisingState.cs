@@ -26,7 +26,7 @@ namespace DeadlyRun.UI
             return SingletonMonoBehaviour<WindowPrefabs>.Instance.ShowRewardForAdvertisingWindow(rewards);
         }
 
-        public override void OnStateExit()
+        public override void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
         {
             Debug.Log($"exiting Rewards For Advertising state");
             Debug.Log($"Rewards For Advertising to get: {rewards.AsString()}");
@@ -37,7 +37,7 @@ namespace DeadlyRun.UI
                 rewards.ForEach(reward => reward.Get());
             }
             
-            base.OnStateExit();
+            base.OnStateExit(animator, stateInfo, layerIndex);
         }
     }
 }

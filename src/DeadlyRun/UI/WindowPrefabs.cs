@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using DeadlyRun.Controllers;
-using DeadlyRun.Core.Players.Profile;
 using DeadlyRun.Game.Players.Rewards;
 using DeadlyRun.Quests;
 using DeadlyRun.UI.Windows.Abstract;

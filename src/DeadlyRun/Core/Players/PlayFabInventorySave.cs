@@ -62,8 +62,8 @@ namespace DeadlyRun.Core.Players
             // Chest created with capacity argument 8, then seeded with two Speed and one
             // Acceleration booster credited as tutorial rewards.
             inventorySave.Chest = new BoostersChest(8);
-            inventorySave.Chest.AddBooster(BoosterType.Speed, 2, Monetization.Analytics.CurrencyItemType.Tutorial);
-            inventorySave.Chest.AddBooster(BoosterType.Acceleration, 1, Monetization.Analytics.CurrencyItemType.Tutorial);
+            inventorySave.Chest.AddBooster(BoosterType.Speed, 2, Analytics.CurrencyItemType.Tutorial);
+            inventorySave.Chest.AddBooster(BoosterType.Acceleration, 1, Analytics.CurrencyItemType.Tutorial);
             // NotShownWeaponsOpenAnimation, LastDailyRewardDate, Keys and Tickets keep their
             // defaults: null lists and strings, zero counts.
             return inventorySave;

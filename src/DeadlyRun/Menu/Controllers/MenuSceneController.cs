@@ -6,7 +6,6 @@ using DeadlyRun.Core.Players;
 using DeadlyRun.Game.Items.PlayerItems;
 using JetBrains.Annotations;
 using UnityEngine;
-using Player = DeadlyRun.Core.Players.Player;
 
 namespace DeadlyRun.Menu.Controllers
 {

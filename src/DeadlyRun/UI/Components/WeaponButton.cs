@@ -1,6 +1,5 @@
 namespace DeadlyRun.UI.Components
 {
-    using System;
     using DeadlyRun.Configs;
     using DeadlyRun.Game.Items.PlayerItems;
     using DeadlyRun.UI.Game;

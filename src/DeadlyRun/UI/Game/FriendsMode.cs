@@ -1,5 +1,6 @@
 using System.Collections.Generic;
-using DeadlyRun.Core.Players.Profile;
+using DeadlyRun.Core.Players;
+using static DeadlyRun.Core.Players.Profile;
 using DeadlyRun.Game;
 using DeadlyRun.Game.Players.Rewards;
 using DeadlyRun.Utils;

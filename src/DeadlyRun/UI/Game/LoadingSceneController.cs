@@ -1,8 +1,7 @@
 using System;
 using DeadlyRun.Assets.Source.Base.Utils;
-using DeadlyRun.Core.Players.Profile;
+using DeadlyRun.Core.Players;
 using DeadlyRun.Game.Players;
-using DeadlyRun.UI.Controls;
 using DeadlyRun.Utils;
 using JetBrains.Annotations;
 using UnityEngine;

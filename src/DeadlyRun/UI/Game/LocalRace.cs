@@ -1,5 +1,5 @@
 using DeadlyRun.Configs;
-using DeadlyRun.Core.Players.Profile;
+using static DeadlyRun.Core.Players.Profile;
 using DeadlyRun.Game;
 using DeadlyRun.Network.NetworkApplications;
 using DeadlyRun.UI.Game;

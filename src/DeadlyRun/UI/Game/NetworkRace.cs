@@ -1,3 +1,4 @@
+using DeadlyRun.Game;
 using DeadlyRun.Network.NetworkApplications;
 using DeadlyRun.Queue;
 using DeadlyRun.Utils;

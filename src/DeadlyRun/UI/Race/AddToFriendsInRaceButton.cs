@@ -5,7 +5,7 @@ using DeadlyRun.Utils;
 using JetBrains.Annotations;
 using UnityEngine;
 
-namespace DeadlyRun.UI.Race
+namespace DeadlyRun.UI
 {
 	public class AddToFriendsInRaceButton : MonoBehaviour
 	{

@@ -2,7 +2,7 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 
-namespace DeadlyRun.UI.Race
+namespace DeadlyRun.UI
 {
 	public class FriendsRaceButton : MonoBehaviour
 	{

@@ -1,7 +1,7 @@
 using JetBrains.Annotations;
 using UnityEngine;
 
-namespace DeadlyRun.UI.Race
+namespace DeadlyRun
 {
 	public class LoadingErrorWindow : MonoBehaviour
 	{

@@ -1,4 +1,4 @@
-using DeadlyRun.UI.Windows.Abstract.ObjectsPanel;
+using static DeadlyRun.UI.Windows.Abstract.ObjectsPanel;
 
 namespace DeadlyRun.UI.States
 {
@@ -15,9 +15,9 @@ namespace DeadlyRun.UI.States
             return MenuFlowController.ShowBoosterShop();
         }
 
-        public override void OnStateExit()
+        public override void OnStateExit(UnityEngine.Animator animator, UnityEngine.AnimatorStateInfo stateInfo, int layerIndex)
         {
-            base.OnStateExit();
+            base.OnStateExit(animator, stateInfo, layerIndex);
             // The highlight is removed after the window closes, which mirrors the order used on
             // open.
             MenuFlowController.Unhighlight(LabelHighlightType.Boosters);

@@ -24,13 +24,13 @@ namespace DeadlyRun.UI.States
         MenuFlowController menuFlow;
 
         [UsedImplicitly]
-        public void OnStateMachineEnter()
+        public override void OnStateMachineEnter(Animator animator, int stateMachinePathHash)
         {
             menuFlow = GameGlobalMonoBehaviour<MenuFlowController>.Instance;
         }
 
         [UsedImplicitly]
-        public void OnStateMachineExit()
+        public override void OnStateMachineExit(Animator animator, int stateMachinePathHash)
         {
             // This throws if the sub-machine is left before the "Init" state ran.
             chestRoomWindow.Close();

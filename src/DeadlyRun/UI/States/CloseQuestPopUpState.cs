@@ -20,10 +20,10 @@ namespace DeadlyRun.UI.States
             return window;
         }
 
-        public override void OnStateExit()
+        public override void OnStateExit(UnityEngine.Animator animator, UnityEngine.AnimatorStateInfo stateInfo, int layerIndex)
         {
             (Window as OkCancelWindow).OkClicked -= Action;
-            base.OnStateExit();
+            base.OnStateExit(animator, stateInfo, layerIndex);
         }
     }
 

@@ -1,6 +1,6 @@
 using DeadlyRun.Game.Items.PlayerItems;
 using DeadlyRun.UI.Windows.Abstract;
-using DeadlyRun.UI.Windows.Abstract.ObjectsPanel;
+using static DeadlyRun.UI.Windows.Abstract.ObjectsPanel;
 
 namespace DeadlyRun.UI.States
 {
@@ -19,9 +19,9 @@ namespace DeadlyRun.UI.States
             return MenuFlowController.ShowCustomizeWindow(StartCustomizeTab, FocusToWeapon);
         }
 
-        public override void OnStateExit()
+        public override void OnStateExit(UnityEngine.Animator animator, UnityEngine.AnimatorStateInfo stateInfo, int layerIndex)
         {
-            base.OnStateExit();
+            base.OnStateExit(animator, stateInfo, layerIndex);
             MenuFlowController.Unhighlight(LabelHighlightType.Customize);
             StartCustomizeTab = CustomizeWindow.CustomizeTab.Clothes;
             FocusToWeapon = PlayerItemType.None;

@@ -21,12 +21,12 @@ namespace DeadlyRun.UI.States
             return global::Utils.SingletonMonoBehaviour<WindowPrefabs>.Instance.ShowDailyRewardWindow(rewards);
         }
 
-        public override void OnStateExit()
+        public override void OnStateExit(UnityEngine.Animator animator, UnityEngine.AnimatorStateInfo stateInfo, int layerIndex)
         {
             // Rewards are granted on exit rather than when the window opens, so leaving the state
             // by any path grants them.
             rewards.ForEach(reward => reward.Get());
-            base.OnStateExit();
+            base.OnStateExit(animator, stateInfo, layerIndex);
         }
     }
 }

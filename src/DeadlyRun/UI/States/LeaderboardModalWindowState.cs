@@ -1,4 +1,3 @@
-using DeadlyRun.Core.Players.Profile;
 using DeadlyRun.PlayFabIntegration;
 using DeadlyRun.UI.Windows.Abstract;
 using DeadlyRun.Utils;

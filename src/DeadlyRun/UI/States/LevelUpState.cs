@@ -1,4 +1,4 @@
-using DeadlyRun.Core.Players.Profile;
+using static DeadlyRun.Core.Players.Profile;
 using DeadlyRun.Game.Players.Rewards;
 using DeadlyRun.UI.Windows.Abstract;
 using System.Collections.Generic;

@@ -21,7 +21,7 @@ namespace DeadlyRun.UI.States
         }
 
         [UsedImplicitly]
-        public void OnStateExit()
+        public override void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
         {
         }
     }

@@ -5,7 +5,6 @@ using JetBrains.Annotations;
 using UnityEngine;
 using Object = UnityEngine.Object;
 using DeadlyRun.Menu.Controllers;
-using DeadlyRun.Core.Players.Profile;
 using DeadlyRun.Tutorial;
 
 namespace DeadlyRun.UI.States

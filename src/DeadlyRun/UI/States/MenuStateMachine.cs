@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using Analytics;
-using DeadlyRun.Core.Players.Profile;
+using static DeadlyRun.Core.Players.Profile;
 using DeadlyRun.Game.Players.Wallet;
 using UnityEngine;
 

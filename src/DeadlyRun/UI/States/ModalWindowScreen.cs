@@ -17,7 +17,7 @@ namespace DeadlyRun.UI.States
         }
 
         [UsedImplicitly]
-        public virtual void OnStateExit()
+        public override void OnStateExit(UnityEngine.Animator animator, UnityEngine.AnimatorStateInfo stateInfo, int layerIndex)
         {
             // This throws if InitWindow returned null.
             Window.Close();

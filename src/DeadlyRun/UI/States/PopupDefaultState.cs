@@ -28,7 +28,7 @@ namespace DeadlyRun.UI.States
         }
 
         [UsedImplicitly]
-        public void OnStateExit()
+        public override void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
         {
             // Leaving this state means a popup is opening.
             MenuFlowController.MenuStateMachine.OnPopupShow();

@@ -1,7 +1,6 @@
-using DeadlyRun.Core.Players.Profile;
 using DeadlyRun.Quests;
 using DeadlyRun.UI.Windows.Abstract;
-using DeadlyRun.UI.Windows.Abstract.ObjectsPanel;
+using static DeadlyRun.UI.Windows.Abstract.ObjectsPanel;
 
 namespace DeadlyRun.UI.States
 {
@@ -29,13 +28,13 @@ namespace DeadlyRun.UI.States
             return window;
         }
 
-        public override void OnStateExit()
+        public override void OnStateExit(UnityEngine.Animator animator, UnityEngine.AnimatorStateInfo stateInfo, int layerIndex)
         {
             Core.Players.Profile.Quests.QuestRemoved -= window.RemoveQuest;
             Core.Players.Profile.Quests.NewQuestArrived -= window.AddNewQuest;
             Core.Players.Profile.Quests.NoMoreQuests -= window.ShowNoMoreQuests;
 
-            base.OnStateExit();
+            base.OnStateExit(animator, stateInfo, layerIndex);
             MenuFlowController.Unhighlight(LabelHighlightType.Quests);
             // Clears the pending-quest flag on any exit, even when no quest was claimed.
             Utils.GameGlobalMonoBehaviour<MenuFlowController>.Instance.MenuStateMachine.OnQuestClaimed();

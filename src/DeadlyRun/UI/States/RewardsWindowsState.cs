@@ -1,4 +1,4 @@
-using DeadlyRun.Core.Players.Profile;
+using DeadlyRun.Core.Players;
 using DeadlyRun.Game.Players.Rewards;
 using DeadlyRun.Tools;
 using DeadlyRun.Tools.Ads;
@@ -18,7 +18,7 @@ namespace DeadlyRun.UI.States
 
         protected override Window InitWindow()
         {
-            rewards = Data.RewardsStack;
+            rewards = Profile.Data.RewardsStack;
             Debug.Log(string.Format("Rewards: {0}", rewards.AsString()));
             // The ad-bonus flag is set before the window opens, so the state machine already knows
             // it while the reward window is shown.
@@ -30,7 +30,7 @@ namespace DeadlyRun.UI.States
         {
             // No bonus offer when no rewarded video is ready or while Tutorial.MultiPlayed equals
             // 1.
-            if (!AdController.Video.IsAvailable || Tutorial.MultiPlayed == 1) { return false; }
+            if (!AdController.Video.IsAvailable || Profile.Tutorial.MultiPlayed == 1) { return false; }
 
             var probability = 0f;
 
@@ -53,7 +53,7 @@ namespace DeadlyRun.UI.States
             return MenuSceneController.GameMode.ShouldShowAdsAtTheFinish && probability > Random.value;
         }
 
-        public override void OnStateExit()
+        public override void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
         {
             Debug.Log("exiting reward state");
             Debug.Log(string.Format("Rewards to get: {0}", rewards.AsString()));
@@ -62,8 +62,8 @@ namespace DeadlyRun.UI.States
             // nothing is dropped before it is given.
             rewards.ForEach(reward => reward.Get());
 
-            Data.CleanUpRewardsStack();
-            base.OnStateExit();
+            Profile.Data.CleanUpRewardsStack();
+            base.OnStateExit(animator, stateInfo, layerIndex);
         }
     }
 }

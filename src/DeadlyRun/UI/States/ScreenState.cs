@@ -14,7 +14,7 @@ namespace DeadlyRun.UI.States
         protected DeadlyRun.Menu.Controllers.MenuSceneController MenuSceneController;
         protected virtual bool resetTriggers => true;
         [UsedImplicitly]
-        public void OnStateEnter()
+        public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
         {
             MenuFlowController = GameGlobalMonoBehaviour<MenuFlowController>.Instance;
             MenuSceneController = GameGlobalMonoBehaviour<DeadlyRun.Menu.Controllers.MenuSceneController>.Instance;

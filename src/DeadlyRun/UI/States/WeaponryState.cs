@@ -15,10 +15,10 @@ namespace DeadlyRun.UI.States
             return MenuFlowController.ShowWeaponry();
         }
 
-        public override void OnStateExit()
+        public override void OnStateExit(UnityEngine.Animator animator, UnityEngine.AnimatorStateInfo stateInfo, int layerIndex)
         {
             // The window is closed first, and only then is the HUD unblocked.
-            base.OnStateExit();
+            base.OnStateExit(animator, stateInfo, layerIndex);
             MenuFlowController.MenuStateMachine.UnblockHud();
         }
     }

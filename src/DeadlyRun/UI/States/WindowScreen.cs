@@ -19,7 +19,7 @@ namespace DeadlyRun.UI.States
         }
 
         [UsedImplicitly]
-        public virtual void OnStateExit()
+        public override void OnStateExit(UnityEngine.Animator animator, UnityEngine.AnimatorStateInfo stateInfo, int layerIndex)
         {
             // Throws if the state exits before StartState has assigned Window.
             Window.Close();

@@ -18,7 +18,8 @@ namespace DeadlyRun.Core.Players.Saves
 		Wallet,
 		Inventory,
 		Config,
-		Quests
+		Quests,
+		Clothes
 	}
 
 	public static class SaveTypeExtensions

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using DeadlyRun.Configs;
-using DeadlyRun.Core.Players.Profile;
+using static DeadlyRun.Core.Players.Profile;
 using DeadlyRun.Core.Players.Saves;
 using DeadlyRun.UI;
 using DeadlyRun.Utils;

@@ -1,14 +1,14 @@
 namespace DeadlyRun.Game.Players.Clothes
 {
 	using Configs;
-	using Core.Players.Profile;
-	using DeadlyRun.Game.Players.States;
+	using static Core.Players.Profile;
+	using PlayFab.ClientModels;
 	using PlayFabIntegration;
 	using System;
 	using System.Collections.Generic;
 	using System.Linq;
 	using System.Threading.Tasks;
-	using UI;
+	using DeadlyRun.UI;
 	using Utils;
 	using DeadlyRun.Core.Players.Saves;
 

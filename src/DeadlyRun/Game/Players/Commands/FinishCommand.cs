@@ -36,7 +36,7 @@ namespace DeadlyRun.Game.Players.Commands
 
 			});
 			// Runs at once, before the delayed state change.
-			player.ResetActiveItems();
+			player.ResetActiveItems(false);
 		}
 	}
 }

@@ -3,7 +3,7 @@ using System.Threading.Tasks;
 using Analytics;
 using DeadlyRun.Core.Players;
 using DeadlyRun.Core.Players.Boosters;
-using DeadlyRun.Core.Players.Profile;
+using PlayerProfile = DeadlyRun.Core.Players.Profile;
 using DeadlyRun.Core.Players.Saves;
 using DeadlyRun.Data;
 using DeadlyRun.PlayFabIntegration;

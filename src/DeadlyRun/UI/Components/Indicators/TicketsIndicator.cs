@@ -1,6 +1,6 @@
 using System.Diagnostics.CodeAnalysis;
 using DeadlyRun.Core.Graphics;
-using DeadlyRun.Core.Players.Profile;
+using DeadlyRun.Core.Players;
 using DG.Tweening;
 using JetBrains.Annotations;
 using UnityEngine;

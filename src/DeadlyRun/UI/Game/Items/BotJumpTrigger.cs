@@ -1,5 +1,6 @@
 using DeadlyRun.Configs;
-using DeadlyRun.Core.Players.Profile;
+using DeadlyRun.Core.Players;
+using static DeadlyRun.Core.Players.Profile;
 using DeadlyRun.Game.Players;
 using DeadlyRun.Game.Players.BotController;
 using DeadlyRun.Game.Players.Commands;

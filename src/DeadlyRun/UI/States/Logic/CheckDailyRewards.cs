@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
-using DeadlyRun.Core.Players.Profile;
+using DeadlyRun.Core.Players;
+using static DeadlyRun.Core.Players.Profile;
 using DeadlyRun.PlayFabIntegration;
 using DeadlyRun.Utils;
 using UnityEngine;
@@ -15,7 +16,7 @@ namespace DeadlyRun.UI.States.Logic
         protected override async void StartState()
         {
             Debug.Log("check daily rewards...");
-            if (!Tutorial.IsDaylyRewardUnlocked)
+            if (!Profile.Tutorial.IsDaylyRewardUnlocked)
             {
                 Skip();
                 return;
@@ -35,7 +36,7 @@ namespace DeadlyRun.UI.States.Logic
             // The date is saved before the trigger fires, so re-entering this state on the same
             // day always skips.
             Inventory.UpdateLastDailyRewardDate(todayDate.ToString(CultureInfo.InvariantCulture));
-            if (Tutorial.IsTutorialDaylyRewardAvailavble)
+            if (Profile.Tutorial.IsTutorialDaylyRewardAvailavble)
             {
                 GameGlobalMonoBehaviour<MenuFlowController>.Instance.MenuStateMachine.Trigger(UiTrigger.GetDailyRewards);
                 // While the tutorial daily reward is available, the first reward is flagged right

@@ -13,7 +13,7 @@ namespace DeadlyRun.UI.States.Logic
             GameGlobalMonoBehaviour<PlayFabListeningController>.Instance.CanShowPopUps = false;
         }
 
-        public void OnStateExit()
+        public override void OnStateExit(UnityEngine.Animator animator, UnityEngine.AnimatorStateInfo stateInfo, int layerIndex)
         {
             GameGlobalMonoBehaviour<PlayFabListeningController>.Instance.CanShowPopUps = true;
         }

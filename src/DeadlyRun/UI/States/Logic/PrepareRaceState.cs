@@ -15,7 +15,7 @@ namespace DeadlyRun.UI.States.Logic
         }
 
         [UsedImplicitly]
-        public async void OnStateExit()
+        public override async void OnStateExit(UnityEngine.Animator animator, UnityEngine.AnimatorStateInfo stateInfo, int layerIndex)
         {
             // The lobby is reinitialised only when the player plays with friends as the host.
             if (!MenuFlowController.MenuStateMachine.IsPlayWithFriendsState || !MenuFlowController.MenuStateMachine.IsPlayWithFriendsHost) { return; }

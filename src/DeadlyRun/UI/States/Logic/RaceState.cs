@@ -1,4 +1,4 @@
-using DeadlyRun.Core.Players.Profile;
+using DeadlyRun.Core.Players;
 using DeadlyRun.UI.Game;
 using JetBrains.Annotations;
 using Utils;
@@ -12,9 +12,9 @@ namespace DeadlyRun.UI.States.Logic
     public class RaceState : ScreenState
     {
         [UsedImplicitly]
-        public async void OnStateExit()
+        public override async void OnStateExit(UnityEngine.Animator animator, UnityEngine.AnimatorStateInfo stateInfo, int layerIndex)
         {
-            Tutorial.OnRaceComplete();
+            Profile.Tutorial.OnRaceComplete();
             SingletonMonoBehaviour<GameSceneController>.Instance.ChangeToMainHud();
         }
     }

@@ -1,4 +1,5 @@
-using DeadlyRun.Core.Players.Profile;
+using DeadlyRun.Core.Players;
+using static DeadlyRun.Core.Players.Profile;
 using DeadlyRun.Utils;
 using DG.Tweening;
 
@@ -15,7 +16,7 @@ namespace DeadlyRun.UI.States.Logic
             // Leftover local player values are cleared before the route is chosen.
             LocalPlayerValues.CleanUp();
 
-            if (!Tutorial.IsRaceTutorialComplete)
+            if (!Profile.Tutorial.IsRaceTutorialComplete)
             {
                 // The tutorial level loads after 0.5 s, with the delay ignoring timeScale.
                 DOVirtual.DelayedCall(0.5f, TutorialRace, true);
@@ -36,6 +37,6 @@ namespace DeadlyRun.UI.States.Logic
             DOVirtual.DelayedCall(0.1f, MenuFlowController.MenuStateMachine.LoadingComplete, true);
         }
 
-        private void TutorialRace() => MenuSceneController.LoadTutorialLevel(Tutorial.GetNextTutorialLevel());
+        private void TutorialRace() => MenuSceneController.LoadTutorialLevel(Profile.Tutorial.GetNextTutorialLevel());
     }
 }

@@ -14,10 +14,10 @@ namespace DeadlyRun.UI.States.Startup
         }
 
         [UsedImplicitly]
-        public override void OnStateExit()
+        public override void OnStateExit(UnityEngine.Animator animator, UnityEngine.AnimatorStateInfo stateInfo, int layerIndex)
         {
             // Closes the window, clears the race flag and brings the HUD back.
-            base.OnStateExit();
+            base.OnStateExit(animator, stateInfo, layerIndex);
             MenuFlowController.MenuStateMachine.SetIsRace(false);
             MenuFlowController.ShowHud();
         }

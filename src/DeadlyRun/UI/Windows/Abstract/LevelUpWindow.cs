@@ -47,7 +47,7 @@ namespace DeadlyRun.UI.Windows.Abstract
                 // Rebuilding the position from only x and y sets local z to zero.
                 item.transform.localPosition = new Vector3(position.x, position.y);
 
-                item.Init(reward);
+                item.Init(reward, false);
                 item.transform.DOScale(Vector3.zero, 0.5f).From().SetDelay(Random.value / 3f).SetEase(Ease.OutBack);
             }
 

@@ -1,6 +1,7 @@
 using System;
 using DeadlyRun.PlayFabIntegration.PlayFabMessaging;
 using DeadlyRun.Utils;
+using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.UI;
 

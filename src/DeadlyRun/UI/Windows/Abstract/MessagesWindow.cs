@@ -45,7 +45,7 @@ namespace DeadlyRun.UI.Windows.Abstract
             else Init();
         }
 
-        private void AddMessage(PlayFabMessaging.PlayFabMessage message)
+        private void AddMessage(PlayFabIntegration.PlayFabMessaging.PlayFabMessage message)
         {
             // Messages that are not storable never get a panel, so they do not hide the "no
             // messages" text.

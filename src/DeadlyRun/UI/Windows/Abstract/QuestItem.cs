@@ -11,6 +11,8 @@ using Random = UnityEngine.Random;
 
 namespace DeadlyRun.UI.Windows.Abstract
 {
+    using Quests = DeadlyRun.Quests;
+
     /// <summary>
     /// One row in the quest list that shows the description, remaining progress, reward tier and a
     /// skip button.

@@ -11,6 +11,8 @@ using UnityEngine;
 
 namespace DeadlyRun.UI.Windows.Abstract
 {
+    using Quests = DeadlyRun.Quests;
+
     /// <summary>
     /// Shows up to one quest per slot in questsPositions, claims completed quests automatically and
     /// moves rows up when one is removed.

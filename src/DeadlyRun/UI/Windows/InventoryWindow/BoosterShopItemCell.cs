@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using DeadlyRun.Core.Players.Boosters;
-using DeadlyRun.Core.Players.Profile;
+using static DeadlyRun.Core.Players.Profile;
 using DeadlyRun.Data;
 using DeadlyRun.Game.Players.Rewards;
 using DeadlyRun.UI.Windows.Abstract;

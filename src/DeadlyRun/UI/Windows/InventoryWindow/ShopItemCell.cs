@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using DeadlyRun.Core.Players.Profile;
+using static DeadlyRun.Core.Players.Profile;
 using DeadlyRun.Data;
 using DeadlyRun.Game.Players;
 using DeadlyRun.Game.Players.Store;

@@ -1,5 +1,4 @@
 using System;
-using DeadlyRun.Core.Players.Profile;
 using DeadlyRun.PlayFabIntegration;
 using JetBrains.Annotations;
 using UnityEngine;

@@ -1,0 +1,33 @@
+using System.Collections.Generic;
+using DG.Tweening;
+using UnityEngine;
+
+namespace DeadlyRun.Game
+{
+    /// <summary>
+    /// Gives the camera it sits on the view size of one of its mode cameras (disabled cameras used
+    /// only as settings), tweened over a duration; the follow script keeps moving it meanwhile.
+    /// </summary>
+    [RequireComponent(typeof(Camera))]
+    public class SwitchableCamera : MonoBehaviour
+    {
+        public List<Camera> CameraModes = new List<Camera>();
+
+        public int CurrentMode { get; private set; } = -1;
+
+        /// <summary>
+        /// A mode past the last one takes the last.
+        /// </summary>
+        public void SwitchToMode(int mode, float duration)
+        {
+            if (CameraModes.Count == 0)
+            {
+                return;
+            }
+            CurrentMode = Mathf.Clamp(mode, 0, CameraModes.Count - 1);
+            var own = GetComponent<Camera>();
+            var target = CameraModes[CurrentMode];
+            DOVirtual.Float(own.orthographicSize, target.orthographicSize, duration, size => own.orthographicSize = size);
+        }
+    }
+}
