@@ -49,8 +49,6 @@ public class PlayerQuests
         timeOfLastStackRenewal = save.TimeOfLastStackRenewal;
         CompletedNotShownQuests = save.CompletedNotShownQuests;
 
-        Refresh();
-
         var spendEnergy = (SpendNEnergy) CompletedNotShownQuests.Find(x => x is SpendNEnergy);
         if (spendEnergy != null)
         {
@@ -68,6 +66,8 @@ public class PlayerQuests
             quest.Completed += QuestOnCompleted;
             quest.OnUpdated += Save;
         }
+
+        Refresh();
 
         Coroutiner.StartGlobalCoroutine(Saver());
     }
@@ -186,6 +186,7 @@ public class PlayerQuests
         Quest quest = GetRandomQuest();
         ActiveQuests.Add(quest);
         quest.Completed += QuestOnCompleted;
+        quest.OnUpdated += Save;
         NewQuestArrived(quest);
         questsLeftInStack--;
     }
@@ -228,12 +229,12 @@ public class PlayerQuests
 
     public virtual void AddWeaponUsage(PlayerItemType item)
     {
-        ActiveQuests.ForEach(quest => quest.AddWeaponUsage(item));
+        ActiveQuests.ToList().ForEach(quest => quest.AddWeaponUsage(item));
     }
 
     public virtual void Jump()
     {
-        ActiveQuests.ForEach(quest => quest.Jump());
+        ActiveQuests.ToList().ForEach(quest => quest.Jump());
     }
 
     public virtual void StartRace()
@@ -243,7 +244,7 @@ public class PlayerQuests
 
     public virtual void FinishRace(int place)
     {
-        ActiveQuests.ForEach(quest => quest.FinishRace(place));
+        ActiveQuests.ToList().ForEach(quest => quest.FinishRace(place));
     }
 
     public virtual void FailRace()
@@ -258,12 +259,12 @@ public class PlayerQuests
 
     public virtual void UseJerk()
     {
-        ActiveQuests.ForEach(quest => quest.UseJerk());
+        ActiveQuests.ToList().ForEach(quest => quest.UseJerk());
     }
 
     public void Move(Vector3 vector3)
     {
-        ActiveQuests.ForEach(quest => quest.Move(vector3));
+        ActiveQuests.ToList().ForEach(quest => quest.Move(vector3));
     }
 
     public List<Quest> GetAllQuests()

@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -20,7 +23,32 @@ namespace DeadlyRun.Tests
             DataFolder = Path.Combine(Path.GetTempPath(), "deadlyrun-tests", Guid.NewGuid().ToString("N"));
             Environment.SetEnvironmentVariable("DEADLYRUN_DATA", DataFolder);
             EngineLoop.Reset();
+            RestoreGameStatics();
             Host.Scenes.Register();
+        }
+
+        private static List<(FieldInfo field, object value)> gameStatics;
+
+        /// <summary>
+        /// A test is a fresh start of the game: the game's static fields get back the values they had
+        /// before the first test, as in a new process.
+        /// </summary>
+        private static void RestoreGameStatics()
+        {
+            if (gameStatics == null)
+            {
+                gameStatics = typeof(AppController).Assembly.GetTypes()
+                    .Where(type => !type.ContainsGenericParameters)
+                    .SelectMany(type => type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    .Where(field => !field.IsLiteral && !field.IsInitOnly)
+                    .Select(field => (field, field.GetValue(null)))
+                    .ToList();
+                return;
+            }
+            foreach (var (field, value) in gameStatics)
+            {
+                field.SetValue(null, value);
+            }
         }
 
         public virtual void Dispose()

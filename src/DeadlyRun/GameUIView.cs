@@ -13,6 +13,8 @@ using DeadlyRun.UI.Game;
 using DeadlyRun.UI.Game.Hitlist;
 using DeadlyRun.UI.Game.Hitlist.HitEvents;
 using DeadlyRun.UI.Windows.Quests;
+using DeadlyRun.Utils;
+using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -33,7 +35,7 @@ namespace DeadlyRun
         [SerializeField] private HitList hitList;
         [SerializeField] private Text countdown;
         [SerializeField] private Timer networkCountdown;
-        [SerializeField] private GameObject finishTable;
+        [SerializeField] private CanvasGroup finishTable;
         [SerializeField] private List<Text> finishRows = new List<Text>();
         [SerializeField] private GameObject errorPanel;
         [SerializeField] private Text errorText;
@@ -163,15 +165,23 @@ namespace DeadlyRun
         }
 
         /// <summary>
-        /// Writes the finisher into the row of its place, e.g. "2. Bob 01:05.32".
+        /// Writes the finisher into the row of its place, e.g. "2. Bob 01:05.32". The user's own
+        /// finish fades the table in, and then the menu flow goes on to its Next button.
         /// </summary>
         public void ShowPlayerFinished(PlayerController player, int place, TimeSpan time)
         {
-            finishTable.SetActive(true);
             if (place <= finishRows.Count)
             {
                 finishRows[place - 1].text = $"{place}. {player.Name} {time:mm\\:ss\\.ff}";
             }
+            if (!player.IsControlledByLocalPlayer)
+            {
+                return;
+            }
+            finishTable.gameObject.SetActive(true);
+            finishTable.alpha = 0;
+            finishTable.DOFade(1, 1).OnComplete(() =>
+                GameGlobalMonoBehaviour<MenuFlowController>.Instance.MenuStateMachine.SetAnimationIsOverTrigger());
         }
 
         public void ProcessHitEvent(HitEvent hitEvent)

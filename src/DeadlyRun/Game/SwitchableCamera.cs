@@ -13,8 +13,6 @@ namespace DeadlyRun.Game
     {
         public List<Camera> CameraModes = new List<Camera>();
 
-        public int CurrentMode { get; private set; } = -1;
-
         /// <summary>
         /// A mode past the last one takes the last.
         /// </summary>
@@ -24,9 +22,8 @@ namespace DeadlyRun.Game
             {
                 return;
             }
-            CurrentMode = Mathf.Clamp(mode, 0, CameraModes.Count - 1);
             var own = GetComponent<Camera>();
-            var target = CameraModes[CurrentMode];
+            var target = CameraModes[Mathf.Clamp(mode, 0, CameraModes.Count - 1)];
             DOVirtual.Float(own.orthographicSize, target.orthographicSize, duration, size => own.orthographicSize = size);
         }
     }

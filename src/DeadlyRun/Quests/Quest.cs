@@ -1,5 +1,6 @@
 using System;
 using DeadlyRun.Configs;
+using DeadlyRun.Data;
 using DeadlyRun.Game.Items.PlayerItems;
 using JetBrains.Annotations;
 using Newtonsoft.Json.Linq;
@@ -60,12 +61,9 @@ namespace DeadlyRun.Quests
             return (JValue) info.GetValue(name, typeof(JValue));
         }
 
-        /// <summary>
-        /// Every quest returns the same fixed reward regardless of tier.
-        /// </summary>
         public int Reward
         {
-            get { return 9999; }
+            get { return GameValues.RewardForQuestTier(Tier); }
         }
 
         public virtual string FullDescription
@@ -107,9 +105,9 @@ namespace DeadlyRun.Quests
 
         public virtual void GetObjectData(SerializationInfo info, StreamingContext context)
         {
-            // Stores the concrete type name so the quest can be rebuilt as the right subclass when
-            // loaded.
-            info.AddValue("$type", this.GetType().ToString());
+            // Stores the concrete type with its assembly so the quest can be rebuilt as the right
+            // subclass when loaded.
+            info.AddValue("$type", this.GetType().AssemblyQualifiedName);
 
             info.AddValue("Tier", this.Tier);
             info.AddValue("IsCompleted", this.IsCompleted);

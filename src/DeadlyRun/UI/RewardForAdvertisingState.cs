@@ -5,6 +5,7 @@ using DeadlyRun.UI.States;
 using DeadlyRun.UI.Windows;
 using DeadlyRun.Utils;
 using System.Collections.Generic;
+using Utils;
 using UnityEngine;
 
 namespace DeadlyRun.UI

@@ -9,8 +9,6 @@ namespace DeadlyRun.Game.Players
 	public enum PlayerColliderRole
 	{
 		None = 0,
-		Body = 1,
-		Feet = 2,
-		All = Body | Feet
+		Body = 1
 	}
 }

@@ -1,6 +1,7 @@
 using System;
 using DeadlyRun.UI.Game;
 using DG.Tweening;
+using Gameplay.Appear;
 using JetBrains.Annotations;
 using UnityEngine;
 using Utils;

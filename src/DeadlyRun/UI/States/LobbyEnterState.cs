@@ -1,5 +1,6 @@
 using DeadlyRun.Menu.Controllers;
 using DeadlyRun.PlayFabIntegration.Lobby;
+using DeadlyRun.Shop;
 using DeadlyRun.UI.Game;
 using DeadlyRun.Utils;
 

@@ -1,5 +1,6 @@
 using DeadlyRun.Game;
 using DeadlyRun.PlayFabIntegration.Lobby;
+using DeadlyRun.Shop;
 using DeadlyRun.Utils;
 
 namespace DeadlyRun.UI.States

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using DeadlyRun.Game.Players;
 using DeadlyRun.Game.Players.Commands;
@@ -11,6 +12,7 @@ namespace DeadlyRun.Game.Items.PlayerItems
 	/// </summary>
 	public abstract class PlayerItem : Photon.MonoBehaviour, IPlayerItem
 	{
+		[NonSerialized]
 		public PlayerController owner;
 
 		public abstract PlayerItemType Type { get; }

@@ -1,3 +1,4 @@
+using System;
 using DeadlyRun.Game.Players.BotController;
 
 namespace DeadlyRun.Game.Players.Networking
@@ -9,6 +10,7 @@ namespace DeadlyRun.Game.Players.Networking
 	/// </summary>
 	public class NetworkPlayerHandler : Photon.MonoBehaviour
 	{
+		[NonSerialized]
 		public PlayerController playerController;
 
 		/// <summary>

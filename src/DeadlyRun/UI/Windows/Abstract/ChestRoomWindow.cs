@@ -266,7 +266,7 @@ namespace DeadlyRun.UI.Windows.Abstract
             GetReward(chest, rewards[0]);
             rewards.RemoveAt(0);
 
-            Profile.Inventory.RemoveKey(DeadlyRun.Analytics.CurrencyItemType.Chest);
+            Profile.Inventory.RemoveKey(Analytics.CurrencyItemType.Chest);
         }
 
         private void RewardWindowOnImageClicked()

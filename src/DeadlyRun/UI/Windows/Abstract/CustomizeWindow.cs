@@ -7,6 +7,7 @@ using DeadlyRun.Core.Players;
 using DeadlyRun.Game.Items.PlayerItems;
 using DeadlyRun.Game.Players;
 using DeadlyRun.Game.Players.Clothes;
+using DeadlyRun.Game.Players.Wallet;
 using DeadlyRun.UI.Faders;
 using DG.Tweening;
 

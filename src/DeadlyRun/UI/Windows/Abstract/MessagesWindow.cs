@@ -84,10 +84,10 @@ namespace DeadlyRun.UI.Windows.Abstract
             // Subscribing before the stored list is read lets messages that arrive while the
             // window is open be added live.
             PlayFabListeningController.Incoming.OnIncomingMessage += AddMessage;
-            List<PlayFabMessaging.PlayFabMessage> storableIncomingMessages = PlayFabListeningController.Incoming.StorableIncomingMessages;
+            List<PlayFabIntegration.PlayFabMessaging.PlayFabMessage> storableIncomingMessages = PlayFabListeningController.Incoming.StorableIncomingMessages;
             if(storableIncomingMessages.Count > 0)
             {
-                foreach(PlayFabMessaging.PlayFabMessage storableIncomingMessage in storableIncomingMessages)
+                foreach(PlayFabIntegration.PlayFabMessaging.PlayFabMessage storableIncomingMessage in storableIncomingMessages)
                 {
                     AddMessage(storableIncomingMessage);
                 }

@@ -95,7 +95,7 @@ namespace DeadlyRun.UI.Windows.Abstract
             UI.States.CloseQuestPopUpState.Action =
             () =>
             {
-                if(Profile.Wallet.SkipQuest() == Wallet.BuyResult.Successfull)
+                if(Profile.Wallet.SkipQuest() == DeadlyRun.Game.Players.Wallet.BuyResult.Successfull)
                 {
                     MenuFlowController.Instance.OnBackClicked();
                     container.OnQuestSkipRequest(myQuest);

@@ -9,6 +9,7 @@ using DeadlyRun.PlayFabIntegration.Lobby;
 using DeadlyRun.Tools;
 using DeadlyRun.Tutorial;
 using DeadlyRun.UI.Components;
+using DeadlyRun.UI.Lobby;
 using DeadlyRun.UI.States;
 using DeadlyRun.UI.Windows.Abstract.Menu;
 using DeadlyRun.Utils;

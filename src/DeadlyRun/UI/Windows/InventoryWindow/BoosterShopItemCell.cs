@@ -4,6 +4,7 @@ using DeadlyRun.Core.Players.Boosters;
 using static DeadlyRun.Core.Players.Profile;
 using DeadlyRun.Data;
 using DeadlyRun.Game.Players.Rewards;
+using DeadlyRun.Game.Players.Wallet;
 using DeadlyRun.UI.Windows.Abstract;
 using DG.Tweening;
 using JetBrains.Annotations;

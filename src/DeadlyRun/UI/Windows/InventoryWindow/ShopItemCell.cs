@@ -80,7 +80,7 @@ namespace DeadlyRun.UI.Windows.InventoryWindow
             price.text = "{0} [0|Coin|CoinZ]".LocalizeFormat(cost);
             // The button is disabled, not hidden, when the player cannot afford the pack; it is
             // never re-enabled here.
-            if (cost > Wallet.GetAmount(CurrencyType.CoinZ))
+            if (cost > Core.Players.Profile.Wallet.GetAmount(CurrencyType.CoinZ))
                 buyButton.interactable = false;
 
             ticketIcons[iconIndex].gameObject.SetActive(true);
@@ -94,7 +94,7 @@ namespace DeadlyRun.UI.Windows.InventoryWindow
 
             var cost = SoftCoinsPackShopItem.pricesInTeeth[softCoinsItem.Size - 1];
             price.text = "{0} [0|Tooth|Teeth]".LocalizeFormat(cost);
-            if (cost > Wallet.GetAmount(CurrencyType.Teeth))
+            if (cost > Core.Players.Profile.Wallet.GetAmount(CurrencyType.Teeth))
                 buyButton.interactable = false;
 
             softIcons[iconIndex].gameObject.SetActive(true);
