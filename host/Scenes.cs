@@ -23,6 +23,11 @@ namespace Host
             { "Level7", "Track" },
             { "Level8", "Track" },
             { "Level9", "Track" },
+            { "LevelArena1", "Track" },
+            { "Level0-a", "Level0-a" },
+            { "Level0-b", "Level0-b" },
+            { "Level0-c", "Level0-c" },
+            { "Level0-d", "Level0-d" },
             { "Cemetary", "Cemetary" },
             { "MainMenu", "MainMenu" },
         };

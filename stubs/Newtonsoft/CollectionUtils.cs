@@ -16,5 +16,10 @@ namespace Newtonsoft.Json.Utilities
             }
             return -1;
         }
+
+        public static void AddRange<T>(this IList<T> list, IEnumerable<T> items)
+        {
+            foreach (var item in items) list.Add(item);
+        }
     }
 }

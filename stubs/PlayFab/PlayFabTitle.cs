@@ -61,6 +61,10 @@ namespace PlayFab
         static readonly Dictionary<string, CatalogItem> Catalog = new()
         {
             ["StartPack"] = new CatalogItem { DisplayName = "Start Pack", Currency = "CZ", Price = 0, Uses = 1, Bundle = new(), BundleCurrency = new() { ["CZ"] = 500, ["GT"] = 20 } },
+            // Teeth packs sold for real money: granted when their receipt is validated.
+            ["com.quaravoinc.deadlyrun.coins1.google"] = new CatalogItem { DisplayName = "Teeth Pack 1", Uses = 1, Bundle = new(), BundleCurrency = new() { ["GT"] = 10 } },
+            ["com.quaravoinc.deadlyrun.coins2.google"] = new CatalogItem { DisplayName = "Teeth Pack 2", Uses = 1, Bundle = new(), BundleCurrency = new() { ["GT"] = 60 } },
+            ["com.quaravoinc.deadlyrun.coins3.google"] = new CatalogItem { DisplayName = "Teeth Pack 3", Uses = 1, Bundle = new(), BundleCurrency = new() { ["GT"] = 130 } },
         };
 
         static Store store;
@@ -337,6 +341,11 @@ namespace PlayFab
             if (S.UsedReceipts.Contains(r.ReceiptJson)) throw Fail(ReceiptAlreadyUsed, "Receipt already used");
             if (r.ReceiptJson == null || !S.AcceptedReceipts.Remove(r.ReceiptJson)) throw Fail(InvalidReceipt, "Receipt is invalid");
             S.UsedReceipts.Add(r.ReceiptJson);
+            var productId = (string)Newtonsoft.Json.Linq.JObject.Parse(r.ReceiptJson)["productId"];
+            if (productId != null && Catalog.TryGetValue(productId, out var c))
+            {
+                foreach (var kv in c.BundleCurrency) Me.Currency[kv.Key] += kv.Value;
+            }
             Save();
             return new ValidateGooglePlayPurchaseResult();
         }

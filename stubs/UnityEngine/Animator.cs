@@ -282,6 +282,17 @@ namespace UnityEngine
             if (leaf == null || leaf.children != null) return;
             var old = l.current;
             l.active = t == null ? default : new AnimatorTransitionInfo(t.name, t.fromTo);
+            l.current = leaf;
+            l.time = 0f;
+            // As in Unity, the next state is entered when the transition starts and the previous
+            // one is left when it ends: an instant transition calls OnStateEnter before OnStateExit.
+            var entered = new List<Node>();
+            for (var m = leaf.parent; m?.parent != null && (old == null || !old.Within(m)); m = m.parent) entered.Insert(0, m);
+            foreach (var m in entered)
+                foreach (var b in m.behaviours.ToArray()) Safe(() => b.OnStateMachineEnter(this, m.hash));
+            Debug.Log($"Animator '{name}': {leaf.path}");
+            var enterInfo = new AnimatorStateInfo(leaf.name, leaf.path);
+            Call(leaf, b => b.OnStateEnter(this, enterInfo, index));
             if (old != null)
             {
                 var info = new AnimatorStateInfo(old.name, old.path);
@@ -289,14 +300,6 @@ namespace UnityEngine
                 for (var m = old.parent; m?.parent != null && !leaf.Within(m); m = m.parent)
                     foreach (var b in m.behaviours.ToArray()) Safe(() => b.OnStateMachineExit(this, m.hash));
             }
-            l.current = leaf;
-            l.time = 0f;
-            var entered = new List<Node>();
-            for (var m = leaf.parent; m?.parent != null && (old == null || !old.Within(m)); m = m.parent) entered.Insert(0, m);
-            foreach (var m in entered)
-                foreach (var b in m.behaviours.ToArray()) Safe(() => b.OnStateMachineEnter(this, m.hash));
-            var enterInfo = new AnimatorStateInfo(leaf.name, leaf.path);
-            Call(leaf, b => b.OnStateEnter(this, enterInfo, index));
             l.active = default;
         }
 

@@ -128,6 +128,13 @@ namespace UnityEngine
                     return Pick(t.gameObject, type);
                 }
             }
+            if (typeof(Events.UnityEventBase).IsAssignableFrom(type) && tok is JArray calls)
+            {
+                var ev = (Events.UnityEventBase)Activator.CreateInstance(type, true);
+                foreach (JObject c in calls.OfType<JObject>())
+                    if (Convert(c["target"], FindType((string)c["type"]) ?? typeof(GameObject), root) is Object target) ev.AddPersistent(target, (string)c["method"]);
+                return ev;
+            }
             if (type == typeof(Vector2)) return new Vector2(F(tok, 0), F(tok, 1));
             if (type == typeof(Vector3)) return new Vector3(F(tok, 0), F(tok, 1), F(tok, 2));
             if (type == typeof(Quaternion)) return Quaternion.Euler(F(tok, 0), F(tok, 1), F(tok, 2));

@@ -1,4 +1,4 @@
-using DeadlyRun.Core.Players.Profile;
+using static DeadlyRun.Core.Players.Profile;
 using DeadlyRun.Menu.Controllers;
 using DeadlyRun.Utils;
 using DG.Tweening;

@@ -34,10 +34,8 @@ namespace DeadlyRun.Configs
         LegoDeceleration,
         MissileDistance,
         LandMineRadius,
-        FirstBotStrength,
-        SecondBotStrength,
-        ThirdBotStrength,
-        Bot1JumpProb,
-        BotJumpProbability_01
+        BotJumpProbability_01,
+        BotJumpProbability_02,
+        BotJumpProbability_03
     }
 }

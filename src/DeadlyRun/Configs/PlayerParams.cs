@@ -65,9 +65,9 @@ namespace DeadlyRun.Configs
                 {PlayerParam.MissileDistance, gameConfig.MissileDistance},
                 {PlayerParam.LandMineRadius, gameConfig.LandMineRadius},
                 {PlayerParam.DiscoBallDuration, gameConfig.DiscoBallDuration},
-                {PlayerParam.FirstBotStrength, gameConfig.BotStrength[0]},
-                {PlayerParam.SecondBotStrength, gameConfig.BotStrength[1]},
-                {PlayerParam.ThirdBotStrength, gameConfig.BotStrength[2]},
+                {PlayerParam.BotJumpProbability_01, gameConfig.BotStrength[0]},
+                {PlayerParam.BotJumpProbability_02, gameConfig.BotStrength[1]},
+                {PlayerParam.BotJumpProbability_03, gameConfig.BotStrength[2]},
             };
         }
 

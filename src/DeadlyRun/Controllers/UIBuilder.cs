@@ -31,6 +31,7 @@ namespace DeadlyRun.Controllers
             if (show)
                 window.Show();
 
+            Debug.Log($"{window.GetType().Name} created in {layer}");
             return window;
         }
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DeadlyRun.Network.NetworkApplications;
+using DeadlyRun.PlayFabIntegration;
 using DeadlyRun.PlayFabIntegration.Lobby;
 using ExitGames.Client.Photon;
 using UnityEngine;
@@ -18,6 +19,7 @@ namespace DeadlyRun.Game
         private const string LevelKey = "level";
         private const string TypeKey = "type";
         private const byte MaxPlayers = 4;
+        private const string Disconnected = "Disconected from server.";
 
         private readonly List<string> levels;
         private readonly Analytics.RaceType raceType;
@@ -47,6 +49,8 @@ namespace DeadlyRun.Game
             // Offline mode is set before the application connects, so a single-player race never
             // reaches for the server.
             PhotonNetwork.offlineMode = singleMode;
+            // Other clients know this player by its PlayFab id.
+            PhotonNetwork.playerName = PlayFabManager.Instance.PlayFabId;
             application = new PhotonNetworkApplication();
             var listener = application.EventListener;
             listener.JoinedRoom += OnJoinedRoom;
@@ -54,6 +58,8 @@ namespace DeadlyRun.Game
             listener.PhotonJoinRoomFailed += OnFailed;
             listener.PhotonCreateRoomFailed += OnFailed;
             application.NetworkProvider.OnConnectFail += Fail;
+            // A connection lost before the room is joined fails the match as the race does later.
+            application.NetworkProvider.OnDisconnect += OnDisconnected;
             if (singleMode)
             {
                 CreateRoom();
@@ -124,6 +130,11 @@ namespace DeadlyRun.Game
             Fail(codeAndMessage[1] as string);
         }
 
+        private void OnDisconnected()
+        {
+            Fail(Disconnected);
+        }
+
         private void Fail(string message)
         {
             Unsubscribe();
@@ -139,6 +150,7 @@ namespace DeadlyRun.Game
             listener.PhotonCreateRoomFailed -= OnFailed;
             listener.JoinedLobby -= FindRoom;
             application.NetworkProvider.OnConnectFail -= Fail;
+            application.NetworkProvider.OnDisconnect -= OnDisconnected;
         }
     }
 }

@@ -21,7 +21,7 @@ namespace DeadlyRun.Tools
 
         public static string AsString<T>(this IEnumerable<T> items)
         {
-            return "[" + string.Join(", ", items) + "]";
+            return items == null ? "null" : "[" + string.Join(", ", items) + "]";
         }
     }
 

@@ -432,7 +432,7 @@ namespace DeadlyRun.Tutorial
 
 		public ShowElementType ShowCustomizeButton
 		{
-			get { return state >= TutorialState.CustomizeTutorialComplete ? ShowElementType.JustShow : ShowElementType.DontShow; }
+			get { return state == TutorialState.ZombieCreated ? ShowElementType.Highlight : state >= TutorialState.CustomizeTutorialComplete ? ShowElementType.JustShow : ShowElementType.DontShow; }
 		}
 
 		public void OnWeponryWindowTutorialComplete()

@@ -7,7 +7,8 @@ namespace DeadlyRun.Tutorial
 {
     /// <summary>
     /// A hint from the tutorial hero: a tap shows the next of its pages and, after the last,
-    /// completes it. A frozen panel ignores taps (the step ends by using the highlighted control).
+    /// completes it. A frozen panel ignores taps until its next Show (the step ends by using the
+    /// highlighted control).
     /// A panel kept for the next step is hidden instead of destroyed and shown again by AwakeAgain.
     /// </summary>
     public class TutorialHeroPanel : MonoBehaviour
@@ -34,6 +35,7 @@ namespace DeadlyRun.Tutorial
         {
             pages = texts;
             page = 0;
+            frozen = false;
             text.text = pages.Count > 0 ? pages[0].Localize() : "";
         }
 

@@ -1,6 +1,9 @@
-// Stand-in for Unity's UnityEvent family (UnityEngine.Events): listener lists that Invoke calls in the order they were added.
+// Stand-in for Unity's UnityEvent family (UnityEngine.Events): listener lists that Invoke calls in the order they were added,
+// after the persistent calls that the editor wires (here: an object definition's `[{ "target": "#Path", "type": "...", "method": "..." }]`).
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 
 namespace UnityEngine.Events
 {
@@ -11,6 +14,22 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         [NonSerialized] List<Delegate> listeners;
+        [Serializable] internal class PersistentCall { public Object target; public string method; }
+        [SerializeField] List<PersistentCall> persistentCalls;
+
+        internal void AddPersistent(Object target, string method) => (persistentCalls ??= new List<PersistentCall>()).Add(new PersistentCall { target = target, method = method });
+
+        protected void InvokePersistent(params object[] args)
+        {
+            foreach (var call in persistentCalls?.ToArray() ?? Array.Empty<PersistentCall>())
+            {
+                if (call.target == null) continue;
+                var m = call.target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                    .Where(x => x.Name == call.method && x.GetParameters().Length <= args.Length).OrderByDescending(x => x.GetParameters().Length).FirstOrDefault();
+                if (m == null) { Debug.LogError($"UnityEvent: {call.target.GetType().Name} has no method {call.method}"); continue; }
+                m.Invoke(call.target, args.Take(m.GetParameters().Length).ToArray());
+            }
+        }
 
         protected void Add(Delegate d) { if (d != null) (listeners ??= new List<Delegate>()).Add(d); }
         protected void Remove(Delegate d) => listeners?.Remove(d);
@@ -23,7 +42,7 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction call) => Add(call);
         public void RemoveListener(UnityAction call) => Remove(call);
-        public void Invoke() { foreach (UnityAction a in Listeners) a(); }
+        public void Invoke() { InvokePersistent(); foreach (UnityAction a in Listeners) a(); }
     }
 
     [Serializable]
@@ -31,6 +50,6 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction<T0> call) => Add(call);
         public void RemoveListener(UnityAction<T0> call) => Remove(call);
-        public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in Listeners) a(arg0); }
+        public void Invoke(T0 arg0) { InvokePersistent(arg0); foreach (UnityAction<T0> a in Listeners) a(arg0); }
     }
 }

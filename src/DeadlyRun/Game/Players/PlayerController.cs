@@ -687,6 +687,8 @@ namespace DeadlyRun.Game.Players
 			{
 				CurrentSpeed = (transform.position - prevPos) / Time.deltaTime;
 			}
+			if (IsControlledByLocalPlayer && CurrentState.StateType != StateType.PrepareState && PlayerQuests.IsQuestsAvailable)
+				Core.Players.Profile.Quests.Move(transform.position - prevPos);
 			prevPos = transform.position;
 		}
 

@@ -99,7 +99,7 @@ namespace DeadlyRun.Tutorial.Triggers
             // Restores normal speed over 0.3 seconds from whatever scale the slowdown reached.
             if (timeScale)
                 DOVirtual.Float(Time.timeScale, 1, 0.3f, value => Time.timeScale = value)
-                    .SetEase(Ease.Linear);
+                    .SetUpdate(true).SetEase(Ease.Linear);
         }
     }
 }

@@ -125,6 +125,7 @@ namespace DeadlyRun.UI.Game
             // The mode's price is charged only once the race has really started, not when
             // matchmaking succeeds.
             GameMode.SpendPrice();
+            if (PlayerQuests.IsQuestsAvailable) Profile.Quests.StartRace();
             GameGlobalMonoBehaviour<MixerSettings>.Instance.StartMusic();
         }
 
@@ -157,6 +158,7 @@ namespace DeadlyRun.UI.Game
 
         private void RaceOnLocalPlayerFinished(int place, TimeSpan time)
         {
+            if (PlayerQuests.IsQuestsAvailable) Profile.Quests.FinishRace(place);
             GameGlobalMonoBehaviour<MixerSettings>.Instance.PlayNextMusic();
 
             if (place == 1)
@@ -196,6 +198,13 @@ namespace DeadlyRun.UI.Game
                 gameUi.SwitchWeaponsClicked += LocalPlayer.SwitchWeapons;
                 LocalPlayer.UpdateCurrentWeapon();
                 Profile.Quests.QuestCompleted += gameUi.ShowPopUp;
+                if (PlayerQuests.IsQuestsAvailable)
+                {
+                    LocalPlayer.PlayerJumped += Profile.Quests.Jump;
+                    LocalPlayer.OnFall += Profile.Quests.Fall;
+                    LocalPlayer.ItemUsed += Profile.Quests.AddWeaponUsage;
+                    LocalPlayer.Stomach.FoodEaten += count => Profile.Quests.UseJerk();
+                }
             }
             catch (Exception e)
             {
@@ -224,6 +233,7 @@ namespace DeadlyRun.UI.Game
             // Only the first failure is logged and shown; later calls are ignored.
             if (matchFailed) return;
             matchFailed = true;
+            if (PlayerQuests.IsQuestsAvailable) Profile.Quests.FailRace();
             Debug.LogError($"FailMatch: {message}");
             gameUi.OnErrorOccured(message);
         }

@@ -259,7 +259,7 @@ namespace DeadlyRun.Game.Items.PlayerItems
 					command = new RunCommand();
 				}
 
-				CallFinishRPC (false);
+				CallFinishRPC (true);
 
 				return command;
 			}

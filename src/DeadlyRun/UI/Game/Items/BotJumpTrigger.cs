@@ -50,9 +50,9 @@ namespace DeadlyRun.UI.Game.Items
         bool CanJump(int botNum)
         {
 
-            // Bot numbers count from 1, so bot 1 reads Bot1JumpProb and bot n reads the n−1'th
+            // Bot numbers count from 1, so bot 1 reads BotJumpProbability_01 and bot n reads the n−1'th
             // param after it.
-            return Random.value <= Profile.LocalPlayerValues.Get((PlayerParam)((int)PlayerParam.Bot1JumpProb + botNum - 1));
+            return Random.value <= Profile.LocalPlayerValues.Get((PlayerParam)((int)PlayerParam.BotJumpProbability_01 + botNum - 1));
         }
     }
 }

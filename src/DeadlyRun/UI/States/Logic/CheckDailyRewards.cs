@@ -24,7 +24,7 @@ namespace DeadlyRun.UI.States.Logic
 
             // The day comes from PlayFab time, so changing the device clock does not grant an
             // extra reward.
-            var todayDate = PlayFabTime.Date;
+            var todayDate = PlayFabTime.Date.Date;
             // Dates are compared as invariant-culture strings, so the stored value has to be
             // written in that same format.
             if (todayDate.ToString(CultureInfo.InvariantCulture).Equals(Inventory.LastDailyRewardDate))

@@ -123,13 +123,10 @@ namespace DeadlyRun.UI.Windows.Abstract
 			PwfClicked();
 		}
 
-		/// <summary>
-		/// This calls the friends handler, the same as OnFriendsClickedHandler.
-		/// </summary>
 		[UsedImplicitly]
 		public void OnSettingsClickedHandler()
 		{
-			GameGlobalMonoBehaviour<MenuFlowController>.Instance.MenuStateMachine.OnFriendsClicked();
+			GameGlobalMonoBehaviour<MenuFlowController>.Instance.MenuStateMachine.ShowSettings();
 		}
 
 		public override void OnBackAction()

@@ -1,0 +1,236 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using DeadlyRun.Core.Players;
+using DeadlyRun.Game.Players.Wallet;
+using DeadlyRun.Menu.Controllers;
+using DeadlyRun.PlayFabIntegration;
+using DeadlyRun.UI.Windows.Abstract;
+using DeadlyRun.UI.Windows.Abstract.Menu;
+using PlayFab;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using TutorialState = DeadlyRun.Tutorial.PlayerTutorial.TutorialState;
+
+namespace DeadlyRun.Tests
+{
+    /// <summary>
+    /// J2 (menu flow), J3 (create the zombie), J22 (daily rewards), J23 (level up) and J25 (settings
+    /// and language): from the first scene into MainMenu, whose Animator runs the menu graph.
+    /// </summary>
+    public class MenuTests : GameTest
+    {
+        private static Animator Menu => MenuSceneController.Instance.MenuAnimator;
+
+        private static bool In(string state, int layer = 0) =>
+            MenuSceneController.Instance != null && Menu != null && Menu.GetCurrentAnimatorStateInfo(layer).IsName(state);
+
+        private static void Start()
+        {
+            typeof(PlayFabUidManager).GetField("registred", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+            LoadScene(AppController.FirstScene);
+        }
+
+        /// <summary>
+        /// A player who started once before (up to the menu) and whose tutorial reached the step;
+        /// past the menu tutorials by default, with today's daily reward taken.
+        /// </summary>
+        private void StartAs(TutorialState step = TutorialState.ChestTutorialComplete, bool dailyRewardTaken = true)
+        {
+            bool loaded = false;
+            SceneCatalog.Register("MainMenu", () => loaded = true);
+            Start();
+            Assert.True(EngineLoop.RunUntil(() => loaded, 30));
+            var steps = new List<(TutorialState, Action)>
+            {
+                (TutorialState.RaceTutorialComplete, Profile.Tutorial.OnRaceTutorialComplete),
+                (TutorialState.ZombieCreated, Profile.Tutorial.CompleteZombieCreation),
+                (TutorialState.CustomizeTutorialComplete, Profile.Tutorial.OnCustomizeTutorialComplete),
+                (TutorialState.WeaponryWindowTutorialComplete, Profile.Tutorial.OnWeponryWindowTutorialComplete),
+                (TutorialState.TutorialDaylyRewardTaked, Profile.Tutorial.OnTutorialDaylyRewardGiven),
+                (TutorialState.ChestTutorialComplete, Profile.Tutorial.OnChestTutorialComplete),
+            };
+            steps.Where(s => s.Item1 <= step).ToList().ForEach(s => s.Item2());
+            if (dailyRewardTaken)
+                Profile.Inventory.UpdateLastDailyRewardDate(PlayFabTime.Date.Date.ToString(CultureInfo.InvariantCulture));
+            EngineLoop.Step(5);
+            Restart();
+        }
+
+        private void Restart()
+        {
+            EngineLoop.Reset();
+            Host.Scenes.Register();
+            Start();
+        }
+
+        private static void Reach(string state, int layer = 0) => Assert.True(EngineLoop.RunUntil(() => In(state, layer), 30), "no " + state);
+
+        private static void Next()
+        {
+            UnityEngine.Object.FindObjectOfType<NextButton>().OnClick();
+            EngineLoop.Step(2);
+        }
+
+        private static int Riches() => Profile.Wallet.GetAmount(CurrencyType.CoinZ) + Profile.Wallet.GetAmount(CurrencyType.Teeth)
+            + Profile.Inventory.Keys + Profile.Inventory.Tickets + Profile.Level.ExpInfo.ExpValue;
+
+        [Fact]
+        public void StartupRunsItsStatesInOrderAndOpensTheSideMenu()
+        {
+            StartAs();
+            var path = new List<string>();
+            string[] states = { "Init", "StartUpSequenceState", "StartupCheckState", "CheckDailyRewards", "ChooseWindowState", "MenuScreenState" };
+            Assert.True(EngineLoop.RunUntil(() =>
+            {
+                var now = states.FirstOrDefault(s => In(s));
+                if (now != null && path.LastOrDefault() != now) path.Add(now);
+                return now == "MenuScreenState";
+            }, 30));
+
+            Assert.Equal(states, path);
+            Assert.Same(UnityEngine.Object.FindObjectOfType<SideMenuWindow>(), MenuFlowController.Instance.CurrentWindow);
+        }
+
+        [Fact]
+        public void TheMenuLoadedAgainRunsTheStartupAgainWithOneSideMenu()
+        {
+            StartAs();
+            Reach("MenuScreenState");
+
+            UnityEngine.SceneManagement.SceneManager.LoadScene("MainMenu");
+            Reach("StartUpSequenceState");
+            Reach("MenuScreenState");
+            EngineLoop.Step(5);
+
+            Assert.Single(UnityEngine.Object.FindObjectsOfType<SideMenuWindow>());
+            Assert.Single(UnityEngine.Object.FindObjectsOfType<MenuFlowController>());
+            Assert.Equal("PlayerSkeleton", MenuFlowController.Instance.Skeleton.name);
+        }
+
+        [Fact]
+        public void SettingsKeepTheMusicSwitchAndBackClosesOnlyThem()
+        {
+            StartAs();
+            Reach("MenuScreenState");
+
+            UnityEngine.Object.FindObjectOfType<SideMenuWindow>().OnSettingsClickedHandler();
+            Reach("SettingsPopUpState", 2);
+            var settings = UnityEngine.Object.FindObjectOfType<SettingsWindow>();
+            settings.MusicSwitch(false);
+            UnityEngine.Object.FindObjectOfType<BackButton>().GetComponent<Button>().onClick.Invoke();
+            Reach("PopupDefaultState", 2);
+            EngineLoop.Step(5);
+
+            Assert.False(settings);
+            Assert.True(In("PopupDefaultState", 2));
+            Assert.True(In("MenuScreenState"));
+            Assert.False(Profile.Settings.MusicEnabled);
+
+            Restart();
+            Reach("MenuScreenState");
+            Assert.False(Profile.Settings.MusicEnabled);
+        }
+
+        [Fact]
+        public void EscapeOnTheMainMenuOpensTheExitPopUpWhoseExitQuits()
+        {
+            StartAs();
+            Reach("MenuScreenState");
+
+            Input.PressKey(KeyCode.Escape);
+            Reach("ExitAppPopUpState", 2);
+            MenuFlowController.Instance.MenuStateMachine.OnExitClicked();
+
+            Assert.True(EngineLoop.RunUntil(() => EngineLoop.QuitRequested, 1));
+        }
+
+        [Fact]
+        public void ANewZombieIsCreatedAndItsNameSaved()
+        {
+            StartAs(TutorialState.RaceTutorialComplete);
+            Reach("CreateZombieState");
+            var window = UnityEngine.Object.FindObjectOfType<CreateZombieWindow>();
+            window.RandomizeHead();
+            window.RandomizeClothes();
+            var name = window.GetComponentInChildren<InputField>();
+            name.text = "Grave Gus";
+            name.onEndEdit.Invoke(name.text);
+            Next();
+            Reach("MenuScreenState");
+
+            Assert.False(window);
+            Assert.True(Profile.Tutorial.ZombieCreated);
+
+            Restart();
+            Reach("MenuScreenState");
+            Assert.Equal("Grave Gus", Profile.Data.DisplayName);
+        }
+
+        [Fact]
+        public void TheDailyRewardIsGivenOnceADay()
+        {
+            StartAs(dailyRewardTaken: false);
+            Reach("DailyRewardsState");
+            int before = Riches();
+            Next();
+            Reach("MenuScreenState");
+            int after = Riches();
+            Assert.True(after > before);
+
+            Restart();
+            Reach("MenuScreenState");
+            Assert.Equal(after, Riches());
+
+            PlayFabTitle.ServerTimeOffset = TimeSpan.FromDays(1);
+            try
+            {
+                Restart();
+                Reach("DailyRewardsState");
+            }
+            finally
+            {
+                PlayFabTitle.ServerTimeOffset = TimeSpan.Zero;
+            }
+        }
+
+        [Fact]
+        public void ExperiencePastALevelOpensTheLevelUpWindowOnce()
+        {
+            StartAs();
+            Reach("MenuScreenState");
+            int before = Riches();
+
+            Profile.Level.AddExp(300, Analytics.CurrencyItemType.Race);
+            Reach("LevelUpState");
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<LevelUpWindow>());
+            Next();
+            Assert.True(EngineLoop.RunUntil(() => !MenuFlowController.Instance.MenuStateMachine.IsHudBlocked && UnityEngine.Object.FindObjectOfType<NextButton>(), 10));
+            Next();
+            Reach("MenuScreenState");
+
+            Assert.True(Riches() > before + 300);
+            Assert.False(Profile.Level.NotYetRewardedForLevelUp);
+            Restart();
+            Reach("MenuScreenState");
+            Assert.False(UnityEngine.Object.FindObjectOfType<LevelUpWindow>());
+        }
+
+        [Fact]
+        public void TheChosenLanguageLocalisesTheNextButton()
+        {
+            StartAs(TutorialState.RaceTutorialComplete);
+            Reach("CreateZombieState");
+
+            Profile.Data.Language = SystemLanguage.Russian;
+            MenuFlowController.Instance.RestoreNextButton();
+
+            var texts = UnityEngine.Object.FindObjectOfType<NextButton>().GetComponentsInChildren<Text>().Select(t => t.text);
+            Assert.Contains("Далее", texts);
+            Assert.Equal("22 монеты", "{0} [0|Coin|CoinZ]".LocalizeFormat(22));
+        }
+    }
+}

@@ -1,0 +1,108 @@
+using DeadlyRun.Core.Players;
+using DeadlyRun.Game.Players;
+using DeadlyRun.Game.Players.BotController;
+using DeadlyRun.Game.Players.States;
+using DeadlyRun.UI.Game;
+using DeadlyRun.UI.Windows.Abstract;
+using DeadlyRun.UI.Windows.Abstract.Menu;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace DeadlyRun.Tests
+{
+    public class NetworkRaceTests : GameTest
+    {
+        private static bool Running() => GameSceneController.Instance?.LocalPlayer?.CurrentState?.StateType == StateType.RunState;
+
+        /// <summary>
+        /// From the start to the side menu, then Race (or Arena) and Next on the weapon roll.
+        /// </summary>
+        private static void StartFromSideMenu(bool arena, int tickets = 0)
+        {
+            LoadScene(AppController.FirstScene);
+            Assert.True(EngineLoop.RunUntil(() => Profile.Tutorial != null, 30));
+            Profile.Tutorial.OnRaceTutorialComplete();
+            Profile.Tutorial.CompleteZombieCreation();
+            Profile.Inventory.AddTickets(tickets, Analytics.CurrencyItemType.Event);
+            Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<SideMenuWindow>() != null, 30));
+            var sideMenu = Object.FindObjectOfType<SideMenuWindow>();
+            if (arena) sideMenu.OnArenaClickedHandler();
+            else sideMenu.OnRaceClickedHandler();
+            Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<WeaponryWindow>() != null, 5));
+            Object.FindObjectOfType<NextButton>().OnClick();
+        }
+
+        private static void WaitForTheRoom()
+        {
+            Assert.True(EngineLoop.RunUntil(() => PhotonNetwork.inRoom && GameSceneController.Instance?.Race != null && PhotonNetwork.room.open, 30));
+        }
+
+        [Fact]
+        public void RaceJoinsARoomWaitsItsJoinTimeThenFillsItWithBotsAndFinishes()
+        {
+            StartFromSideMenu(false);
+            WaitForTheRoom();
+            Assert.IsType<NetworkRace>(GameSceneController.Instance.Race);
+            Assert.False(PhotonNetwork.offlineMode);
+            Assert.True(PhotonNetwork.isMasterClient && PhotonNetwork.room.visible);
+            Assert.Equal("Multi", PhotonNetwork.room.customProperties["type"]);
+            Assert.Equal(PlayFabIntegration.PlayFabManager.Instance.PlayFabId, PhotonNetwork.player.name);
+
+            EngineLoop.RunFor(15);
+            Assert.True(PhotonNetwork.room.open);
+            Assert.Single(Object.FindObjectsOfType<PlayerController>());
+            Assert.True(EngineLoop.RunUntil(Running, 15));
+            Assert.False(PhotonNetwork.room.open || PhotonNetwork.room.visible);
+            Assert.Equal(3, Object.FindObjectsOfType<PlayerAIController>().Length);
+
+            var places = 0;
+            GameSceneController.Instance.Race.SomePlayerFinished += (player, place, time) => places++;
+            Assert.True(EngineLoop.RunUntil(() => places == 4, 120));
+            Assert.InRange(GameSceneController.Instance.Race.UserFinishPlace, 1, 4);
+        }
+
+        [Fact]
+        public void ArenaWithATicketSpendsItWhenTheRaceStarts()
+        {
+            StartFromSideMenu(true, 1);
+            WaitForTheRoom();
+            Assert.Equal("LevelArena1", GameSceneController.Instance.LoadedLevel);
+            Assert.Equal(1, Profile.Inventory.Tickets);
+            Assert.True(EngineLoop.RunUntil(Running, 30));
+            Assert.Equal(0, Profile.Inventory.Tickets);
+        }
+
+        [Fact]
+        public void ArenaWithoutATicketOpensTheTicketsBank()
+        {
+            StartFromSideMenu(true);
+            Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<BankWindow>() != null, 5));
+            EngineLoop.RunFor(2);
+            Assert.Null(GameSceneController.Instance);
+            Assert.False(PhotonNetwork.connected || PhotonNetwork.connecting);
+        }
+
+        [Fact]
+        public void ConnectionLostDuringTheWaitShowsTheFailure()
+        {
+            StartFromSideMenu(false);
+            WaitForTheRoom();
+            EngineLoop.RunFor(5);
+            PhotonNetwork.StandInDropConnection(DisconnectCause.DisconnectByServerTimeout);
+            EngineLoop.Step(2);
+            Assert.Equal("Disconected from server.", GameObject.Find("ErrorPanel/Text")?.GetComponent<Text>().text);
+            Assert.False(EngineLoop.RunUntil(Running, 30));
+        }
+
+        [Fact]
+        public void ConnectionLostWhileMatchmakingShowsTheFailure()
+        {
+            StartFromSideMenu(false);
+            Assert.True(EngineLoop.RunUntil(() => PhotonNetwork.connecting, 10));
+            PhotonNetwork.StandInDropConnection(DisconnectCause.DisconnectByClientTimeout);
+            EngineLoop.Step(2);
+            Assert.Equal("Disconected from server.", GameObject.Find("ErrorPanel/Text")?.GetComponent<Text>().text);
+        }
+    }
+}

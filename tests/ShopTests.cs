@@ -1,0 +1,580 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Analytics;
+using DeadlyRun.Core.Players;
+using DeadlyRun.Core.Players.Boosters;
+using DeadlyRun.Core.Players.Data;
+using DeadlyRun.Data;
+using DeadlyRun.Game.Players.Rewards;
+using DeadlyRun.Game.Players.Store;
+using DeadlyRun.Game.Players.Wallet;
+using DeadlyRun.Menu.Controllers;
+using DeadlyRun.PlayFabIntegration;
+using DeadlyRun.Quests;
+using DeadlyRun.UI;
+using DeadlyRun.UI.Components.Views;
+using DeadlyRun.UI.Game;
+using DeadlyRun.UI.Game.Items;
+using DeadlyRun.UI.States;
+using DeadlyRun.UI.Windows.Abstract;
+using DeadlyRun.UI.Windows.Abstract.Menu;
+using DeadlyRun.UI.Windows.InventoryWindow;
+using Newtonsoft.Json;
+using PlayFab;
+using UnityEngine;
+using UnityEngine.Advertisements;
+using UnityEngine.Purchasing;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace DeadlyRun.Tests
+{
+    /// <summary>
+    /// J16 to J21 and J24: the wallet, banks, customize, weapon roll, chests, quests and the rewards
+    /// after a race, from the first scene into MainMenu for a player past the menu tutorial.
+    /// </summary>
+    public class ShopTests : GameTest
+    {
+        private static MenuStateMachine Menu => MenuFlowController.Instance.MenuStateMachine;
+        private static int Coins => Profile.Wallet.GetAmount(CurrencyType.CoinZ);
+        private static int Teeth => Profile.Wallet.GetAmount(CurrencyType.Teeth);
+
+        private static void Start()
+        {
+            typeof(PlayFabUidManager).GetField("registred", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+            LoadScene(AppController.FirstScene);
+        }
+
+        /// <summary>
+        /// A player who started once (the menu then stood in for), finished the menu tutorial and
+        /// got what setup gives, starts again and takes the daily reward on the way to the menu.
+        /// </summary>
+        private void StartMenu(Action setup = null)
+        {
+            bool loaded = false;
+            SceneCatalog.Register("MainMenu", () => loaded = true);
+            Start();
+            Assert.True(EngineLoop.RunUntil(() => loaded, 30));
+            Profile.Tutorial.CompleteZombieCreation();
+            Profile.Tutorial.CompleteUITutorial();
+            setup?.Invoke();
+            EngineLoop.Step(5);
+            Restart();
+        }
+
+        private void Restart()
+        {
+            EngineLoop.Reset();
+            Host.Scenes.Register();
+            Start();
+            Assert.True(EngineLoop.RunUntil(() => In("DailyRewardsState") || In("MenuScreenState"), 30));
+            if (In("DailyRewardsState"))
+                Next();
+            Reach("MenuScreenState");
+        }
+
+        private static bool In(string state, int layer = 0) =>
+            MenuSceneController.Instance != null && MenuSceneController.Instance.MenuAnimator.GetCurrentAnimatorStateInfo(layer).IsName(state);
+
+        private static void Reach(string state, int layer = 0) => Assert.True(EngineLoop.RunUntil(() => In(state, layer), 30), "no " + state);
+
+        private static void Next()
+        {
+            Object.FindObjectOfType<NextButton>().OnClick();
+            EngineLoop.Step(2);
+        }
+
+        private static T Find<T>() where T : Object => Object.FindObjectOfType<T>();
+
+        private static T Item<T>(ShopItemCell cell) where T : ShopItem =>
+            typeof(ShopItemCell).GetField("shopItem", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(cell) as T;
+
+        private static ShopItemCell Cell<T>(Func<T, bool> which = null) where T : ShopItem =>
+            Object.FindObjectsOfType<ShopItemCell>().First(cell => Item<T>(cell) != null && (which == null || which(Item<T>(cell))));
+
+        private static object Call(object target, string method) => target.GetType().GetMethod(method).Invoke(target, null);
+
+        private static int Boosters => Profile.Inventory.Chest.Boosters.Sum(pair => pair.Second);
+
+        [Fact]
+        public void ABoosterBoughtWithCoinsLandsInTheChestAndTooFewCoinsOpenTheCoinsBank()
+        {
+            StartMenu(() => Profile.Wallet.AddCurrency(CurrencyType.CoinZ, 2000, CurrencyItemType.Cheat));
+            Menu.OnBoostersClicked();
+            Reach("BoostersModalWindowState", 1);
+            var cell = Find<BoosterShopItemCell>();
+            int coins = Coins, boosters = Boosters;
+
+            cell.OnClick();
+            Assert.Equal(coins - GameValues.PerkCost(), Coins);
+            Assert.Equal(boosters + 1, Boosters);
+
+            Profile.Wallet.AddCurrency(CurrencyType.CoinZ, -Coins, CurrencyItemType.Cheat);
+            cell.OnClick();
+            Reach("CoinsBankState", 2);
+            Assert.Equal(boosters + 1, Boosters);
+            EngineLoop.Step(5);
+
+            Restart();
+            Assert.Equal(boosters + 1, Boosters);
+            Assert.Equal(0, Coins);
+        }
+
+        [Fact]
+        public void ABoosterTappedBeforeTheRaceIsSpentAndSpeedsThePlayerUp()
+        {
+            StartMenu();
+            int speedBoosters = Profile.Inventory.Chest.GetBoosterAmounts(BoosterType.Speed);
+            OpenWeaponry();
+            Next();
+            Assert.True(EngineLoop.RunUntil(() => GameSceneController.Instance?.LocalPlayer != null && GameObject.Find("SpeedBooster") != null, 30));
+            var me = GameSceneController.Instance.LocalPlayer;
+            float speed = me.Values.Get(Configs.PlayerParam.Speed);
+
+            GameObject.Find("SpeedBooster").GetComponent<BoosterToggle>().OnClick();
+            GameObject.Find("SpeedBooster").GetComponent<BoosterToggle>().OnClick();
+            EngineLoop.Step(2);
+
+            Assert.Equal(speedBoosters - 1, Profile.Inventory.Chest.GetBoosterAmounts(BoosterType.Speed));
+            Assert.True(me.Values.Get(Configs.PlayerParam.Speed) > speed);
+        }
+
+        [Fact]
+        public void ATeethPackForRealMoneyIsRefusedUnpaidAndGivenOnlyWhenPaidAndValidated()
+        {
+            StartMenu();
+            int teeth = Teeth;
+            Menu.OnBankClicked(CurrencyType.Teeth);
+            Reach("TeethBankState", 2);
+            Cell<HardCoinsPackShopItem>(item => item.Size == 2).OnClick();
+            EngineLoop.RunFor(1);
+            Assert.Equal(teeth, Teeth);
+            Assert.Empty(StandInBilling.CompletedPurchases);
+
+            Menu.OnBankClicked(CurrencyType.Teeth);
+            Reach("TeethBankState", 2);
+            StandInBilling.CompleteNextPurchaseForTest();
+            Cell<HardCoinsPackShopItem>(item => item.Size == 2).OnClick();
+            Assert.True(EngineLoop.RunUntil(() => StandInBilling.CompletedPurchases.Count == 1, 5));
+            Assert.Equal(teeth + GameValues.AmountOfCurrencyPackForLevel(Profile.Level.Level, 2, ShopItemType.CoinsPackHard), Teeth);
+        }
+
+        [Fact]
+        public void TicketsBoughtForCoinsArrive()
+        {
+            StartMenu(() => Profile.Wallet.AddCurrency(CurrencyType.CoinZ, 5000, CurrencyItemType.Cheat));
+            int coins = Coins;
+            Menu.OnBankClicked(CurrencyType.Tickets);
+            Reach("TicketsBankState", 2);
+
+            Cell<TicketsPackShopItem>(item => item.Size == 2).OnClick();
+
+            Assert.Equal(TicketsPackShopItem.amountsOfTickets[1], Profile.Inventory.Tickets);
+            Assert.Equal(coins - TicketsPackShopItem.pricesInSoft[1], Coins);
+            EngineLoop.Step(5);
+            Restart();
+            Assert.Equal(TicketsPackShopItem.amountsOfTickets[1], Profile.Inventory.Tickets);
+        }
+
+        [Fact]
+        public void AnAdWatchedInTheBankGivesCoinsAndASkippedOneNothing()
+        {
+            StartMenu();
+            int coins = Coins;
+            int pack = GameValues.AmountOfCurrencyPackForLevel(Profile.Level.Level, 1, ShopItemType.CoinsPackForAd);
+            Menu.OnBankClicked(CurrencyType.CoinZ);
+            Reach("CoinsBankState", 2);
+
+            Advertisement.StandInResult = ShowResult.Skipped;
+            Cell<AdCoinsPackShopItem>().OnClick();
+            EngineLoop.Step(5);
+            Assert.Equal(coins, Coins);
+
+            Advertisement.StandInResult = ShowResult.Finished;
+            Cell<AdCoinsPackShopItem>().OnClick();
+            EngineLoop.Step(5);
+            Assert.Equal(coins + pack, Coins);
+        }
+
+        private static CustomizeWindow OpenCustomize(int clothId, out CustomizeElement element)
+        {
+            Menu.OnCustomizeClicked();
+            Reach("CustomizeWindowState", 1);
+            CustomizeElement found = null;
+            Assert.True(EngineLoop.RunUntil(() => (found = Object.FindObjectsOfType<CustomizeElement>().FirstOrDefault(e => e.Cloth.id == clothId)) != null, 5));
+            element = found;
+            return Find<CustomizeWindow>();
+        }
+
+        private static void CloseCustomize()
+        {
+            MenuFlowController.Instance.OnBackClicked();
+            Assert.True(EngineLoop.RunUntil(() => Find<CustomizeWindow>() == null, 5));
+            EngineLoop.Step(5);
+        }
+
+        [Fact]
+        public void AClothBoughtWornAndTakenOffStaysSoAfterARestart()
+        {
+            StartMenu();
+            int coins = Coins;
+            var window = OpenCustomize(2, out var hat);
+            hat.OnClick();
+            window.OnBuyClicked();
+            Assert.Equal(coins - hat.Cloth.price, Coins);
+            CloseCustomize();
+
+            Restart();
+            Assert.True(Profile.Inventory.GetClothById(2).IsPurchased);
+            Assert.Equal(2, Profile.Costume.GetWearedCloth(Configs.ClothType.Hat));
+
+            window = OpenCustomize(2, out hat);
+            hat.OnClick();
+            window.OnTakeOffClicked();
+            window.OnWeaponsButtonClick();
+            Assert.Equal(WeaponsInfo.Instance.Weapons.Count, Object.FindObjectsOfType<WeaponPanel>().Length);
+            CloseCustomize();
+            Restart();
+            Assert.False(Profile.Costume.HasClothOfType(Configs.ClothType.Hat));
+            Assert.True(Profile.Inventory.GetClothById(2).IsPurchased);
+        }
+
+        private static WeaponryWindow OpenWeaponry()
+        {
+            MenuSceneController.Instance.IsLocalGameMode = true;
+            Find<SideMenuWindow>().OnRaceClickedHandler();
+            Assert.True(EngineLoop.RunUntil(() => Find<WeaponryWindow>() != null, 5));
+            return Find<WeaponryWindow>();
+        }
+
+        [Fact]
+        public void ARaceRerollIsFreeAndTheExtraSlotOpensForATooth()
+        {
+            StartMenu();
+            var window = OpenWeaponry();
+            int coins = Coins, teeth = Teeth, seed = Profile.Data.RandomSeed;
+            window.Reroll();
+            Assert.Equal(coins, Coins);
+            Assert.NotEqual(seed, Profile.Data.RandomSeed);
+
+            window.ShowUnlockWindow();
+            Reach("UnlockWeaponSlotPopUpState", 2);
+            Find<UnlockWeaponSlotPopUp>().OnBuyClick();
+            Assert.Equal(teeth - GameValues.OpenWeaponSlotCost(), Teeth);
+            int slots = MenuSceneController.Instance.GameMode.WeaponSlots;
+            Next();
+            Assert.Equal(slots + 1, Profile.Weapons.Count);
+        }
+
+        [Fact]
+        public void TheExtraSlotOpensForAWatchedAdOnly()
+        {
+            StartMenu();
+            var window = OpenWeaponry();
+            int teeth = Teeth;
+            window.ShowUnlockWindow();
+            Reach("UnlockWeaponSlotPopUpState", 2);
+            Advertisement.StandInResult = ShowResult.Skipped;
+            Find<UnlockWeaponSlotPopUp>().WatchAd();
+            EngineLoop.Step(5);
+            Assert.NotNull(Find<UnlockWeaponSlotPopUp>());
+
+            Advertisement.StandInResult = ShowResult.Finished;
+            Find<UnlockWeaponSlotPopUp>().WatchAd();
+            Reach("PopupDefaultState", 2);
+            Next();
+            Assert.Equal(MenuSceneController.Instance.GameMode.WeaponSlots + 1, Profile.Weapons.Count);
+            Assert.Equal(teeth, Teeth);
+        }
+
+        /// <summary>
+        /// Everything a chest can hold, counted one for each cloth or weapon.
+        /// </summary>
+        private static int Wealth() => Coins + Teeth + Profile.Inventory.Keys + Profile.Inventory.Tickets + Boosters
+            + AppConfig.ClothesConfig.clothes.Count(cloth => cloth.IsOpened) + Profile.Inventory.Weapons.Count;
+
+        [Fact]
+        public void AKeyOpensAChestAndItsRewardsArrive()
+        {
+            StartMenu(() => Profile.Inventory.AddKeys(1, CurrencyItemType.Cheat));
+            Menu.OnKeyClicked();
+            Reach("Choose Chest", 1);
+            int keys = Profile.Inventory.Keys, wealth = Wealth();
+            var chest = Object.FindObjectsOfType<ChestView>().First(view => !view.isSilver);
+
+            chest.GetComponent<Button>().onClick.Invoke();
+            Assert.True(EngineLoop.RunUntil(() => Find<ChestRewardWindow>() != null, 2));
+            Assert.Equal(keys - 1, Profile.Inventory.Keys);
+            Next();
+            Assert.True(EngineLoop.RunUntil(() => Find<ChestRewardWindow>() == null, 10));
+
+            Assert.Equal(wealth - 1 + chest.Rewards.Sum(reward => reward.Amount), Wealth());
+
+            Find<ChestRoomWindow>().OnBuyClicked();
+            Assert.Equal(keys + 2, Profile.Inventory.Keys);
+        }
+
+        [Fact]
+        public void TheSilverChestOpensForAWatchedAdWithoutAKey()
+        {
+            StartMenu();
+            ChestView silver = null;
+            for (int seed = 0; silver == null; seed++)
+            {
+                Assert.True(seed < 30);
+                UnityEngine.Random.seed = seed;
+                Menu.OnKeyClicked();
+                Reach("Choose Chest", 1);
+                silver = Object.FindObjectsOfType<ChestView>().FirstOrDefault(view => view.isSilver);
+                if (silver == null)
+                {
+                    MenuFlowController.Instance.OnBackClicked();
+                    Assert.True(EngineLoop.RunUntil(() => Find<ChestRoomWindow>() == null, 5));
+                }
+            }
+            int keys = Profile.Inventory.Keys, wealth = Wealth();
+
+            silver.GetComponent<Button>().onClick.Invoke();
+            Assert.True(EngineLoop.RunUntil(() => Find<ChestRewardWindow>() != null, 2));
+            Next();
+            Assert.True(EngineLoop.RunUntil(() => Find<ChestRewardWindow>() == null, 10));
+
+            Assert.Equal(keys, Profile.Inventory.Keys);
+            Assert.Equal(wealth + silver.Rewards.Sum(reward => reward.Amount), Wealth());
+            Assert.DoesNotContain(silver.Rewards, reward => reward.Type == RewardType.Teeth);
+        }
+
+        /// <summary>
+        /// Puts this quest list in the player's saves on the server, as the game writes it.
+        /// </summary>
+        private static void GiveQuests(DateTime renewed, params Quest[] quests)
+        {
+            var save = new PlayerQuestsSave(quests.ToList(), new List<Quest>(), 0, renewed);
+            PlayFabTitle.SetUserData(PlayFabManager.Instance.PlayFabId, PlayerQuests.QUESTS, JsonConvert.SerializeObject(save));
+        }
+
+        private static bool Running() => GameSceneController.Instance?.LocalPlayer?.CurrentState?.StateType == Game.Players.States.StateType.RunState;
+
+        [Fact]
+        public void QuestsProgressInARaceAreClaimedAndOneIsSkippedForTeeth()
+        {
+            StartMenu(() => GiveQuests(DateTime.Now, new TakeFirstPlaceNTimes(0), new JumpNTimes(0), new UseJerkNTimes(0)));
+            Assert.Equal(3, Profile.Quests.GetAllQuests().Count);
+            int teeth = Teeth;
+
+            OpenWeaponry();
+            Next();
+            Assert.True(EngineLoop.RunUntil(Running, 30));
+            Input.PressKey(KeyCode.Space);
+            EngineLoop.Step(2);
+            Assert.True(EngineLoop.RunUntil(Running, 5));
+            GameSceneController.Instance.LocalPlayer.transform.position = Find<FinishLevelItem>().transform.position + new Vector3(-2, 1);
+            Assert.True(EngineLoop.RunUntil(() => In("ShowNextButtonState"), 30));
+            Assert.Equal(1, GameSceneController.Instance.Race.UserFinishPlace);
+            Assert.Equal("49", Profile.Quests.GetAllQuests().OfType<JumpNTimes>().Single().LeftToDoValue);
+            Assert.True(Profile.Quests.HasNotRewardedQuests);
+
+            Next();
+            Reach("RewardsWindowsState");
+            Next();
+            Assert.True(EngineLoop.RunUntil(() => GameSceneController.Instance == null && MenuSceneController.Instance != null, 30));
+            int coins = Coins;
+            Menu.OnQuestsClicked();
+            Reach("QuestsModalWindowState", 1);
+            Assert.True(EngineLoop.RunUntil(() => Coins > coins, 5));
+            Assert.Equal(coins + GameValues.RewardForQuestTier(0), Coins);
+
+            var item = Object.FindObjectsOfType<MonoBehaviour>().First(row => row.GetType().Name == "QuestItem" && Call(row, "get_Quest") is JumpNTimes);
+            Call(item, "OnCrossButtonClicked");
+            Reach("CloseQuestPopUpState", 2);
+            Find<OkCancelWindow>().Ok();
+            Assert.Equal(teeth - 2, Teeth);
+            EngineLoop.Step(5);
+
+            Restart();
+            Assert.IsType<UseJerkNTimes>(Assert.Single(Profile.Quests.GetAllQuests()));
+        }
+
+        private static void RaceToTheRewards()
+        {
+            OpenWeaponry();
+            Next();
+            Assert.True(EngineLoop.RunUntil(() => In("ShowNextButtonState"), 150));
+            Next();
+            Reach("RewardsWindowsState");
+        }
+
+        [Fact]
+        public void RaceRewardsArriveAndTheBonusChestForAnAdGivesItsRewards()
+        {
+            StartMenu();
+            RaceToTheRewards();
+            var rewards = Profile.Data.RewardsStack.ToList();
+            int coins = Coins, exp = Profile.Level.ExpInfo.ExpValue;
+            Assert.Equal(new[] { RewardType.Coins, RewardType.Exp }, rewards.Select(reward => reward.Type));
+
+            Menu.SetRewardForAdvertising(true);
+            Next();
+            Reach("RewardForAdvertisingState");
+            Assert.Equal(coins + rewards[0].Amount, Coins);
+            Assert.Equal(exp + rewards[1].Amount, Profile.Level.ExpInfo.ExpValue);
+
+            var chest = Find<RewardForAdvertisingWindow>();
+            var bonus = (List<Reward>)typeof(RewardForAdvertisingWindow).GetField("rewards", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(chest);
+            Assert.Contains(bonus, reward => reward.Type == RewardType.Key);
+            int wealth = Wealth() + Profile.Level.ExpInfo.ExpValue;
+            chest.WatchAd();
+            EngineLoop.Step(5);
+            Next();
+            Assert.True(EngineLoop.RunUntil(() => !In("RewardForAdvertisingState"), 10));
+            Assert.Equal(wealth + bonus.Sum(reward => reward.Amount), Wealth() + Profile.Level.ExpInfo.ExpValue);
+        }
+
+        [Fact]
+        public void AChestHoldsAsManyBoosterKindsAsItsCapacityAndCountsEachStack()
+        {
+            var chest = new BoostersChest(2);
+            chest.AddBooster(BoosterType.Speed, 2, CurrencyItemType.Cheat);
+            chest.AddBooster(BoosterType.Jump, 1, CurrencyItemType.Cheat);
+            Assert.True(chest.HasSpaceForBooster(BoosterType.Speed));
+            Assert.False(chest.HasSpaceForBooster(BoosterType.Cooldown));
+
+            chest.AddBooster(BoosterType.Speed, 1, CurrencyItemType.Cheat);
+            chest.DecrementOrRemove(BoosterType.Jump, CurrencyItemType.None);
+            chest.DecrementOrRemove(BoosterType.Cooldown, CurrencyItemType.None);
+
+            Assert.Equal(3, chest.GetBoosterAmounts(BoosterType.Speed));
+            Assert.Equal(0, chest.GetBoosterAmounts(BoosterType.Jump));
+            Assert.Equal(3, chest.TotalBoostersCount);
+            Assert.True(chest.HasSpaceForBooster(BoosterType.Cooldown));
+        }
+
+        [Fact]
+        public void RewardsAndPricesFollowTheBalanceFormulas()
+        {
+            Assert.Equal(750, GameValues.TotalExpForLevel(3));
+            Assert.Equal(1250, GameValues.GetRewardForArenaPlace(2));
+            foreach (var level in new[] { 1, 5, 10 })
+            {
+                var money = Enumerable.Range(1, 4).Select(place => GameValues.MoneyForPlace(level, place)).ToList();
+                var exp = Enumerable.Range(1, 4).Select(place => GameValues.ExpRewardPerPlace(level, place)).ToList();
+                Assert.All(money, coins => Assert.Equal(0, coins % 5));
+                Assert.Equal(money.OrderByDescending(coins => coins), money);
+                Assert.Equal(exp.OrderByDescending(points => points), exp);
+                Assert.True(money[3] > 0 && exp[3] > 0);
+            }
+            var quests = Enumerable.Range(0, 3).Select(GameValues.RewardForQuestTier).ToList();
+            Assert.All(quests, coins => Assert.Equal(0, coins % 10));
+            Assert.Equal(quests.OrderBy(coins => coins).Distinct(), quests);
+            Assert.Equal(quests[0], GameValues.CFQ(0, 8));
+            Assert.True(GameValues.PerkCost() > 0 && GameValues.PerkCost() % 10 == 0);
+            var soft = Enumerable.Range(1, 3).Select(size => GameValues.AmountOfCurrencyPackForLevel(1, size, ShopItemType.CoinsPackSoft)).ToList();
+            Assert.All(soft, coins => Assert.Equal(0, coins % 100));
+            Assert.Equal(soft.OrderBy(coins => coins).Distinct(), soft);
+            Assert.Equal(AppConfig.GameConfig.Balance.PackHardCoefs[1] * GameValues.PremPLev(),
+                GameValues.AmountOfCurrencyPackForLevel(1, 2, ShopItemType.CoinsPackHard));
+        }
+
+        private static bool AnInterstitialShows(Action act)
+        {
+            var console = Console.Out;
+            var log = new StringWriter();
+            Console.SetOut(log);
+            try
+            {
+                act();
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            return log.ToString().Contains("[Ads] showing video:");
+        }
+
+        private static void LeaveTheGameFor(float seconds)
+        {
+            EngineLoop.SetApplicationFocus(false);
+            EngineLoop.RunFor(seconds);
+            EngineLoop.SetApplicationFocus(true);
+            EngineLoop.Step(2);
+        }
+
+        [Fact]
+        public void ComingBackAfterTenSecondsShowsAnInterstitialButNotAfterAPurchaseNorToADonater()
+        {
+            StartMenu();
+            Assert.True(AnInterstitialShows(() => LeaveTheGameFor(11)));
+            Assert.False(AnInterstitialShows(() => LeaveTheGameFor(9)));
+
+            Menu.OnBankClicked(CurrencyType.Teeth);
+            Reach("TeethBankState", 2);
+            Cell<HardCoinsPackShopItem>().OnClick();
+            Assert.False(AnInterstitialShows(() => LeaveTheGameFor(11)));
+            Assert.True(AnInterstitialShows(() => LeaveTheGameFor(11)));
+
+            PlayFabTitle.SetUserData(PlayFabManager.Instance.PlayFabId, PlayerData.SPENT_MONEY, "5");
+            Restart();
+            Assert.False(AnInterstitialShows(() => LeaveTheGameFor(11)));
+        }
+
+        /// <summary>
+        /// What a day of races does to every kind of quest: enough to complete each of them.
+        /// </summary>
+        private static void PlayADay()
+        {
+            for (int race = 0; race < 5; race++)
+            {
+                Profile.Quests.StartRace();
+                for (int i = 0; i < 50; i++)
+                    Profile.Quests.Jump();
+                for (int i = 0; i < 4; i++)
+                    Profile.Quests.UseJerk();
+                Profile.Quests.Move(new Vector3(500, 0));
+                foreach (var weapon in WeaponsInfo.Instance.WeaponsTypes.Concat(WeaponsInfo.Instance.WeaponsTypes).Concat(WeaponsInfo.Instance.WeaponsTypes))
+                    Profile.Quests.AddWeaponUsage(weapon);
+                Profile.Quests.FinishRace(1);
+            }
+        }
+
+        [Fact]
+        public void TheQuestListIsRefilledOnANewDayAndEachQuestPaysOnce()
+        {
+            StartMenu(() => GiveQuests(DateTime.Now));
+            Assert.Empty(Profile.Quests.GetAllQuests());
+
+            GiveQuests(DateTime.Now.AddDays(-1));
+            Restart();
+            var quests = Profile.Quests.GetAllQuests();
+            Assert.Equal(new[] { 0, 1, 2 }, quests.Select(quest => quest.Tier).OrderBy(tier => tier));
+            Profile.Quests.Jump();
+            Profile.Quests.UseJerk();
+            Profile.Quests.Move(new Vector3(100, 0));
+            Profile.Quests.AddWeaponUsage(Profile.Inventory.Weapons[0]);
+            Profile.Quests.FinishRace(2);
+            var progress = quests.Select(quest => quest.LeftToDoValue).ToList();
+            EngineLoop.Step(5);
+            Restart();
+            quests = Profile.Quests.GetAllQuests();
+            Assert.Equal(progress, quests.Select(quest => quest.LeftToDoValue));
+            int coins = Coins;
+
+            PlayADay();
+            Assert.All(quests, quest => Assert.True(quest.IsCompleted));
+            Menu.OnQuestsClicked();
+            Reach("QuestsModalWindowState", 1);
+            Assert.True(EngineLoop.RunUntil(() => Coins == coins + quests.Sum(quest => quest.Reward), 10));
+            MenuFlowController.Instance.OnBackClicked();
+            Reach("DefaultModalWindowState", 1);
+            EngineLoop.Step(5);
+
+            Assert.Empty(Profile.Quests.GetAllQuests());
+            Restart();
+            Assert.Empty(Profile.Quests.GetAllQuests());
+            Assert.Equal(coins + quests.Sum(quest => quest.Reward), Coins);
+        }
+    }
+}

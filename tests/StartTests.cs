@@ -1,0 +1,193 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Analytics;
+using DeadlyRun.Configs;
+using DeadlyRun.Core.Players;
+using DeadlyRun.Core.Players.Boosters;
+using DeadlyRun.Core.Players.Data;
+using DeadlyRun.Core.Players.Saves;
+using DeadlyRun.Game.Items.PlayerItems;
+using DeadlyRun.Game.Players.Clothes;
+using DeadlyRun.Game.Players.Wallet;
+using DeadlyRun.PlayFabIntegration;
+using DeadlyRun.Tutorial;
+using Newtonsoft.Json.Linq;
+using PlayFab;
+using UnityEngine;
+using Xunit;
+
+namespace DeadlyRun.Tests
+{
+    /// <summary>
+    /// J1 (start), J27 (saves) and J30 (lost connection) from the first scene, through
+    /// LoadingSceneController and Profile.Load on the PlayFab stand-in. MainMenu is stood in for by
+    /// a scene holding only the first scene's loading error window.
+    /// </summary>
+    public class StartTests : GameTest
+    {
+        private bool menuLoaded;
+
+        public StartTests()
+        {
+            Prepare();
+        }
+
+        /// <summary>
+        /// A new start on the same data folder. The game keeps PlayFabUidManager's flag for its
+        /// process: a new process starts without it.
+        /// </summary>
+        private void Restart()
+        {
+            EngineLoop.Reset();
+            Host.Scenes.Register();
+            Prepare();
+        }
+
+        private void Prepare()
+        {
+            menuLoaded = false;
+            var scene = JArray.Parse(File.ReadAllText(Path.Combine(System.AppContext.BaseDirectory, "Scenes", "LoadingScene.json")));
+            string window = scene.First(o => (string)o["name"] == "LoadingCanvas").ToString();
+            SceneCatalog.Register("MainMenu", () =>
+            {
+                menuLoaded = true;
+                GameObjectDefinition.Build(window);
+            });
+            typeof(PlayFabUidManager).GetField("registred", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+        }
+
+        private bool StartGame()
+        {
+            LoadScene(AppController.FirstScene);
+            return EngineLoop.RunUntil(() => menuLoaded, 30);
+        }
+
+        [Fact]
+        public void NewPlayerIsRegisteredWithTheStartPackAndReachesTheMenu()
+        {
+            Assert.True(StartGame());
+
+            Assert.Equal("deadlyrun000001", Profile.Data.Username);
+            Assert.Equal("New Player", PlayFabTitle.GetUserData(PlayFabManager.Instance.PlayFabId, PlayerData.DISPLAY_NAME));
+            Assert.Equal(500, Profile.Wallet.GetAmount(CurrencyType.CoinZ));
+            Assert.Equal(20, Profile.Wallet.GetAmount(CurrencyType.Teeth));
+            Assert.Contains(PlayerItemType.Tobasco, Profile.Inventory.Weapons);
+        }
+
+        [Fact]
+        public void SecondStartLogsInToTheSameAccountAndFindsEveryPartSaved()
+        {
+            Assert.True(StartGame());
+            string playFabId = PlayFabManager.Instance.PlayFabId;
+            Profile.Wallet.AddCurrency(CurrencyType.CoinZ, 150, CurrencyItemType.Race);
+            Profile.Level.AddExp(300, CurrencyItemType.Race);
+            Profile.Inventory.AddKeys(2, CurrencyItemType.Race);
+            Profile.Inventory.UnblockWeapon(PlayerItemType.Ufo);
+            Profile.Inventory.PurchaseCloth(Profile.Inventory.GetClothById(2));
+            Profile.Costume.Wear(new[] { 2 });
+            Profile.Costume.SaveCostume();
+            Profile.Tutorial.CompleteZombieCreation();
+            Profile.Data.UpdateDiplayName("Grave Gus");
+            EngineLoop.Step(10);
+
+            Restart();
+            Assert.True(StartGame());
+
+            Assert.Equal(playFabId, PlayFabManager.Instance.PlayFabId);
+            Assert.Equal(650, Profile.Wallet.GetAmount(CurrencyType.CoinZ));
+            Assert.Equal(300, Profile.Level.ExpInfo.ExpValue);
+            Assert.Equal(2, Profile.Level.Level);
+            Assert.Equal(2, Profile.Inventory.Keys);
+            Assert.Contains(PlayerItemType.Ufo, Profile.Inventory.Weapons);
+            Assert.True(Profile.Inventory.GetClothById(2).IsPurchased);
+            Assert.Equal(2, Profile.Costume.GetWearedCloth(ClothType.Hat));
+            Assert.True(Profile.Tutorial.ZombieCreated);
+            Assert.Equal("Grave Gus", Profile.Data.DisplayName);
+        }
+
+        [Fact]
+        public void FirstStartInterruptedBeforeTheSavesLoadedRegistersAgain()
+        {
+            Assert.True(StartGame());
+            string first = PlayFabManager.Instance.PlayFabId;
+            PlayerPrefs.DeleteKey("AccountCreatedSuccess");
+
+            Restart();
+            Assert.True(StartGame());
+
+            Assert.NotEqual(first, PlayFabManager.Instance.PlayFabId);
+            Assert.Equal("deadlyrun000002", Profile.Data.Username);
+        }
+
+        [Fact]
+        public void OldLocalSavesMigrateIntoTheNewAccount()
+        {
+            Create<SaveController>();
+            SaveController.Save(new PlayerDataSave("Old Zombie", false, 0u, 1, null, SystemLanguage.English, 3, "-"));
+            SaveController.Save(new WalletSave(new Dictionary<CurrencyType, int> { { CurrencyType.CoinZ, 1200 }, { CurrencyType.Teeth, 35 } }));
+            SaveController.Save(new ExpSave(800, true, 0));
+            SaveController.Save(new InventorySave(new List<ClothModel> { new ClothModel(1, ClothType.Hat, 0, false, true, true) }, new List<ClothModel>(),
+                new List<PlayerItemType> { PlayerItemType.Tobasco, PlayerItemType.Missile }, new BoostersChest(8), null, 4, 2));
+            SaveController.Save(new TutorialSave { ZombieCreated = true, TutorialCompleted = true });
+            SaveController.Save(new CostumeSave(new Dictionary<ClothType, int> { { ClothType.Hat, 1 } }, 1, 2, 0));
+            SaveController.Save(PlayerQuestsSave.GetDefaultQuestsSave());
+            EngineLoop.Step();
+
+            Restart();
+            Assert.True(StartGame());
+
+            Assert.Equal("Old Zombie", Profile.Data.DisplayName);
+            Assert.Equal(1200, Profile.Wallet.GetAmount(CurrencyType.CoinZ));
+            Assert.Equal(35, Profile.Wallet.GetAmount(CurrencyType.Teeth));
+            Assert.Equal("800", PlayFabTitle.GetUserData(PlayFabManager.Instance.PlayFabId, UserLevel.EXP));
+            Assert.Equal(4, Profile.Inventory.Keys);
+            Assert.Contains(PlayerItemType.Missile, Profile.Inventory.Weapons);
+            Assert.True(Profile.Tutorial.ZombieCreated);
+            Assert.Equal(1, Profile.Costume.GetWearedCloth(ClothType.Hat));
+        }
+
+        [Fact]
+        public void AnObsoleteVersionShowsTheUpdateWindowAndLoadingStops()
+        {
+            string minimum = PlayFabTitle.MinimumVersion;
+            PlayFabTitle.MinimumVersion = "99.0";
+            try
+            {
+                Assert.False(StartGame());
+                Assert.NotNull(GameObject.Find("Absolete"));
+            }
+            finally
+            {
+                PlayFabTitle.MinimumVersion = minimum;
+            }
+        }
+
+        [Fact]
+        public void WithoutInternetTheWindowShowsAndReconnectingLoadsTheGame()
+        {
+            Application.internetReachability = NetworkReachability.NotReachable;
+            LoadScene(AppController.FirstScene);
+            EngineLoop.RunFor(3);
+
+            Assert.NotNull(GameObject.Find("NoInternetConnection"));
+            Assert.False(PlayFabManager.Instance.LoggedIn);
+
+            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            Assert.True(EngineLoop.RunUntil(() => menuLoaded, 30));
+            Assert.True(PlayFabManager.Instance.LoggedIn);
+        }
+
+        [Fact]
+        public void AnotherDeviceOnTheSameAccountStopsThisOne()
+        {
+            Assert.True(StartGame());
+
+            PlayFabTitle.Ping(PlayFabManager.Instance.PlayFabId, "another-device");
+            EngineLoop.RunFor(6);
+
+            Assert.NotNull(GameObject.Find("AnotherDevice"));
+        }
+    }
+}
