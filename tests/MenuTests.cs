@@ -117,7 +117,7 @@ namespace DeadlyRun.Tests
             StartAs();
             Reach("MenuScreenState");
 
-            UnityEngine.Object.FindObjectOfType<SideMenuWindow>().OnSettingsClickedHandler();
+            UnityEngine.Object.FindObjectsOfType<Button>().Single(button => button.name == "Settings").onClick.Invoke();
             Reach("SettingsPopUpState", 2);
             var settings = UnityEngine.Object.FindObjectOfType<SettingsWindow>();
             settings.MusicSwitch(false);

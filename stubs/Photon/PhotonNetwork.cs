@@ -132,6 +132,10 @@ public static class PhotonNetwork
         Send("OnDisconnectedFromPhoton");
     }
 
+    // Stand-in-own, for tests: an open room that another client made (that client is not in this process), which this one may join by name.
+    public static void StandInCreateRoom(string roomName, Hashtable customRoomProperties = null) =>
+        rooms[roomName] = new Room(roomName, new RoomOptions { isOpen = true, isVisible = false, maxPlayers = 4, customRoomProperties = customRoomProperties });
+
     public static bool JoinRandomRoom(Hashtable expectedCustomRoomProperties = null, byte expectedMaxPlayers = 0)
     {
         if (!ReadyForRoom("JoinRandomRoom")) return false;

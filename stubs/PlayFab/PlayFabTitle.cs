@@ -534,6 +534,7 @@ namespace PlayFab
             a.Password = Password;
             a.DisplayName = displayName;
             if (displayName != null) Write(a, "DisplayName", displayName);
+            EnsureGroup(a.Username).Members.Add(a.PlayFabId); // its lobby, as the game's registration makes it
             Save();
             return (a.PlayFabId, a.Username, uid);
         }
@@ -567,6 +568,12 @@ namespace PlayFab
             Save();
         }
 
+        public static void DeleteSharedGroup(string sharedGroupId)
+        {
+            S.Groups.Remove(sharedGroupId);
+            Save();
+        }
+
         public static void SetUserData(string playFabId, string key, string value)
         {
             Write(Find(playFabId), key, value);
@@ -578,6 +585,49 @@ namespace PlayFab
         public static void SetStatistic(string playFabId, string statisticName, int value)
         {
             Find(playFabId).Statistics[statisticName] = value;
+            Save();
+        }
+
+        // Makes two players friends of each other (or neither), as two accepted requests would.
+        public static void SetFriends(string playFabId, string otherPlayFabId, bool friends)
+        {
+            Account a = Find(playFabId), b = Find(otherPlayFabId);
+            a.Friends.Remove(b.PlayFabId);
+            b.Friends.Remove(a.PlayFabId);
+            if (friends) { a.Friends.Add(b.PlayFabId); b.Friends.Add(a.PlayFabId); }
+            Save();
+        }
+
+        // The player answers a message from another as the game does: the entry leaves its incomingMessages; a friend request
+        // accepted befriends the sender and confirms (denied: tells the sender), a confirmation befriends the sender, a race
+        // invite accepted confirms, a race invite's confirmation adds the sender to the player's lobby (the shared group named
+        // by its username), a removal unfriends the sender.
+        // False when no such message is waiting.
+        public static bool Answer(string playFabId, string fromPlayFabId, string message, bool accept = true)
+        {
+            Account a = Find(playFabId), from = Find(fromPlayFabId);
+            var entries = (GetUserData(playFabId, "incomingMessages") ?? "").Split(' ', StringSplitOptions.RemoveEmptyEntries).ToList();
+            if (!entries.Remove(from.PlayFabId + "-" + message)) return false;
+            Write(a, "incomingMessages", entries.Count == 0 ? " " : string.Join(" ", entries));
+            if (message == "AddToFriendConfirm" || message == "AddToFriend" && accept) { if (!a.Friends.Contains(from.PlayFabId)) a.Friends.Add(from.PlayFabId); }
+            if (message == "RemoveFriend") a.Friends.Remove(from.PlayFabId);
+            if (message == "AddToFriend") Deliver(a.PlayFabId, from, accept ? "AddToFriendConfirm" : "AddToFriendDenial");
+            if (message == "RaceInvite" && accept) Deliver(a.PlayFabId, from, "RaceInviteConfirm");
+            if (message == "RaceInviteConfirm") JoinSharedGroup(from.PlayFabId, a.Username);
+            Save();
+            return true;
+        }
+
+        public static List<string> GetFriends(string playFabId) => new List<string>(Find(playFabId).Friends);
+
+        public static List<string> GetSharedGroupMembers(string sharedGroupId) => new List<string>(GroupOf(sharedGroupId).Members);
+
+        public static string GetSharedGroupData(string sharedGroupId, string key) => GroupOf(sharedGroupId).Data.TryGetValue(key, out var r) ? r.Value : null;
+
+        // Links the Facebook user to the player, as its own LinkFacebookAccount would.
+        public static void LinkFacebook(string playFabId, string facebookUserId)
+        {
+            Find(playFabId).FacebookId = facebookUserId;
             Save();
         }
 

@@ -132,7 +132,7 @@ namespace UnityEngine
             {
                 var ev = (Events.UnityEventBase)Activator.CreateInstance(type, true);
                 foreach (JObject c in calls.OfType<JObject>())
-                    if (Convert(c["target"], FindType((string)c["type"]) ?? typeof(GameObject), root) is Object target) ev.AddPersistent(target, (string)c["method"]);
+                    if (Convert(c["target"], FindType((string)c["type"]) ?? typeof(GameObject), root) is Object target) ev.AddPersistent(target, (string)c["method"], (string)c["argument"]);
                 return ev;
             }
             if (type == typeof(Vector2)) return new Vector2(F(tok, 0), F(tok, 1));

@@ -43,7 +43,8 @@ namespace DeadlyRun.PlayFabIntegration
                 },
                 result => around.SetResult(result.Leaderboard), error => around.SetResult(new List<PlayerLeaderboardEntry>()));
             var neighbors = await around.Task;
-            bool inTop = neighbors.Count == 0 || neighbors.Exists(entry => entry.PlayFabId == GameGlobalMonoBehaviour<PlayFabManager>.Instance.PlayFabId && entry.Position < TopCount);
+            // A player with no experience yet is listed around itself but not in the top.
+            bool inTop = neighbors.Count == 0 || Top.Exists(user => user.PlayFabId == GameGlobalMonoBehaviour<PlayFabManager>.Instance.PlayFabId);
             NeighborsStartPosition = inTop ? 0 : neighbors[0].Position;
             Neighbors = inTop ? null : await LoadUsers(neighbors);
         }

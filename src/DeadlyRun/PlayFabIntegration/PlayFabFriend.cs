@@ -1,3 +1,5 @@
+#define ANALYTICS
+
 using PlayFab;
 using PlayFab.ClientModels;
 using DeadlyRun.Configs;

@@ -32,8 +32,6 @@ namespace DeadlyRun.UI
             if(mainSpiner == null)
                 mainSpiner = GameObject.Find("FrindsMainSpinner");
 
-            // When already connected, handlers are not subscribed, so later joins and leaves are
-            // not tracked on that path.
             if(lobby.Connected)
                 InitZombies();
             else
@@ -41,9 +39,11 @@ namespace DeadlyRun.UI
                 mainSpiner.SetActive(true);
 
                 lobby.OnConnected += InitZombies;
-                lobby.OnOtherUserConnected += OnNewPlayerConnected;
-                lobby.OnOtherUserDisconnected += OnOtherPlayerDisconnected;
             }
+
+            // Later joins and leaves are tracked whether or not the lobby was already connected.
+            lobby.OnOtherUserConnected += OnNewPlayerConnected;
+            lobby.OnOtherUserDisconnected += OnOtherPlayerDisconnected;
         }
 
         private void OnNewPlayerConnected(PlayFabFriend player)

@@ -14,20 +14,25 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         [NonSerialized] List<Delegate> listeners;
-        [Serializable] internal class PersistentCall { public Object target; public string method; }
+        [Serializable] internal class PersistentCall { public Object target; public string method, argument; }
         [SerializeField] List<PersistentCall> persistentCalls;
 
-        internal void AddPersistent(Object target, string method) => (persistentCalls ??= new List<PersistentCall>()).Add(new PersistentCall { target = target, method = method });
+        internal void AddPersistent(Object target, string method, string argument) =>
+            (persistentCalls ??= new List<PersistentCall>()).Add(new PersistentCall { target = target, method = method, argument = argument });
 
         protected void InvokePersistent(params object[] args)
         {
             foreach (var call in persistentCalls?.ToArray() ?? Array.Empty<PersistentCall>())
             {
                 if (call.target == null) continue;
+                // A call with a fixed argument passes it (as the editor's static parameter); others pass the event's own.
+                var given = call.argument != null ? new object[] { call.argument } : args;
                 var m = call.target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                    .Where(x => x.Name == call.method && x.GetParameters().Length <= args.Length).OrderByDescending(x => x.GetParameters().Length).FirstOrDefault();
+                    .Where(x => x.Name == call.method && x.GetParameters().Length <= given.Length).OrderByDescending(x => x.GetParameters().Length).FirstOrDefault();
                 if (m == null) { Debug.LogError($"UnityEvent: {call.target.GetType().Name} has no method {call.method}"); continue; }
-                m.Invoke(call.target, args.Take(m.GetParameters().Length).ToArray());
+                var ps = m.GetParameters();
+                m.Invoke(call.target, given.Take(ps.Length).Select((a, i) => call.argument == null ? a
+                    : ps[i].ParameterType.IsEnum ? Enum.Parse(ps[i].ParameterType, call.argument) : System.Convert.ChangeType(call.argument, ps[i].ParameterType, System.Globalization.CultureInfo.InvariantCulture)).ToArray());
             }
         }
 

@@ -1,3 +1,5 @@
+#define ANALYTICS
+
 using System;
 using System.Threading.Tasks;
 using Analytics;

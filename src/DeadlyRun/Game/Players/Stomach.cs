@@ -1,3 +1,5 @@
+#define ANALYTICS
+
 using System;
 using System.Collections.Generic;
 using Analytics;
@@ -92,12 +94,12 @@ namespace DeadlyRun.Game.Players
             
             FoodEaten(foodInside.Count);
             
+            var multiplier = (BoostMultiplier)Count;
             foodInside.Clear();
             StomachFullnessChanged(0);
 
             if (sendToAnalytics)
             {
-                var multiplier = (BoostMultiplier)Count;
                 var usageCount = ++boostUsageTotal;
                 An.UseBoost(multiplier, usageCount);
             }

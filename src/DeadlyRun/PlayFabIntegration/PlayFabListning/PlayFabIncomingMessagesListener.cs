@@ -94,6 +94,9 @@ namespace DeadlyRun.PlayFabIntegration.PlayFabListning
         /// </summary>
         async void UpdateIncomingMessages()
         {
+            // Listening starts once the profile has loaded; the listener is made before that.
+            while (!PlayFabListeningController.Listen) await TaskEx.Delay(incomingMessagesUpdatingInterval);
+
             // The loop ends only when listening stops; while logged out it just waits one interval
             // and checks again.
             while (PlayFabListeningController.Listen)

@@ -43,8 +43,9 @@ namespace DeadlyRun.UI.Lobby
 				case PlayFabLobby.DisconectReason.ConnectionTimeOut:
 					text.text = connectionTimeOut;
 					break;
-				// Leaving on purpose shows the generic text.
+				// Leaving on purpose, or a lobby that can no longer be read, shows the generic text.
 				case PlayFabLobby.DisconectReason.Self:
+				case PlayFabLobby.DisconectReason.ServerError:
 					text.text = other;
 					break;
 				default:

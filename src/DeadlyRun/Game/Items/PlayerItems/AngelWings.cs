@@ -174,7 +174,7 @@ namespace DeadlyRun.Game.Items.PlayerItems
 				yield return new WaitForSeconds(0.1f);
 			}
 
-			CallFinishRPC (false);
+			CallFinishRPC (true);
 		}
 
 		public void CallFinishRPC(bool causedByFall)

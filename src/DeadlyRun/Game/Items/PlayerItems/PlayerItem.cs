@@ -19,6 +19,7 @@ namespace DeadlyRun.Game.Items.PlayerItems
 
 		public void Use(PlayerController player)
 		{
+			owner = player;
 			InternalUse(player);
 		}
 

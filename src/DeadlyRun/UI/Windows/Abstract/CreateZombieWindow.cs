@@ -1,3 +1,5 @@
+#define ANALYTICS
+
 using DeadlyRun.Configs;
 using DeadlyRun.Controllers;
 using DeadlyRun.Core.Players;
@@ -12,6 +14,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Linq;
 using UnityEngine.EventSystems;
+using Analytics;
 
 namespace DeadlyRun.UI.Windows.Abstract
 {

@@ -1,3 +1,5 @@
+#define ANALYTICS
+
 using System;
 using System.Collections;
 using System.Collections.Generic;

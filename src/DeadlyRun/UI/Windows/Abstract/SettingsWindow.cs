@@ -1,3 +1,5 @@
+#define ANALYTICS
+
 using DeadlyRun.Core.Players;
 using DeadlyRun.Utils;
 using DG.Tweening;

@@ -1,0 +1,222 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Analytics;
+using DeadlyRun.Cheats;
+using DeadlyRun.Configs;
+using DeadlyRun.Core.Players;
+using DeadlyRun.Game.Players;
+using DeadlyRun.Game.Players.Wallet;
+using DeadlyRun.Game.Players.States;
+using DeadlyRun.UI.Game;
+using DeadlyRun.Menu.Controllers;
+using DeadlyRun.PlayFabIntegration;
+using DeadlyRun.UI.Windows.Leaderbords;
+using PlayFab;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace DeadlyRun.Tests
+{
+    /// <summary>
+    /// J26 (leaderboard), J28 (analytics) and J29 (cheats and tuning), from the first scene.
+    /// </summary>
+    public class ExtraTests : GameTest
+    {
+        private readonly StringWriter log = new StringWriter();
+        private readonly TextWriter console = Console.Out;
+
+        public ExtraTests() => Console.SetOut(log);
+
+        public override void Dispose()
+        {
+            Console.SetOut(console);
+            base.Dispose();
+        }
+
+        private static bool In(string state, int layer = 0) =>
+            MenuSceneController.Instance != null && MenuSceneController.Instance.MenuAnimator.GetCurrentAnimatorStateInfo(layer).IsName(state);
+
+        private static void Reach(string state, int layer = 0) => Assert.True(EngineLoop.RunUntil(() => In(state, layer), 30), "no " + state);
+
+        private static void Start()
+        {
+            typeof(PlayFabUidManager).GetField("registred", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+            LoadScene(AppController.FirstScene);
+        }
+
+        /// <summary>
+        /// A player past the menu tutorial, on the main menu of a second start.
+        /// </summary>
+        private static void StartMenu()
+        {
+            bool loaded = false;
+            SceneCatalog.Register("MainMenu", () => loaded = true);
+            Start();
+            Assert.True(EngineLoop.RunUntil(() => loaded, 30));
+            Profile.Tutorial.CompleteZombieCreation();
+            Profile.Tutorial.CompleteUITutorial();
+            EngineLoop.Step(5);
+            EngineLoop.Reset();
+            Host.Scenes.Register();
+            Start();
+            Assert.True(EngineLoop.RunUntil(() => In("DailyRewardsState") || In("MenuScreenState"), 30));
+            if (In("DailyRewardsState"))
+                Object.FindObjectOfType<DeadlyRun.UI.Windows.Abstract.Menu.NextButton>().OnClick();
+            Reach("MenuScreenState");
+        }
+
+        private static void Click(string name) =>
+            Object.FindObjectsOfType<Button>().First(button => button.name == name).onClick.Invoke();
+
+        [Fact]
+        public void TheLeaderboardShowsTheTopTenAndThisPlayersNeighboursByExperience()
+        {
+            StartMenu();
+            for (int i = 1; i <= 12; i++)
+            {
+                string id = PlayFabTitle.CreatePlayer("Rival" + i).PlayFabId;
+                PlayFabTitle.SetStatistic(id, "Experience", 100 * i);
+                PlayFabTitle.SetUserData(id, UserLevel.EXP, (100 * i).ToString());
+            }
+            Profile.Level.AddExp(150, CurrencyItemType.Cheat);
+            EngineLoop.Step(5);
+
+            Click("LeaderboardsButton");
+            Reach("LeaderboardModalWindowState", 1);
+            Assert.NotNull(Object.FindObjectOfType<LeaderboardWindow>());
+            Assert.True(EngineLoop.RunUntil(() => log.ToString().Contains("</color>"), 10));
+
+            var model = LeaderboardModel.Instance;
+            Assert.Equal(Enumerable.Range(3, 10).Reverse().Select(i => "Rival" + i), model.Top.Select(user => user.DisplayName));
+            Assert.Equal(8, model.NeighborsStartPosition);
+            Assert.Equal(new[] { "Rival4", "Rival3", "Rival2", "New Player", "Rival1" }, model.Neighbors.Select(user => user.DisplayName));
+            Assert.True(model.Neighbors[3].IsMe);
+            Assert.Contains("1\t Rival12 (1200)", log.ToString());
+            Assert.Contains("<color=green>12\t New Player (150)</color>", log.ToString());
+
+            MenuFlowController.Instance.MenuStateMachine.OnBackClicked();
+            Reach("DefaultModalWindowState", 1);
+            Profile.Level.AddExp(2000, CurrencyItemType.Cheat);
+            EngineLoop.Step(5);
+            Click("LeaderboardsButton");
+            Assert.True(EngineLoop.RunUntil(() => log.ToString().Contains("<color=green>1\t New Player (2150)"), 10));
+            Assert.Null(model.Neighbors);
+        }
+
+        private static PlayerController Me => GameSceneController.Instance.LocalPlayer;
+
+        /// <summary>
+        /// A local race against bots, as the side menu's Race and the weapon roll's Next start it.
+        /// </summary>
+        private static void StartLocalRace()
+        {
+            LoadScene(AppController.FirstScene);
+            Assert.True(EngineLoop.RunUntil(() => Profile.Tutorial != null, 30));
+            Profile.Tutorial.OnRaceTutorialComplete();
+            Profile.Tutorial.CompleteZombieCreation();
+            Assert.True(EngineLoop.RunUntil(() => MenuFlowController.Instance != null, 30));
+            MenuSceneController.Instance.IsLocalGameMode = true;
+            MenuSceneController.Instance.SelectGameMode(new DeadlyRun.Game.RaceMode());
+            Assert.True(MenuFlowController.Instance.TryToStartRace());
+            Assert.True(EngineLoop.RunUntil(() => GameSceneController.Instance?.LocalPlayer?.CurrentState?.StateType == StateType.RunState, 30));
+        }
+
+        [Fact]
+        public void ARacesAnalyticsEventsReachTheLog()
+        {
+            StartLocalRace();
+            Assert.True(EngineLoop.RunUntil(() => Me.CurrentState.StateType == StateType.FinishState, 90));
+            EngineLoop.Step(5);
+            string level = GameSceneController.Instance.LoadedLevel, place = GameSceneController.Instance.Race.UserFinishPlace.ToString();
+            var events = log.ToString().Split('\n').Where(line => line.StartsWith("[GameAnalytics] ")).Select(line => line.Substring(16)).ToList();
+            string[] expected =
+            {
+                "progression Start Multi:" + level, "design progress:raceStart:race1", "design bot:count:multi = 3",
+                "progression Complete Multi:" + level + " score ", "design race:fplace:" + level + ":", "design progress:racePlace:race1 = " + place,
+            };
+            int at = 0;
+            foreach (string prefix in expected)
+            {
+                at = events.FindIndex(at, line => line.StartsWith(prefix));
+                Assert.True(at >= 0, prefix + " missing in\n" + string.Join("\n", events));
+            }
+        }
+
+        private static int Riches(CurrencyType type) => Profile.Wallet.GetAmount(type);
+
+        [Fact]
+        public void EachCheatOfTheHiddenPanelActsOnTheProfile()
+        {
+            StartMenu();
+            Click("ParamsSwitcher");
+            EngineLoop.Step();
+            int keys = Profile.Inventory.Keys, tickets = Profile.Inventory.Tickets, exp = Profile.Level.ExpInfo.ExpValue;
+            int coins = Riches(CurrencyType.CoinZ), teeth = Riches(CurrencyType.Teeth);
+
+            Click("AddKey");
+            Click("AddKey");
+            Click("RemoveKey");
+            Click("AddTicket");
+            var cheats = Object.FindObjectOfType<CheatController>();
+            cheats.AddExp(40);
+            cheats.AddCoins(300);
+            cheats.AddTeeth(7);
+            Click("UnblockAllClothes");
+            Assert.Equal((keys + 1, tickets + 1, exp + 40, coins + 300, teeth + 7), (Profile.Inventory.Keys, Profile.Inventory.Tickets,
+                Profile.Level.ExpInfo.ExpValue, Riches(CurrencyType.CoinZ), Riches(CurrencyType.Teeth)));
+            Assert.Empty(Profile.Inventory.GetRandomClosedClothes(1000, false).Concat(Profile.Inventory.GetRandomClosedClothes(1000, true)));
+            Click("RemoveTicket");
+            Assert.Equal(tickets, Profile.Inventory.Tickets);
+
+            Click("ResetDailyReward");
+            Click("CompleteUITutorial");
+            Assert.True(EngineLoop.RunUntil(() => MenuSceneController.Instance == null, 5));
+            Assert.True(EngineLoop.RunUntil(() => In("DailyRewardsState"), 30));
+            Assert.True(Profile.Tutorial.IsCustomizeTutorialComplete);
+
+            Click("ParamsSwitcher");
+            Click("RenewUITutorial");
+            Assert.True(EngineLoop.RunUntil(() => MenuSceneController.Instance == null, 5));
+            Assert.True(EngineLoop.RunUntil(() => MenuSceneController.Instance != null, 30));
+            Assert.False(Profile.Tutorial.IsCustomizeTutorialComplete);
+        }
+
+        [Fact]
+        public void ResetProfileStartsANewAccountAndTheTutorialCheatLoadsTheLastTutorialLevel()
+        {
+            StartMenu();
+            string username = Profile.Data.Username;
+            Click("ParamsSwitcher");
+            Click("Tutorial");
+            Assert.True(EngineLoop.RunUntil(() => log.ToString().Contains("Scene loaded: Level0-d"), 10));
+
+            Click("ResetProfile");
+            Assert.True(EngineLoop.RunUntil(() => Profile.Data != null && Profile.Data.Username != username && MenuSceneController.Instance != null, 30));
+            Assert.Equal(0, Profile.Level.ExpInfo.ExpValue);
+        }
+
+        [Fact]
+        public void TheTuningSlidersChangeTheRunningPlayersParametersAndAreKept()
+        {
+            StartLocalRace();
+            float speed = Me.CurrentHorizontalSpeed;
+            Click("ParamsSwitcher");
+            EngineLoop.Step();
+            var slider = Object.FindObjectsOfType<ParameterSlider>().Single(s => s.name == "Speed").GetComponent<Slider>();
+            Assert.Equal(Me.Values.GetBase(PlayerParam.Speed), slider.value);
+
+            slider.value *= 2;
+            EngineLoop.Step();
+            Assert.Equal(2 * speed, Me.CurrentHorizontalSpeed, 3);
+
+            EngineLoop.Reset();
+            Host.Scenes.Register();
+            LoadScene(AppController.FirstScene);
+            Assert.Equal(2 * AppConfig.GameConfig.BasicPlayerRunSpeed, RunTimeConfig.Instance.GetBasic(PlayerParam.Speed), 3);
+        }
+    }
+}
