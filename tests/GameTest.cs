@@ -33,7 +33,7 @@ namespace DeadlyRun.Tests
         /// A test is a fresh start of the game: the game's static fields get back the values they had
         /// before the first test, as in a new process.
         /// </summary>
-        private static void RestoreGameStatics()
+        protected static void RestoreGameStatics()
         {
             if (gameStatics == null)
             {

@@ -34,6 +34,13 @@ namespace DG.Tweening
         internal virtual void Startup() { }
         internal abstract void Apply(float eased, bool done);
 
+        // As DOTween's safe mode: an error inside a callback is logged and the tween goes on.
+        static void Safe(TweenCallback callback)
+        {
+            try { callback?.Invoke(); }
+            catch (Exception e) { Debug.LogException(e); }
+        }
+
         internal void Step(float dt)
         {
             if (!active) return;
@@ -52,8 +59,8 @@ namespace DG.Tweening
             float t = done ? (loopType == LoopType.Yoyo && loops % 2 == 0 ? 0 : 1) : duration > 0 ? p / duration - cycles : 1;
             if (!done && loopType == LoopType.Yoyo && cycles % 2 == 1) t = 1 - t;
             Apply(curve != null ? curve.Evaluate(t) : Eval(ease, t), done);
-            while (stepsDone < cycles && active) { stepsDone++; onStep?.Invoke(); }
-            if (done && active) { active = false; onComplete?.Invoke(); }
+            while (stepsDone < cycles && active) { stepsDone++; Safe(onStep); }
+            if (done && active) { active = false; Safe(onComplete); }
         }
 
         internal void DoComplete(bool withCallbacks)
