@@ -114,10 +114,7 @@ namespace DeadlyRun.Tests
         /// </summary>
         private static void StartLocalRace()
         {
-            LoadScene(AppController.FirstScene);
-            Assert.True(EngineLoop.RunUntil(() => Profile.Tutorial != null, 30));
-            Profile.Tutorial.OnRaceTutorialComplete();
-            Profile.Tutorial.CompleteZombieCreation();
+            StartPastRaceTutorial();
             Assert.True(EngineLoop.RunUntil(() => MenuFlowController.Instance != null, 30));
             MenuSceneController.Instance.IsLocalGameMode = true;
             MenuSceneController.Instance.SelectGameMode(new DeadlyRun.Game.RaceMode());

@@ -70,6 +70,18 @@ namespace DeadlyRun.Tests
             EngineLoop.Step();
         }
 
+        /// <summary>
+        /// Starts the game from its first scene as a player who has done the race tutorial and
+        /// created the zombie.
+        /// </summary>
+        protected static void StartPastRaceTutorial()
+        {
+            LoadScene(AppController.FirstScene);
+            Assert.True(EngineLoop.RunUntil(() => Core.Players.Profile.Tutorial != null, 30));
+            Core.Players.Profile.Tutorial.OnRaceTutorialComplete();
+            Core.Players.Profile.Tutorial.CompleteZombieCreation();
+        }
+
         protected static T Create<T>(string name = null) where T : Component
         {
             return new GameObject(name ?? typeof(T).Name).AddComponent<T>();

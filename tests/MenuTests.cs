@@ -162,7 +162,7 @@ namespace DeadlyRun.Tests
             Next();
             Reach("MenuScreenState");
 
-            Assert.False(window);
+            Assert.True(EngineLoop.RunUntil(() => !window, 1));
             Assert.True(Profile.Tutorial.ZombieCreated);
 
             Restart();

@@ -20,10 +20,7 @@ namespace DeadlyRun.Tests
         /// </summary>
         private static void StartFromSideMenu(bool arena, int tickets = 0)
         {
-            LoadScene(AppController.FirstScene);
-            Assert.True(EngineLoop.RunUntil(() => Profile.Tutorial != null, 30));
-            Profile.Tutorial.OnRaceTutorialComplete();
-            Profile.Tutorial.CompleteZombieCreation();
+            StartPastRaceTutorial();
             Profile.Inventory.AddTickets(tickets, Analytics.CurrencyItemType.Event);
             Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<SideMenuWindow>() != null, 30));
             var sideMenu = Object.FindObjectOfType<SideMenuWindow>();

@@ -29,10 +29,7 @@ namespace DeadlyRun.Tests
         /// </summary>
         private static void StartGame()
         {
-            LoadScene(AppController.FirstScene);
-            Assert.True(EngineLoop.RunUntil(() => Profile.Tutorial != null, 30));
-            Profile.Tutorial.OnRaceTutorialComplete();
-            Profile.Tutorial.CompleteZombieCreation();
+            StartPastRaceTutorial();
             Assert.True(EngineLoop.RunUntil(() => MenuSceneController.Instance != null && MenuFlowController.Instance != null, 30));
         }
 

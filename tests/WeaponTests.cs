@@ -32,10 +32,7 @@ namespace DeadlyRun.Tests
         /// </summary>
         private static void StartRace()
         {
-            LoadScene(AppController.FirstScene);
-            Assert.True(EngineLoop.RunUntil(() => Profile.Tutorial != null, 30));
-            Profile.Tutorial.OnRaceTutorialComplete();
-            Profile.Tutorial.CompleteZombieCreation();
+            StartPastRaceTutorial();
             Assert.True(EngineLoop.RunUntil(() => MenuSceneController.Instance != null && MenuFlowController.Instance != null, 30));
             Profile.Weapons = new List<PlayerItemType> { PlayerItemType.Fish, PlayerItemType.Lego };
             MenuSceneController.Instance.IsLocalGameMode = true;
