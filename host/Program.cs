@@ -12,7 +12,7 @@ namespace Host
 {
     /// <summary>
     /// Does Unity's part: loads the first scene, steps the frame loop until Application.Quit() or
-    /// for the game seconds given as the first argument, and hands typed commands to the game.
+    /// for the seconds given as the first argument, and hands typed commands to the game.
     /// </summary>
     public static class Program
     {
@@ -36,7 +36,7 @@ namespace Host
             reader.Start();
             bool paced = !Console.IsInputRedirected;
             string waiting = null;
-            while (!EngineLoop.QuitRequested && Time.time < seconds)
+            while (!EngineLoop.QuitRequested && Time.realtimeSinceStartup < seconds)
             {
                 while (waiting != null || Commands.TryDequeue(out waiting))
                 {
@@ -55,14 +55,14 @@ namespace Host
         }
 
         /// <summary>
-        /// Runs one command line; false while it waits for its game time ("@SECONDS command").
+        /// Runs one command line; false while it waits for its time on the loop's clock ("@SECONDS command").
         /// </summary>
         private static bool Run(ref string line)
         {
             string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
             if (words.Length > 0 && words[0].StartsWith("@"))
             {
-                if (Time.time < float.Parse(words[0].Substring(1), CultureInfo.InvariantCulture))
+                if (Time.realtimeSinceStartup < float.Parse(words[0].Substring(1), CultureInfo.InvariantCulture))
                 {
                     return false;
                 }
