@@ -12,7 +12,7 @@ namespace DeadlyRun.Tests
 {
     /// <summary>
     /// The menu's placed pieces as a player meets them: tutorial targets (J10), the race's exit window
-    /// (J9), the settings window's switches and localised labels (J25), the key indicator (J20).
+    /// (J9), localised labels (J25), the key indicator (J20).
     /// </summary>
     public class PlaceTests : GameTest
     {

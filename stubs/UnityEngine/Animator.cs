@@ -212,15 +212,20 @@ namespace UnityEngine
 
         void Update()
         {
-            for (int i = 0; i < G.layers.Count; i++) StepLayer(i, G.layers[i]);
+            for (int i = 0; i < G.layers.Count; i++) StepLayer(i, G.layers[i], Pick(G.layers[i]));
         }
 
-        void StepLayer(int index, Layer l)
+        Trans Pick(Layer l)
+        {
+            if (l.current == null) return null;
+            l.time += Time.deltaTime;
+            return l.any.FirstOrDefault(a => a.to != null && (a.toSelf || !l.current.Within(a.to)) && Holds(a, l))
+                   ?? l.current.transitions.FirstOrDefault(a => Holds(a, l));
+        }
+
+        void StepLayer(int index, Layer l, Trans t)
         {
             if (l.current == null) { if (l.root.children.Count > 0) Go(index, l, null, Enter(l.root)); return; }
-            l.time += Time.deltaTime;
-            var t = l.any.FirstOrDefault(a => a.to != null && (a.toSelf || !l.current.Within(a.to)) && Holds(a, l))
-                    ?? l.current.transitions.FirstOrDefault(a => Holds(a, l));
             if (t == null)
             {
                 var info = new AnimatorStateInfo(l.current.name, l.current.path);

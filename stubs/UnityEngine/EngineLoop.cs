@@ -87,6 +87,7 @@ namespace UnityEngine
             }
             Lifecycle.RunStarts();
             Lifecycle.Broadcast("Update");
+            Lifecycle.RunStarts(); // objects made during Update start before the tweens they made are stepped
             if (FrameUpdate != null) foreach (Action a in FrameUpdate.GetInvocationList()) Safe(a);
             Coroutine.Run(Coroutine.Phase.Normal);
             Lifecycle.Broadcast("LateUpdate");

@@ -126,7 +126,7 @@ namespace UnityEngine
             {
                 bool engine = IsEngine(f.DeclaringType);
                 if (!Serialized(f, engine)) continue;
-                if (engine && !f.IsDefined(typeof(SerializeField)) && !Simple(f.FieldType)) continue;
+                if (engine && !f.IsDefined(typeof(SerializeField)) && !Simple(f.FieldType) && !typeof(Events.UnityEventBase).IsAssignableFrom(f.FieldType)) continue;
                 f.SetValue(dst, CopyValue(f.GetValue(src), map, depth));
             }
         }
