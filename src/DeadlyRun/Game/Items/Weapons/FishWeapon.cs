@@ -1,8 +1,6 @@
-using System;
 using System.Linq;
 using DeadlyRun.Game.Items.PlayerItems;
 using DeadlyRun.Game.Players;
-using DeadlyRun.Game.Players.Commands;
 using DeadlyRun.Game.Players.States;
 
 namespace DeadlyRun.Game.Items.Weapons
@@ -11,10 +9,8 @@ namespace DeadlyRun.Game.Items.Weapons
     /// A rotten fish in the face of every rival still racing: each one falls, unless immortal; a
     /// shield takes the blow instead and is spent.
     /// </summary>
-    public class FishWeapon : Weapon, IDamagingWeapon
+    public class FishWeapon : KnockDownWeapon
     {
-        public event Action<int, int, PlayerItemType> HitPlayer = delegate { };
-
         public override PlayerItemType Type => PlayerItemType.Fish;
 
         public override void InternalUse(PlayerController player)
@@ -37,22 +33,6 @@ namespace DeadlyRun.Game.Items.Weapons
             {
                 PhotonNetwork.Destroy(gameObject);
             }
-        }
-
-        public override void OnHittedWith(PlayerController player)
-        {
-            if (player.HasImmortality)
-                return;
-
-            player.HandleCommand(new FallCommand(false));
-            player.PrepareForHit(this);
-            HitPlayer(owner.photonView.viewID, player.photonView.viewID, Type);
-        }
-
-        public override void OnInteractWithPlayer(PlayerController player)
-        {
-            if (player.HasShield)
-                player.HandleCommand(new FallCommand(false));
         }
     }
 }

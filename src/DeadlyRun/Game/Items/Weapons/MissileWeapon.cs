@@ -3,7 +3,6 @@ using System.Linq;
 using DeadlyRun.Configs;
 using DeadlyRun.Game.Items.PlayerItems;
 using DeadlyRun.Game.Players;
-using DeadlyRun.Game.Players.Commands;
 using DeadlyRun.Game.Players.States;
 using JetBrains.Annotations;
 using UnityEngine;
@@ -16,9 +15,8 @@ namespace DeadlyRun.Game.Items.Weapons
     /// target, who falls (a shield takes the blow instead). With no one to chase it flies straight
     /// on as far, blowing up on the first rival ahead of the owner that it meets, and is gone.
     /// </summary>
-    public class MissileWeapon : Weapon, ITargetedWeapon
+    public class MissileWeapon : KnockDownWeapon, ITargetedWeapon
     {
-        public event Action<int, int, PlayerItemType> HitPlayer = delegate { };
         public event Action BecameVisible = delegate { };
         public event Action BecameNotDangerous = delegate { };
 
@@ -79,12 +77,8 @@ namespace DeadlyRun.Game.Items.Weapons
 
         public override void OnHittedWith(PlayerController player)
         {
-            if (!Hits(player) || player.HasImmortality)
-                return;
-
-            player.HandleCommand(new FallCommand(false));
-            player.PrepareForHit(this);
-            HitPlayer(owner.photonView.viewID, player.photonView.viewID, Type);
+            if (Hits(player))
+                base.OnHittedWith(player);
         }
 
         public override void OnInteractWithPlayer(PlayerController player)
@@ -92,8 +86,7 @@ namespace DeadlyRun.Game.Items.Weapons
             if (!Hits(player))
                 return;
 
-            if (player.HasShield)
-                player.HandleCommand(new FallCommand(false));
+            base.OnInteractWithPlayer(player);
             Explode();
         }
 

@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using DeadlyRun.Configs;
 using DeadlyRun.Game.Items.PlayerItems;
@@ -14,10 +13,8 @@ namespace DeadlyRun.Game.Items.Weapons
     /// within the owner's LandMineRadius, and every rival that close falls (a shield takes the blow
     /// instead).
     /// </summary>
-    public class ProximityMine : Weapon, IDamagingWeapon
+    public class ProximityMine : KnockDownWeapon
     {
-        public event Action<int, int, PlayerItemType> HitPlayer = delegate { };
-
         float radius;
         bool exploded;
 
@@ -59,22 +56,6 @@ namespace DeadlyRun.Game.Items.Weapons
                 player.HitBy(this);
             if (photonView.isMine)
                 PhotonNetwork.Destroy(gameObject);
-        }
-
-        public override void OnHittedWith(PlayerController player)
-        {
-            if (player.HasImmortality)
-                return;
-
-            player.HandleCommand(new FallCommand(false));
-            player.PrepareForHit(this);
-            HitPlayer(owner.photonView.viewID, player.photonView.viewID, Type);
-        }
-
-        public override void OnInteractWithPlayer(PlayerController player)
-        {
-            if (player.HasShield)
-                player.HandleCommand(new FallCommand(false));
         }
     }
 }
