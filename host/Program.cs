@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Threading;
@@ -69,10 +70,34 @@ namespace Host
                 words = words.Skip(1).ToArray();
             }
             line = null;
+            Execute(words);
+            return true;
+        }
+
+        /// <summary>
+        /// Runs one command now, as a user's input reaches the game; an exception thrown inside it is
+        /// logged as Unity logs it, and the game goes on.
+        /// </summary>
+        public static void Execute(string command) => Execute(command.Split(' ', StringSplitOptions.RemoveEmptyEntries));
+
+        private static void Execute(string[] words)
+        {
             if (words.Length == 0)
             {
-                return true;
+                return;
             }
+            try
+            {
+                Command(words);
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+            }
+        }
+
+        private static void Command(string[] words)
+        {
             switch (words[0])
             {
                 case "key":
@@ -82,16 +107,55 @@ namespace Host
                     Input.Tap();
                     break;
                 case "click":
-                    string name = string.Join(" ", words.Skip(1));
-                    Button button = UnityEngine.Object.FindObjectsOfType<Button>().FirstOrDefault(b => b.name == name && b.interactable);
-                    if (button != null)
+                    int n = 1;
+                    bool numbered = words.Length > 2 && int.TryParse(words[words.Length - 1], out n);
+                    Selectable control = Control<Selectable>(string.Join(" ", words.Skip(1).Take(words.Length - (numbered ? 2 : 1))), n);
+                    if (control is Toggle toggle)
+                    {
+                        toggle.isOn = !toggle.isOn;
+                    }
+                    else if (control is Button button)
                     {
                         button.onClick.Invoke();
                     }
-                    else
+                    break;
+                case "type":
+                    InputField field = Control<InputField>(words[1]);
+                    if (field != null)
                     {
-                        Debug.LogWarning("No button named " + name);
+                        field.text = "";
+                        foreach (char c in string.Join(" ", words.Skip(2)))
+                        {
+                            char added = field.onValidateInput?.Invoke(field.text, field.text.Length, c) ?? c;
+                            field.text += added == '\0' ? "" : added.ToString();
+                        }
+                        field.onEndEdit.Invoke(field.text);
                     }
+                    break;
+                case "slide":
+                    Slider slider = Control<Slider>(words[1]);
+                    if (slider != null)
+                    {
+                        slider.value = float.Parse(words[2], CultureInfo.InvariantCulture);
+                    }
+                    break;
+                case "net":
+                    Application.internetReachability = words[1] == "off" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
+                    break;
+                case "focus":
+                    EngineLoop.SetApplicationFocus(words[1] == "on");
+                    break;
+                case "screen":
+                    foreach (Transform t in Shown())
+                    {
+                        Text text = t.GetComponent<Text>();
+                        if (text != null && text.enabled && text.text.Length > 0)
+                        {
+                            Console.WriteLine(Path(t) + ": " + text.text);
+                        }
+                    }
+                    Console.WriteLine("controls: " + string.Join(", ", Shown().Select(t => t.GetComponent<Selectable>())
+                        .Where(c => c != null && c.interactable).Select(c => c.name).Distinct()));
                     break;
                 case "quit":
                     Application.Quit();
@@ -100,7 +164,32 @@ namespace Host
                     Debug.LogWarning("Unknown command: " + words[0]);
                     break;
             }
-            return true;
+        }
+
+        /// <summary>
+        /// The active objects of the scenes, in hierarchy order.
+        /// </summary>
+        private static IEnumerable<Transform> Shown()
+        {
+            IEnumerable<Transform> Below(Transform t) => new[] { t }.Concat(t.Cast<Transform>().SelectMany(Below));
+            return UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null).SelectMany(Below)
+                .Where(t => t.gameObject.activeInHierarchy);
+        }
+
+        private static string Path(Transform t) => t.parent == null ? t.name : Path(t.parent) + "/" + t.name;
+
+        /// <summary>
+        /// The n-th active, interactable control of that type named NAME (or whose path ends with NAME).
+        /// </summary>
+        private static T Control<T>(string name, int n = 1) where T : Selectable
+        {
+            T control = Shown().Select(t => t.GetComponent<T>())
+                .Where(c => c != null && c.interactable && (c.name == name || Path(c.transform).EndsWith("/" + name))).Skip(n - 1).FirstOrDefault();
+            if (control == null)
+            {
+                Debug.LogWarning("No " + typeof(T).Name + " named " + name + (n > 1 ? " " + n : ""));
+            }
+            return control;
         }
     }
 }

@@ -37,41 +37,6 @@ namespace DeadlyRun.Tests
             base.Dispose();
         }
 
-        private static bool In(string state, int layer = 0) =>
-            MenuSceneController.Instance != null && MenuSceneController.Instance.MenuAnimator.GetCurrentAnimatorStateInfo(layer).IsName(state);
-
-        private static void Reach(string state, int layer = 0) => Assert.True(EngineLoop.RunUntil(() => In(state, layer), 30), "no " + state);
-
-        private static void Start()
-        {
-            typeof(PlayFabUidManager).GetField("registred", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-            LoadScene(AppController.FirstScene);
-        }
-
-        /// <summary>
-        /// A player past the menu tutorial, on the main menu of a second start.
-        /// </summary>
-        private static void StartMenu()
-        {
-            bool loaded = false;
-            SceneCatalog.Register("MainMenu", () => loaded = true);
-            Start();
-            Assert.True(EngineLoop.RunUntil(() => loaded, 30));
-            Profile.Tutorial.CompleteZombieCreation();
-            Profile.Tutorial.CompleteUITutorial();
-            EngineLoop.Step(5);
-            EngineLoop.Reset();
-            Host.Scenes.Register();
-            Start();
-            Assert.True(EngineLoop.RunUntil(() => In("DailyRewardsState") || In("MenuScreenState"), 30));
-            if (In("DailyRewardsState"))
-                Object.FindObjectOfType<DeadlyRun.UI.Windows.Abstract.Menu.NextButton>().OnClick();
-            Reach("MenuScreenState");
-        }
-
-        private static void Click(string name) =>
-            Object.FindObjectsOfType<Button>().First(button => button.name == name).onClick.Invoke();
-
         [Fact]
         public void TheLeaderboardShowsTheTopTenAndThisPlayersNeighboursByExperience()
         {
@@ -85,7 +50,7 @@ namespace DeadlyRun.Tests
             Profile.Level.AddExp(150, CurrencyItemType.Cheat);
             EngineLoop.Step(5);
 
-            Click("LeaderboardsButton");
+            Do("click LeaderboardsButton");
             Reach("LeaderboardModalWindowState", 1);
             Assert.NotNull(Object.FindObjectOfType<LeaderboardWindow>());
             Assert.True(EngineLoop.RunUntil(() => log.ToString().Contains("</color>"), 10));
@@ -102,7 +67,7 @@ namespace DeadlyRun.Tests
             Reach("DefaultModalWindowState", 1);
             Profile.Level.AddExp(2000, CurrencyItemType.Cheat);
             EngineLoop.Step(5);
-            Click("LeaderboardsButton");
+            Do("click LeaderboardsButton");
             Assert.True(EngineLoop.RunUntil(() => log.ToString().Contains("<color=green>1\t New Player (2150)"), 10));
             Assert.Null(model.Neighbors);
         }
@@ -149,34 +114,34 @@ namespace DeadlyRun.Tests
         public void EachCheatOfTheHiddenPanelActsOnTheProfile()
         {
             StartMenu();
-            Click("ParamsSwitcher");
+            Do("click ParamsSwitcher");
             EngineLoop.Step();
             int keys = Profile.Inventory.Keys, tickets = Profile.Inventory.Tickets, exp = Profile.Level.ExpInfo.ExpValue;
             int coins = Riches(CurrencyType.CoinZ), teeth = Riches(CurrencyType.Teeth);
 
-            Click("AddKey");
-            Click("AddKey");
-            Click("RemoveKey");
-            Click("AddTicket");
+            Do("click AddKey");
+            Do("click AddKey");
+            Do("click RemoveKey");
+            Do("click AddTicket");
             var cheats = Object.FindObjectOfType<CheatController>();
             cheats.AddExp(40);
             cheats.AddCoins(300);
             cheats.AddTeeth(7);
-            Click("UnblockAllClothes");
+            Do("click UnblockAllClothes");
             Assert.Equal((keys + 1, tickets + 1, exp + 40, coins + 300, teeth + 7), (Profile.Inventory.Keys, Profile.Inventory.Tickets,
                 Profile.Level.ExpInfo.ExpValue, Riches(CurrencyType.CoinZ), Riches(CurrencyType.Teeth)));
             Assert.Empty(Profile.Inventory.GetRandomClosedClothes(1000, false).Concat(Profile.Inventory.GetRandomClosedClothes(1000, true)));
-            Click("RemoveTicket");
+            Do("click RemoveTicket");
             Assert.Equal(tickets, Profile.Inventory.Tickets);
 
-            Click("ResetDailyReward");
-            Click("CompleteUITutorial");
+            Do("click ResetDailyReward");
+            Do("click CompleteUITutorial");
             Assert.True(EngineLoop.RunUntil(() => MenuSceneController.Instance == null, 5));
             Assert.True(EngineLoop.RunUntil(() => In("DailyRewardsState"), 30));
             Assert.True(Profile.Tutorial.IsCustomizeTutorialComplete);
 
-            Click("ParamsSwitcher");
-            Click("RenewUITutorial");
+            Do("click ParamsSwitcher");
+            Do("click RenewUITutorial");
             Assert.True(EngineLoop.RunUntil(() => MenuSceneController.Instance == null, 5));
             Assert.True(EngineLoop.RunUntil(() => MenuSceneController.Instance != null, 30));
             Assert.False(Profile.Tutorial.IsCustomizeTutorialComplete);
@@ -187,11 +152,11 @@ namespace DeadlyRun.Tests
         {
             StartMenu();
             string username = Profile.Data.Username;
-            Click("ParamsSwitcher");
-            Click("Tutorial");
+            Do("click ParamsSwitcher");
+            Do("click Tutorial");
             Assert.True(EngineLoop.RunUntil(() => log.ToString().Contains("Scene loaded: Level0-d"), 10));
 
-            Click("ResetProfile");
+            Do("click ResetProfile");
             Assert.True(EngineLoop.RunUntil(() => Profile.Data != null && Profile.Data.Username != username && MenuSceneController.Instance != null, 30));
             Assert.Equal(0, Profile.Level.ExpInfo.ExpValue);
         }
@@ -201,7 +166,7 @@ namespace DeadlyRun.Tests
         {
             StartLocalRace();
             float speed = Me.CurrentHorizontalSpeed;
-            Click("ParamsSwitcher");
+            Do("click ParamsSwitcher");
             EngineLoop.Step();
             var slider = Object.FindObjectsOfType<ParameterSlider>().Single(s => s.name == "Speed").GetComponent<Slider>();
             Assert.Equal(Me.Values.GetBase(PlayerParam.Speed), slider.value);

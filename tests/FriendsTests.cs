@@ -30,9 +30,6 @@ namespace DeadlyRun.Tests
         private string me;
         private (string PlayFabId, string Username, uint Uid) bob;
 
-        private static bool In(string state, int layer = 0) =>
-            MenuSceneController.Instance != null && MenuSceneController.Instance.MenuAnimator.GetCurrentAnimatorStateInfo(layer).IsName(state);
-
         private static T Find<T>() where T : Object => Object.FindObjectOfType<T>();
         private static bool Shown<T>() where T : Object => Find<T>() != null;
         private static GameObject At(Component root, string path) => root.transform.Find(path).gameObject;

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using DeadlyRun.Menu.Controllers;
+using DeadlyRun.PlayFabIntegration;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -80,6 +82,81 @@ namespace DeadlyRun.Tests
             Assert.True(EngineLoop.RunUntil(() => Core.Players.Profile.Tutorial != null, 30));
             Core.Players.Profile.Tutorial.OnRaceTutorialComplete();
             Core.Players.Profile.Tutorial.CompleteZombieCreation();
+        }
+
+        protected static bool In(string state, int layer = 0) =>
+            MenuSceneController.Instance != null && MenuSceneController.Instance.MenuAnimator.GetCurrentAnimatorStateInfo(layer).IsName(state);
+
+        protected static void Reach(string state, int layer = 0) => Assert.True(EngineLoop.RunUntil(() => In(state, layer), 30), "no " + state);
+
+        /// <summary>
+        /// Runs a host command (README: `click NAME`, `key NAME`, ...) as a user's input, then two frames.
+        /// </summary>
+        protected static void Do(string command)
+        {
+            Host.Program.Execute(command);
+            EngineLoop.Step(2);
+        }
+
+        /// <summary>
+        /// Starts the game from its first scene as a new process does.
+        /// </summary>
+        protected static void Start()
+        {
+            typeof(PlayFabUidManager).GetField("registred", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+            LoadScene(AppController.FirstScene);
+        }
+
+        protected static void Restart()
+        {
+            EngineLoop.Reset();
+            Host.Scenes.Register();
+            Start();
+        }
+
+        /// <summary>
+        /// A player who started once (the menu then stood in for) and got what setup gives, starting again.
+        /// </summary>
+        protected static void StartAgain(Action setup)
+        {
+            bool loaded = false;
+            SceneCatalog.Register("MainMenu", () => loaded = true);
+            Start();
+            Assert.True(EngineLoop.RunUntil(() => loaded, 30));
+            setup();
+            EngineLoop.Step(5);
+            Restart();
+        }
+
+        /// <summary>
+        /// A player past the menu tutorial who got what setup gives, on the main menu of a second start.
+        /// </summary>
+        protected static void StartMenu(Action setup = null)
+        {
+            StartAgain(() =>
+            {
+                Core.Players.Profile.Tutorial.CompleteZombieCreation();
+                Core.Players.Profile.Tutorial.CompleteUITutorial();
+                setup?.Invoke();
+            });
+            ReachTheMenu();
+        }
+
+        /// <summary>
+        /// Waits for the menu, taking the daily reward on the way.
+        /// </summary>
+        protected static void ReachTheMenu()
+        {
+            Assert.True(EngineLoop.RunUntil(() => In("DailyRewardsState") || In("MenuScreenState"), 30));
+            if (In("DailyRewardsState"))
+                Do("click NextButton(Clone)");
+            Reach("MenuScreenState");
+        }
+
+        protected static void RestartToMenu()
+        {
+            Restart();
+            ReachTheMenu();
         }
 
         protected static T Create<T>(string name = null) where T : Component

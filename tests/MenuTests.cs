@@ -25,55 +25,30 @@ namespace DeadlyRun.Tests
     {
         private static Animator Menu => MenuSceneController.Instance.MenuAnimator;
 
-        private static bool In(string state, int layer = 0) =>
-            MenuSceneController.Instance != null && Menu != null && Menu.GetCurrentAnimatorStateInfo(layer).IsName(state);
-
-        private static void Start()
-        {
-            typeof(PlayFabUidManager).GetField("registred", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-            LoadScene(AppController.FirstScene);
-        }
-
         /// <summary>
         /// A player who started once before (up to the menu) and whose tutorial reached the step;
         /// past the menu tutorials by default, with today's daily reward taken.
         /// </summary>
         private void StartAs(TutorialState step = TutorialState.ChestTutorialComplete, bool dailyRewardTaken = true)
         {
-            bool loaded = false;
-            SceneCatalog.Register("MainMenu", () => loaded = true);
-            Start();
-            Assert.True(EngineLoop.RunUntil(() => loaded, 30));
-            var steps = new List<(TutorialState, Action)>
+            StartAgain(() =>
             {
-                (TutorialState.RaceTutorialComplete, Profile.Tutorial.OnRaceTutorialComplete),
-                (TutorialState.ZombieCreated, Profile.Tutorial.CompleteZombieCreation),
-                (TutorialState.CustomizeTutorialComplete, Profile.Tutorial.OnCustomizeTutorialComplete),
-                (TutorialState.WeaponryWindowTutorialComplete, Profile.Tutorial.OnWeponryWindowTutorialComplete),
-                (TutorialState.TutorialDaylyRewardTaked, Profile.Tutorial.OnTutorialDaylyRewardGiven),
-                (TutorialState.ChestTutorialComplete, Profile.Tutorial.OnChestTutorialComplete),
-            };
-            steps.Where(s => s.Item1 <= step).ToList().ForEach(s => s.Item2());
-            if (dailyRewardTaken)
-                Profile.Inventory.UpdateLastDailyRewardDate(PlayFabTime.Date.Date.ToString(CultureInfo.InvariantCulture));
-            EngineLoop.Step(5);
-            Restart();
+                var steps = new List<(TutorialState, Action)>
+                {
+                    (TutorialState.RaceTutorialComplete, Profile.Tutorial.OnRaceTutorialComplete),
+                    (TutorialState.ZombieCreated, Profile.Tutorial.CompleteZombieCreation),
+                    (TutorialState.CustomizeTutorialComplete, Profile.Tutorial.OnCustomizeTutorialComplete),
+                    (TutorialState.WeaponryWindowTutorialComplete, Profile.Tutorial.OnWeponryWindowTutorialComplete),
+                    (TutorialState.TutorialDaylyRewardTaked, Profile.Tutorial.OnTutorialDaylyRewardGiven),
+                    (TutorialState.ChestTutorialComplete, Profile.Tutorial.OnChestTutorialComplete),
+                };
+                steps.Where(s => s.Item1 <= step).ToList().ForEach(s => s.Item2());
+                if (dailyRewardTaken)
+                    Profile.Inventory.UpdateLastDailyRewardDate(PlayFabTime.Date.Date.ToString(CultureInfo.InvariantCulture));
+            });
         }
 
-        private void Restart()
-        {
-            EngineLoop.Reset();
-            Host.Scenes.Register();
-            Start();
-        }
-
-        private static void Reach(string state, int layer = 0) => Assert.True(EngineLoop.RunUntil(() => In(state, layer), 30), "no " + state);
-
-        private static void Next()
-        {
-            UnityEngine.Object.FindObjectOfType<NextButton>().OnClick();
-            EngineLoop.Step(2);
-        }
+        private static void Next() => Do("click NextButton(Clone)");
 
         private static int Riches() => Profile.Wallet.GetAmount(CurrencyType.CoinZ) + Profile.Wallet.GetAmount(CurrencyType.Teeth)
             + Profile.Inventory.Keys + Profile.Inventory.Tickets + Profile.Level.ExpInfo.ExpValue;
@@ -117,11 +92,12 @@ namespace DeadlyRun.Tests
             StartAs();
             Reach("MenuScreenState");
 
-            UnityEngine.Object.FindObjectsOfType<Button>().Single(button => button.name == "Settings").onClick.Invoke();
+            Do("click Settings");
             Reach("SettingsPopUpState", 2);
             var settings = UnityEngine.Object.FindObjectOfType<SettingsWindow>();
-            settings.MusicSwitch(false);
-            UnityEngine.Object.FindObjectOfType<BackButton>().GetComponent<Button>().onClick.Invoke();
+            Do("click Music");
+            Do("click Sound");
+            Do("click BackButton(Clone)");
             Reach("PopupDefaultState", 2);
             EngineLoop.Step(5);
 
@@ -133,6 +109,7 @@ namespace DeadlyRun.Tests
             Restart();
             Reach("MenuScreenState");
             Assert.False(Profile.Settings.MusicEnabled);
+            Assert.False(Profile.Settings.SfxEnabled);
         }
 
         [Fact]
@@ -141,9 +118,9 @@ namespace DeadlyRun.Tests
             StartAs();
             Reach("MenuScreenState");
 
-            Input.PressKey(KeyCode.Escape);
+            Do("key Escape");
             Reach("ExitAppPopUpState", 2);
-            MenuFlowController.Instance.MenuStateMachine.OnExitClicked();
+            Do("click Exit");
 
             Assert.True(EngineLoop.RunUntil(() => EngineLoop.QuitRequested, 1));
         }
@@ -154,11 +131,9 @@ namespace DeadlyRun.Tests
             StartAs(TutorialState.RaceTutorialComplete);
             Reach("CreateZombieState");
             var window = UnityEngine.Object.FindObjectOfType<CreateZombieWindow>();
-            window.RandomizeHead();
-            window.RandomizeClothes();
-            var name = window.GetComponentInChildren<InputField>();
-            name.text = "Grave Gus";
-            name.onEndEdit.Invoke(name.text);
+            Do("click Head");
+            Do("click Clothes");
+            Do("type Name Grave Gus");
             Next();
             Reach("MenuScreenState");
 

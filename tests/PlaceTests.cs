@@ -25,9 +25,6 @@ namespace DeadlyRun.Tests
             return false;
         }
 
-        private static bool In(string state, int layer = 0) =>
-            MenuSceneController.Instance != null && MenuSceneController.Instance.MenuAnimator.GetCurrentAnimatorStateInfo(layer).IsName(state);
-
         /// <summary>
         /// A new player's first start; the profile's tutorial is moved on before the menu reads it.
         /// </summary>
@@ -38,7 +35,7 @@ namespace DeadlyRun.Tests
             tutorialStep();
         }
 
-        private static void ReachTheMenu()
+        private static void FirstStartToTheMenu()
         {
             StartAs(() => Profile.Tutorial.CompleteUITutorial());
             Assert.True(EngineLoop.RunUntil(() => In("MenuScreenState") || Press("NextButton(Clone)"), 30));
@@ -84,7 +81,7 @@ namespace DeadlyRun.Tests
         [Fact]
         public void TheMenuAndSettingsLabelsShowTheChosenLanguage()
         {
-            ReachTheMenu();
+            FirstStartToTheMenu();
             Assert.Equal("Race", Find<Button>("Race").GetComponentInChildren<Text>().text);
             Profile.Data.Language = SystemLanguage.Russian;
             Press("Settings");
@@ -95,7 +92,7 @@ namespace DeadlyRun.Tests
         [Fact]
         public void TheKeyIndicatorOpensTheChestRoom()
         {
-            ReachTheMenu();
+            FirstStartToTheMenu();
             Profile.Inventory.AddKeys(1, Analytics.CurrencyItemType.Cheat);
             Assert.True(EngineLoop.RunUntil(() => Find<Transform>("Keys").Find("Value").GetComponent<Text>().text == Profile.Inventory.Keys.ToString(), 3));
             Press("Keys");

@@ -43,50 +43,7 @@ namespace DeadlyRun.Tests
         private static int Coins => Profile.Wallet.GetAmount(CurrencyType.CoinZ);
         private static int Teeth => Profile.Wallet.GetAmount(CurrencyType.Teeth);
 
-        private static void Start()
-        {
-            typeof(PlayFabUidManager).GetField("registred", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-            LoadScene(AppController.FirstScene);
-        }
-
-        /// <summary>
-        /// A player who started once (the menu then stood in for), finished the menu tutorial and
-        /// got what setup gives, starts again and takes the daily reward on the way to the menu.
-        /// </summary>
-        private void StartMenu(Action setup = null)
-        {
-            bool loaded = false;
-            SceneCatalog.Register("MainMenu", () => loaded = true);
-            Start();
-            Assert.True(EngineLoop.RunUntil(() => loaded, 30));
-            Profile.Tutorial.CompleteZombieCreation();
-            Profile.Tutorial.CompleteUITutorial();
-            setup?.Invoke();
-            EngineLoop.Step(5);
-            Restart();
-        }
-
-        private void Restart()
-        {
-            EngineLoop.Reset();
-            Host.Scenes.Register();
-            Start();
-            Assert.True(EngineLoop.RunUntil(() => In("DailyRewardsState") || In("MenuScreenState"), 30));
-            if (In("DailyRewardsState"))
-                Next();
-            Reach("MenuScreenState");
-        }
-
-        private static bool In(string state, int layer = 0) =>
-            MenuSceneController.Instance != null && MenuSceneController.Instance.MenuAnimator.GetCurrentAnimatorStateInfo(layer).IsName(state);
-
-        private static void Reach(string state, int layer = 0) => Assert.True(EngineLoop.RunUntil(() => In(state, layer), 30), "no " + state);
-
-        private static void Next()
-        {
-            Object.FindObjectOfType<NextButton>().OnClick();
-            EngineLoop.Step(2);
-        }
+        private static void Next() => Do("click NextButton(Clone)");
 
         private static T Find<T>() where T : Object => Object.FindObjectOfType<T>();
 
@@ -119,7 +76,7 @@ namespace DeadlyRun.Tests
             Assert.Equal(boosters + 1, Boosters);
             EngineLoop.Step(5);
 
-            Restart();
+            RestartToMenu();
             Assert.Equal(boosters + 1, Boosters);
             Assert.Equal(0, Coins);
         }
@@ -176,7 +133,7 @@ namespace DeadlyRun.Tests
             Assert.Equal(TicketsPackShopItem.amountsOfTickets[1], Profile.Inventory.Tickets);
             Assert.Equal(coins - TicketsPackShopItem.pricesInSoft[1], Coins);
             EngineLoop.Step(5);
-            Restart();
+            RestartToMenu();
             Assert.Equal(TicketsPackShopItem.amountsOfTickets[1], Profile.Inventory.Tickets);
         }
 
@@ -228,7 +185,7 @@ namespace DeadlyRun.Tests
             Assert.Equal(coins - hat.Cloth.price, Coins);
             CloseCustomize();
 
-            Restart();
+            RestartToMenu();
             Assert.True(Profile.Inventory.GetClothById(2).IsPurchased);
             Assert.Equal(2, Profile.Costume.GetWearedCloth(Configs.ClothType.Hat));
 
@@ -238,7 +195,7 @@ namespace DeadlyRun.Tests
             window.OnWeaponsButtonClick();
             Assert.Equal(WeaponsInfo.Instance.Weapons.Count, Object.FindObjectsOfType<WeaponPanel>().Length);
             CloseCustomize();
-            Restart();
+            RestartToMenu();
             Assert.False(Profile.Costume.HasClothOfType(Configs.ClothType.Hat));
             Assert.True(Profile.Inventory.GetClothById(2).IsPurchased);
         }
@@ -395,7 +352,7 @@ namespace DeadlyRun.Tests
             Assert.Equal(teeth - 2, Teeth);
             EngineLoop.Step(5);
 
-            Restart();
+            RestartToMenu();
             Assert.IsType<UseJerkNTimes>(Assert.Single(Profile.Quests.GetAllQuests()));
         }
 
@@ -517,7 +474,7 @@ namespace DeadlyRun.Tests
             Assert.True(AnInterstitialShows(() => LeaveTheGameFor(11)));
 
             PlayFabTitle.SetUserData(PlayFabManager.Instance.PlayFabId, PlayerData.SPENT_MONEY, "5");
-            Restart();
+            RestartToMenu();
             Assert.False(AnInterstitialShows(() => LeaveTheGameFor(11)));
         }
 
@@ -547,7 +504,7 @@ namespace DeadlyRun.Tests
             Assert.Empty(Profile.Quests.GetAllQuests());
 
             GiveQuests(DateTime.Now.AddDays(-1));
-            Restart();
+            RestartToMenu();
             var quests = Profile.Quests.GetAllQuests();
             Assert.Equal(new[] { 0, 1, 2 }, quests.Select(quest => quest.Tier).OrderBy(tier => tier));
             Profile.Quests.Jump();
@@ -557,7 +514,7 @@ namespace DeadlyRun.Tests
             Profile.Quests.FinishRace(2);
             var progress = quests.Select(quest => quest.LeftToDoValue).ToList();
             EngineLoop.Step(5);
-            Restart();
+            RestartToMenu();
             quests = Profile.Quests.GetAllQuests();
             Assert.Equal(progress, quests.Select(quest => quest.LeftToDoValue));
             int coins = Coins;
@@ -572,7 +529,7 @@ namespace DeadlyRun.Tests
             EngineLoop.Step(5);
 
             Assert.Empty(Profile.Quests.GetAllQuests());
-            Restart();
+            RestartToMenu();
             Assert.Empty(Profile.Quests.GetAllQuests());
             Assert.Equal(coins + quests.Sum(quest => quest.Reward), Coins);
         }

@@ -38,7 +38,7 @@ namespace DeadlyRun.Tests
         /// A new start on the same data folder. The game keeps PlayFabUidManager's flag for its
         /// process: a new process starts without it.
         /// </summary>
-        private void Restart()
+        private new void Restart()
         {
             EngineLoop.Reset();
             Host.Scenes.Register();
