@@ -171,8 +171,7 @@ namespace DeadlyRun.Tests
             var slider = Object.FindObjectsOfType<ParameterSlider>().Single(s => s.name == "Speed").GetComponent<Slider>();
             Assert.Equal(Me.Values.GetBase(PlayerParam.Speed), slider.value);
 
-            slider.value *= 2;
-            EngineLoop.Step();
+            Do("slide Speed " + (2 * slider.value).ToString(System.Globalization.CultureInfo.InvariantCulture));
             Assert.Equal(2 * speed, Me.CurrentHorizontalSpeed, 3);
 
             EngineLoop.Reset();

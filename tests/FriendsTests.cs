@@ -80,8 +80,8 @@ namespace DeadlyRun.Tests
         {
             Start();
             var window = OpenFriends();
-            At(window, "Find/Input").GetComponent<InputField>().text = bob.Uid.ToString();
-            Press(window, "Find/FindButton");
+            Do("type Find/Input " + bob.Uid);
+            Do("click FindButton");
             Wait(() => At(window, "Found").activeSelf);
             Assert.Equal("Bob", Text(window, "Found/Name"));
 

@@ -60,9 +60,9 @@ namespace DeadlyRun.Tests
             StartGame();
             Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<SideMenuWindow>() != null, 30));
             MenuSceneController.Instance.IsLocalGameMode = true;
-            Object.FindObjectOfType<SideMenuWindow>().OnRaceClickedHandler();
+            Do("click Race");
             Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<WeaponryWindow>() != null, 5));
-            Object.FindObjectOfType<NextButton>().OnClick();
+            Do("click NextButton(Clone)");
             Assert.True(EngineLoop.RunUntil(Running, 30));
 
             var race = GameSceneController.Instance.Race;
@@ -80,9 +80,9 @@ namespace DeadlyRun.Tests
             Assert.All(players, player => Assert.Equal(StateType.FinishState, player.CurrentState.StateType));
             Assert.InRange(race.UserFinishPlace, 1, 4);
             Assert.NotEmpty(Profile.Data.RewardsStack);
-            Object.FindObjectOfType<NextButton>().OnClick();
+            Do("click NextButton(Clone)");
             Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<RewardWindow>() != null, 5));
-            Object.FindObjectOfType<NextButton>().OnClick();
+            Do("click NextButton(Clone)");
             Assert.True(EngineLoop.RunUntil(() => GameSceneController.Instance == null && Object.FindObjectOfType<SideMenuWindow>() != null, 30));
         }
 

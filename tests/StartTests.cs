@@ -167,14 +167,14 @@ namespace DeadlyRun.Tests
         [Fact]
         public void WithoutInternetTheWindowShowsAndReconnectingLoadsTheGame()
         {
-            Application.internetReachability = NetworkReachability.NotReachable;
+            Do("net off");
             LoadScene(AppController.FirstScene);
             EngineLoop.RunFor(3);
 
             Assert.NotNull(GameObject.Find("NoInternetConnection"));
             Assert.False(PlayFabManager.Instance.LoggedIn);
 
-            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            Do("net on");
             Assert.True(EngineLoop.RunUntil(() => menuLoaded, 30));
             Assert.True(PlayFabManager.Instance.LoggedIn);
         }
