@@ -7,12 +7,10 @@ namespace DeadlyRun.Game
     /// </summary>
     public struct Price
     {
-        public CurrencyType Currency { get; }
         public int Amount { get; }
 
         public Price(CurrencyType currency, int amount)
         {
-            Currency = currency;
             Amount = amount;
         }
     }

@@ -205,7 +205,7 @@ namespace DeadlyRun.UI.Game
                     LocalPlayer.PlayerJumped += Profile.Quests.Jump;
                     LocalPlayer.OnFall += Profile.Quests.Fall;
                     LocalPlayer.ItemUsed += Profile.Quests.AddWeaponUsage;
-                    LocalPlayer.Stomach.FoodEaten += count => Profile.Quests.UseJerk();
+                    LocalPlayer.Stomach.FoodEaten += count => { if (count > 0) Profile.Quests.UseJerk(); };
                 }
             }
             catch (Exception e)
