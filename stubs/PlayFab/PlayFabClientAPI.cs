@@ -33,8 +33,11 @@ namespace PlayFab
                 PlayFabError error = null;
                 try
                 {
-                    if (!open) PlayFabTitle.RequireSession();
-                    result = work(request);
+                    result = PlayFabTitle.Locked(() =>
+                    {
+                        if (!open) PlayFabTitle.RequireSession();
+                        return work(request);
+                    });
                 }
                 catch (PlayFabTitle.Failure f) { error = new PlayFabError { Error = f.Code, ErrorMessage = f.Message }; }
                 catch (Exception e) when (e is NullReferenceException || e is ArgumentException || e is FormatException)

@@ -1,6 +1,7 @@
 // Stand-in for the game's PlayFab title (the server side, not SDK API): accounts, user data, statistics and leaderboard,
 // virtual currencies, catalog and inventory, shared groups, friends, receipts and the CloudScript functions the game calls.
-// Everything lives in one JSON file in EngineLoop.DataFolder, loaded lazily and saved after each change.
+// Everything lives in one JSON file in EngineLoop.DataFolder (or DEADLYRUN_PLAYFAB_TITLE), read again when it changed on disk
+// and saved after each change, under a lock shared with other processes on the same file.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -68,7 +69,10 @@ namespace PlayFab
         };
 
         static Store store;
-        static string storeFolder;
+        static string storePath;
+        static (DateTime, long) storeStamp;
+        static FileStream titleLock;
+        static int lockDepth;
         static string session;
 
         static PlayFabTitle()
@@ -83,25 +87,58 @@ namespace PlayFab
             };
         }
 
+        // DEADLYRUN_PLAYFAB_TITLE names the title's file, so that hosts with their own data folders share one title.
+        static string TitlePath
+        {
+            get
+            {
+                var f = Environment.GetEnvironmentVariable("DEADLYRUN_PLAYFAB_TITLE");
+                return string.IsNullOrEmpty(f) ? Path.Combine(EngineLoop.DataFolder, FileName) : Path.GetFullPath(f);
+            }
+        }
+
+        static (DateTime, long) Stamp(string path) { var f = new FileInfo(path); return f.Exists ? (f.LastWriteTimeUtc, f.Length) : default; }
+
+        // Read again when another process changed the file.
         static Store S
         {
             get
             {
-                var folder = EngineLoop.DataFolder;
-                if (store == null || storeFolder != folder)
-                {
-                    var path = Path.Combine(folder, FileName);
-                    store = File.Exists(path) ? JsonConvert.DeserializeObject<Store>(File.ReadAllText(path)) : new Store();
-                    storeFolder = folder;
-                }
+                var path = TitlePath;
+                if (store == null || storePath != path || storeStamp != Stamp(path))
+                    Locked(() =>
+                    {
+                        store = File.Exists(path) ? JsonConvert.DeserializeObject<Store>(File.ReadAllText(path)) : new Store();
+                        storePath = path;
+                        return storeStamp = Stamp(path);
+                    });
                 return store;
             }
         }
 
-        static void Save()
+        static void Save() => Locked(() =>
         {
-            Directory.CreateDirectory(storeFolder);
-            File.WriteAllText(Path.Combine(storeFolder, FileName), JsonConvert.SerializeObject(store, Formatting.Indented));
+            var last = Stamp(storePath).Item1;
+            File.WriteAllText(storePath, JsonConvert.SerializeObject(store, Formatting.Indented));
+            // The file system's clock is coarser than two changes: each write gets a time of its own, so readers see it.
+            File.SetLastWriteTimeUtc(storePath, DateTime.UtcNow > last ? DateTime.UtcNow : last.AddTicks(1));
+            return storeStamp = Stamp(storePath);
+        });
+
+        // One change at a time across processes: an exclusive open of a lock file beside the title's, held for the whole call.
+        internal static T Locked<T>(Func<T> work)
+        {
+            if (lockDepth == 0)
+            {
+                var path = TitlePath;
+                Directory.CreateDirectory(Path.GetDirectoryName(path));
+                for (int i = 0; titleLock == null; i++)
+                    try { titleLock = new FileStream(path + ".lock", FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.None); }
+                    catch (IOException) when (i < 1000) { System.Threading.Thread.Sleep(5); }
+            }
+            lockDepth++;
+            try { return work(); }
+            finally { if (--lockDepth == 0) { titleLock.Dispose(); titleLock = null; } }
         }
 
         static Failure Fail(PlayFabErrorCode code, string message) => new Failure(code, message);
