@@ -70,6 +70,10 @@ namespace DeadlyRun.Tests
             Assert.True(EngineLoop.RunUntil(() => Button("TutorialNext") != null, 5));
             Assert.Equal(StateType.PrepareState, Me.CurrentState.StateType);
             Button("TutorialNext").onClick.Invoke();
+            Assert.True(EngineLoop.RunUntil(() => Me.CurrentState.StateType == StateType.RunState, 5));
+            Input.Tap();
+            EngineLoop.Step();
+            Assert.Equal(StateType.RunState, Me.CurrentState.StateType);
             Assert.True(EngineLoop.RunUntil(() => Asks("JumpButton"), 30));
             Input.Tap();
             var tapped = Time.realtimeSinceStartup;

@@ -1,4 +1,5 @@
 using DeadlyRun.Game.Players.Commands;
+using DeadlyRun.Tutorial.Controllers;
 using UnityEngine;
 
 namespace DeadlyRun.UI.Controls
@@ -14,6 +15,11 @@ namespace DeadlyRun.UI.Controls
 
         public override Command HandleInput()
         {
+            // The jump tutorial holds the player by hiding its jump button: no input while it is hidden.
+            if (JumpTutorialController.Instance && GameObject.Find("JumpButton/Button") == null)
+            {
+                return null;
+            }
             if (Input.GetMouseButtonDown(0) || Input.GetKeyDown(KeyCode.Space))
             {
                 jumpPressed = true;
