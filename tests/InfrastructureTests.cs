@@ -1,10 +1,18 @@
+using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using DeadlyRun.Menu.Controllers;
 using DeadlyRun.Queue;
 using DeadlyRun.Queue.Commands;
+using DeadlyRun.UI.Game;
 using UnityEngine;
+using UnityEngine.UI;
 using Utils;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace DeadlyRun.Tests
 {
@@ -102,18 +110,41 @@ namespace DeadlyRun.Tests
             Assert.True(first != null);
         }
 
+        /// <summary>
+        /// The debug panel's cheat during a new player's tutorial race (in Photon's offline room):
+        /// the game loads again as from a fresh start, out of the room, with one ping loop and no
+        /// exception.
+        /// </summary>
         [Fact]
         public void SoftResetDropsSingletonsAndLoadsTheFirstScene()
         {
-            var coroutiner = Create<Coroutiner>();
-            EngineLoop.Step();
+            var console = Console.Out;
+            var log = new StringWriter();
+            Console.SetOut(log);
+            try
+            {
+                LoadScene(AppController.FirstScene);
+                Assert.True(EngineLoop.RunUntil(() => GameSceneController.Instance?.LocalPlayer != null, 30));
+                Assert.True(PhotonNetwork.inRoom);
+                var coroutiner = Coroutiner.Instance;
+                foreach (var name in new[] { "ParamsSwitcher", "CompleteUITutorial" })
+                {
+                    Object.FindObjectsOfType<Button>().First(button => button.name == name).onClick.Invoke();
+                }
+                Assert.True(EngineLoop.RunUntil(() => log.ToString().Contains("Soft reset"), 2));
+                var reset = log.ToString().Length;
+                Assert.True(EngineLoop.RunUntil(() => coroutiner == null && MenuSceneController.Instance != null, 30));
+                EngineLoop.RunFor(20);
 
-            AppController.SoftReset();
-            EngineLoop.Step(2);
-
-            Assert.True(coroutiner == null);
-            Assert.NotSame(coroutiner, Coroutiner.Instance);
-            Assert.True(AppController.Instance != null);
+                Assert.True(Coroutiner.Instance != null && AppController.Instance != null);
+                Assert.False(PhotonNetwork.inRoom);
+                Assert.DoesNotContain("[Exception]", log.ToString());
+                Assert.InRange(Regex.Matches(log.ToString().Substring(reset), "PingV2").Count, 3, 5);
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
         }
     }
 }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using DeadlyRun.Utils;
+using DG.Tweening;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -26,17 +27,40 @@ namespace DeadlyRun
         public static void SoftReset()
         {
             Debug.Log("Soft reset");
-            foreach (ISingleton singleton in singletons.ToArray())
+            // Done within a frame, so the singletons' objects are gone at its end, before the first
+            // scene loads on the next.
+            DOVirtual.DelayedCall(0, () =>
             {
-                singleton.RemoveInstanceReference();
-                var component = singleton as Component;
-                if (component != null)
+                foreach (ISingleton singleton in singletons.ToArray())
                 {
-                    Destroy(component.gameObject);
+                    var component = singleton as Component;
+                    if (component != null)
+                    {
+                        Destroy(component.gameObject);
+                    }
+                }
+                SceneManager.LoadScene(FirstScene);
+            });
+        }
+
+        /// <summary>
+        /// The first scene's AppController wakes first, when the objects of the run before a soft
+        /// reset are gone: only then are that run's other singletons (the Profile's data with them)
+        /// forgotten, and Photon and the tweens (the ping loop's among them) left as a fresh start
+        /// finds them.
+        /// </summary>
+        protected override void Init()
+        {
+            foreach (ISingleton singleton in singletons)
+            {
+                if (!(singleton is AppController))
+                {
+                    singleton.RemoveInstanceReference();
                 }
             }
             singletons.Clear();
-            SceneManager.LoadScene(FirstScene);
+            PhotonNetwork.Disconnect();
+            DOTween.KillAll();
         }
     }
 }

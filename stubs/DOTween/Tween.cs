@@ -215,6 +215,15 @@ namespace DG.Tweening
             return n;
         }
 
+        // Kills every running top-level tween; gives their count.
+        internal static int KillAll(bool complete)
+        {
+            int n = 0;
+            foreach (var t in all.ToArray())
+                if (t.active && t.parent == null) { n++; t.DoKill(complete); }
+            return n;
+        }
+
         internal static Tweener Make(object target, Func<V4> get, Action<V4> set, V4 by, float duration)
             => Add(new TweenerCore { target = target, get = get, set = set, by = by, duration = duration });
     }
@@ -233,6 +242,7 @@ namespace DG.Tweening
         public static Sequence Sequence() => TweenEngine.Add(new Sequence());
         public static int Complete(object targetOrId, bool withCallbacks = false) => TweenEngine.Each(targetOrId, t => t.DoComplete(withCallbacks));
         public static bool IsTweening(object targetOrId, bool alsoCheckIfIsPlaying = false) => TweenEngine.Each(targetOrId, null) > 0;
+        public static int KillAll(bool complete = false) => TweenEngine.KillAll(complete);
     }
 
     public static class DOVirtual
