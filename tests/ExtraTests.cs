@@ -26,17 +26,6 @@ namespace DeadlyRun.Tests
     /// </summary>
     public class ExtraTests : GameTest
     {
-        private readonly StringWriter log = new StringWriter();
-        private readonly TextWriter console = Console.Out;
-
-        public ExtraTests() => Console.SetOut(log);
-
-        public override void Dispose()
-        {
-            Console.SetOut(console);
-            base.Dispose();
-        }
-
         [Fact]
         public void TheLeaderboardShowsTheTopTenAndThisPlayersNeighboursByExperience()
         {
@@ -53,22 +42,22 @@ namespace DeadlyRun.Tests
             Do("click LeaderboardsButton");
             Reach("LeaderboardModalWindowState", 1);
             Assert.NotNull(Object.FindObjectOfType<LeaderboardWindow>());
-            Assert.True(EngineLoop.RunUntil(() => log.ToString().Contains("</color>"), 10));
+            Assert.True(EngineLoop.RunUntil(() => Log.ToString().Contains("</color>"), 10));
 
             var model = LeaderboardModel.Instance;
             Assert.Equal(Enumerable.Range(3, 10).Reverse().Select(i => "Rival" + i), model.Top.Select(user => user.DisplayName));
             Assert.Equal(8, model.NeighborsStartPosition);
             Assert.Equal(new[] { "Rival4", "Rival3", "Rival2", "New Player", "Rival1" }, model.Neighbors.Select(user => user.DisplayName));
             Assert.True(model.Neighbors[3].IsMe);
-            Assert.Contains("1\t Rival12 (1200)", log.ToString());
-            Assert.Contains("<color=green>12\t New Player (150)</color>", log.ToString());
+            Assert.Contains("1\t Rival12 (1200)", Log.ToString());
+            Assert.Contains("<color=green>12\t New Player (150)</color>", Log.ToString());
 
             MenuFlowController.Instance.MenuStateMachine.OnBackClicked();
             Reach("DefaultModalWindowState", 1);
             Profile.Level.AddExp(2000, CurrencyItemType.Cheat);
             EngineLoop.Step(5);
             Do("click LeaderboardsButton");
-            Assert.True(EngineLoop.RunUntil(() => log.ToString().Contains("<color=green>1\t New Player (2150)"), 10));
+            Assert.True(EngineLoop.RunUntil(() => Log.ToString().Contains("<color=green>1\t New Player (2150)"), 10));
             Assert.Null(model.Neighbors);
         }
 
@@ -94,7 +83,7 @@ namespace DeadlyRun.Tests
             Assert.True(EngineLoop.RunUntil(() => Me.CurrentState.StateType == StateType.FinishState, 90));
             EngineLoop.Step(5);
             string level = GameSceneController.Instance.LoadedLevel, place = GameSceneController.Instance.Race.UserFinishPlace.ToString();
-            var events = log.ToString().Split('\n').Where(line => line.StartsWith("[GameAnalytics] ")).Select(line => line.Substring(16)).ToList();
+            var events = Log.ToString().Split('\n').Where(line => line.StartsWith("[GameAnalytics] ")).Select(line => line.Substring(16)).ToList();
             string[] expected =
             {
                 "progression Start Multi:" + level, "design progress:raceStart:race1", "design bot:count:multi = 3",
@@ -154,7 +143,7 @@ namespace DeadlyRun.Tests
             string username = Profile.Data.Username;
             Do("click ParamsSwitcher");
             Do("click Tutorial");
-            Assert.True(EngineLoop.RunUntil(() => log.ToString().Contains("Scene loaded: Level0-d"), 10));
+            Assert.True(EngineLoop.RunUntil(() => Log.ToString().Contains("Scene loaded: Level0-d"), 10));
 
             Do("click ResetProfile");
             Assert.True(EngineLoop.RunUntil(() => Profile.Data != null && Profile.Data.Username != username && MenuSceneController.Instance != null, 30));

@@ -20,6 +20,13 @@ namespace DeadlyRun.Tests
     {
         protected readonly string DataFolder;
 
+        /// <summary>
+        /// What the game logs (standard output) during the test.
+        /// </summary>
+        protected readonly StringWriter Log = new StringWriter();
+
+        private readonly TextWriter console = Console.Out;
+
         protected GameTest()
         {
             DataFolder = Path.Combine(Path.GetTempPath(), "deadlyrun-tests", Guid.NewGuid().ToString("N"));
@@ -27,6 +34,7 @@ namespace DeadlyRun.Tests
             EngineLoop.Reset();
             RestoreGameStatics();
             Host.Scenes.Register();
+            Console.SetOut(Log);
         }
 
         private static List<(FieldInfo field, object value)> gameStatics;
@@ -55,6 +63,7 @@ namespace DeadlyRun.Tests
 
         public virtual void Dispose()
         {
+            Console.SetOut(console);
             EngineLoop.Reset();
             Environment.SetEnvironmentVariable("DEADLYRUN_DATA", null);
             try

@@ -436,20 +436,11 @@ namespace DeadlyRun.Tests
                 GameValues.AmountOfCurrencyPackForLevel(1, 2, ShopItemType.CoinsPackHard));
         }
 
-        private static bool AnInterstitialShows(Action act)
+        private bool AnInterstitialShows(Action act)
         {
-            var console = Console.Out;
-            var log = new StringWriter();
-            Console.SetOut(log);
-            try
-            {
-                act();
-            }
-            finally
-            {
-                Console.SetOut(console);
-            }
-            return log.ToString().Contains("[Ads] showing video:");
+            int from = Log.ToString().Length;
+            act();
+            return Log.ToString().Substring(from).Contains("[Ads] showing video:");
         }
 
         private static void LeaveTheGameFor(float seconds)
