@@ -137,6 +137,10 @@ namespace DeadlyRun.Tests
         public void AngelWingsAbsorbOneFallAndShowTheShield()
         {
             StartRace();
+            // Wings that time out absorbed nothing: no row in the feed.
+            Me.UseWeapon(PlayerItemType.AngelWings);
+            Assert.True(EngineLoop.RunUntil(() => !Me.HasShield, Me.Values.Get(PlayerParam.WingsDuration) + 1));
+            Assert.False(FeedShows(Me.Name));
             var rival = Rival(3, 60);
             rival.UseWeapon(PlayerItemType.AngelWings);
             Assert.True(rival.HasShield);

@@ -174,7 +174,7 @@ namespace DeadlyRun.Game.Items.PlayerItems
 				yield return new WaitForSeconds(0.1f);
 			}
 
-			CallFinishRPC (true);
+			CallFinishRPC (false);
 		}
 
 		public void CallFinishRPC(bool causedByFall)
