@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using DeadlyRun.Configs;
 using DeadlyRun.Core.Players;
@@ -288,6 +289,43 @@ namespace DeadlyRun.Tests
             Assert.True(EngineLoop.RunUntil(() => jumper.position.y > 3 && State(jumper) == StateType.RunState, 5));
             Assert.True(EngineLoop.RunUntil(() => bot.position.x > 66, 5));
             Assert.Equal(0, fell);
+        }
+
+        [Fact]
+        public void HitFeedKeepsEachRecordItsStayWhenAFishAndOneMoreOverflowIt()
+        {
+            StartRace();
+            EngineLoop.RunFor(Me.Values.Get(PlayerParam.WeaponCooldownTime) + 0.1f);
+            float top = GameObject.Find("HitList/Slot1").transform.position.y;
+            var since = new Dictionary<HitRecord, float>();
+            var stays = new Dictionary<HitRecord, float>();
+            var console = Console.Out;
+            var log = new StringWriter();
+            Console.SetOut(log);
+            try
+            {
+                GameObject.Find("UseButton").GetComponent<Button>().onClick.Invoke();
+                Me.UseWeapon(PlayerItemType.DiscoBall);
+                EngineLoop.RunUntil(() =>
+                {
+                    foreach (var record in Object.FindObjectsOfType<HitRecord>())
+                    {
+                        since.TryAdd(record, Time.time);
+                        if (record.transform.position.y > top)
+                            stays.TryAdd(record, Time.time - since[record]);
+                    }
+                    return false;
+                }, 8);
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+
+            Assert.DoesNotContain("[Exception]", log.ToString());
+            // Three hits and the disco: the fourth pushes the first out, the others stay HitList's 2 s.
+            Assert.Equal(4, stays.Count);
+            Assert.All(stays.Values.Skip(1), stay => Assert.InRange(stay, 2f, 3f));
         }
     }
 }

@@ -96,8 +96,8 @@ namespace DeadlyRun.UI.Game.Hitlist
             // From() slides in from 200 units to the right, back to the slot.
             this.SetAsActiveTween(hit.transform.DOLocalMoveX(200, this.AnimationDuration).From().SetRelative(true));
 
-            // Each record asks for one removal after StayDuration. The counter is kept even if an
-            // overflow shift has already pushed it out.
+            // Each record asks for one removal after StayDuration. An overflow shift uses up the
+            // removal of the record it pushes out, even one not asked for yet (below zero).
             DOVirtual.DelayedCall(this.StayDuration, () => this.removeQueue++);
         }
 
@@ -110,7 +110,7 @@ namespace DeadlyRun.UI.Game.Hitlist
             }
 
             // Each pending removal shifts the whole list by one slot.
-            if (this.removeQueue != 0)
+            if (this.removeQueue > 0)
             {
                 --this.removeQueue;
                 this.SetAsActiveTween(this.ShiftAll());
@@ -140,6 +140,7 @@ namespace DeadlyRun.UI.Game.Hitlist
             // When the last slot is taken, shifts first so FirstEmptyPlace is not -1.
             if (this.records[this.records.Length - 1] != null)
             {
+                --this.removeQueue;
                 this.ShiftAll();
             }
 
