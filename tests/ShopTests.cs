@@ -319,9 +319,9 @@ namespace DeadlyRun.Tests
         }
 
         [Fact]
-        public void TheSilverChestOpensForAWatchedAdWithoutAKey()
+        public void TheSilverChestOpensForAWatchedAdWithoutAKeyOnlyInItsRound()
         {
-            StartMenu();
+            StartMenu(() => Profile.Inventory.AddKeys(17, CurrencyItemType.Cheat));
             ChestView silver = null;
             for (int seed = 0; silver == null; seed++)
             {
@@ -346,6 +346,25 @@ namespace DeadlyRun.Tests
             Assert.Equal(keys, Profile.Inventory.Keys);
             Assert.Equal(wealth + silver.Rewards.Sum(reward => reward.Amount), Wealth());
             Assert.DoesNotContain(silver.Rewards, reward => reward.Type == RewardType.Teeth);
+
+            // The rest of this round and the whole next one: every chest gives its own rewards, for a
+            // key unless silver in that round; after the round's last (i == 7) the next one pops in
+            // only once its rewards are in.
+            var chests = Object.FindObjectsOfType<ChestView>();
+            var order = chests.Where(view => view != silver).Concat(chests).ToList();
+            for (int i = 0; i < order.Count; i++)
+            {
+                bool ad = order[i].isSilver;
+                keys = Profile.Inventory.Keys;
+                wealth = Wealth() - (ad ? 0 : 1);
+                order[i].GetComponent<Button>().onClick.Invoke();
+                Assert.True(EngineLoop.RunUntil(() => Find<ChestRewardWindow>() != null, 2));
+                Next();
+                Assert.True(EngineLoop.RunUntil(() => i == 7 ? chests.Any(view => view.transform.localScale.x < 1) : Find<ChestRewardWindow>() == null, 10));
+                Assert.Equal(wealth + order[i].Rewards.Sum(reward => reward.Amount), Wealth());
+                Assert.Equal(ad ? keys : keys - 1, Profile.Inventory.Keys);
+                Assert.True(EngineLoop.RunUntil(() => Find<ChestRewardWindow>() == null, 10));
+            }
         }
 
         /// <summary>

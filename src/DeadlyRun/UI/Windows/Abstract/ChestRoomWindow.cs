@@ -206,7 +206,10 @@ namespace DeadlyRun.UI.Windows.Abstract
             {
                 if (result == ShowResult.Finished)
                 {
+                    chest.ChestClicked -= OnAdChestClicked;
+                    chest.ChestClicked += OnChestClicked;
                     GetReward(chest, adRewards);
+                    adRewards = null;
                 }
             }, "adChest");
         }
@@ -334,7 +337,17 @@ namespace DeadlyRun.UI.Windows.Abstract
             var delay = popup.AnimateRewards();
             popup.transform.DOScale(Vector3.zero, FadeDuration).SetDelay(delay);
             popup.transform.DOMove(chestPosition, FadeDuration).SetDelay(delay);
-            DOVirtual.DelayedCall(delay, () => popup.GetRewards());
+            DOVirtual.DelayedCall(delay, () =>
+            {
+                popup.GetRewards();
+
+                // Checked once the rewards are given, so the new round does not offer a cloth just
+                // given again; it is set up while the room fades back in.
+                if (activeChests == 0)
+                {
+                    ActivateChests();
+                }
+            });
 
             menuFlowController.HideNextButton();
 
@@ -348,13 +361,6 @@ namespace DeadlyRun.UI.Windows.Abstract
                 CheckKeys();
                 callback?.Invoke();
             }).SetDelay(delay);
-
-            // This is checked as soon as closing starts, so a new round is set up while the fade
-            // is still running.
-            if (activeChests == 0)
-            {
-                ActivateChests();
-            }
         }
     }
 }
