@@ -113,12 +113,12 @@ public class PlayerQuests
         timeOfLastStackRenewal = oldSave.TimeOfLastStackRenewal;
         CompletedNotShownQuests = oldSave.CompletedNotShownQuests;
 
-        Refresh();
-
         foreach (var quest in ActiveQuests)
         {
             quest.Completed += QuestOnCompleted;
         }
+
+        Refresh();
 
         Save();
     }

@@ -146,6 +146,22 @@ namespace DeadlyRun.Tests
             Assert.Contains(PlayerItemType.Missile, Profile.Inventory.Weapons);
             Assert.True(Profile.Tutorial.ZombieCreated);
             Assert.Equal(1, Profile.Costume.GetWearedCloth(ClothType.Hat));
+
+            // The quests given on the way count each completion once: claimed once, none is left.
+            Host.Scenes.Register();
+            LoadScene("MainMenu");
+            Assert.True(EngineLoop.RunUntil(() => MenuFlowController.Instance?.MenuStateMachine != null, 10));
+            for (int i = 0; i < 200; i++)
+            {
+                Profile.Quests.Jump();
+                Profile.Quests.UseJerk();
+                Profile.Quests.FinishRace(1);
+            }
+            Profile.Quests.Move(new Vector3(2000, 0));
+            var completed = Profile.Quests.GetAllQuests().Where(quest => quest.IsCompleted).ToList();
+            Assert.NotEmpty(completed);
+            completed.ForEach(quest => Profile.Quests.GetRewardFor(quest));
+            Assert.False(Profile.Quests.HasNotRewardedQuests);
         }
 
         [Fact]
