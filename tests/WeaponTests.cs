@@ -299,30 +299,20 @@ namespace DeadlyRun.Tests
             float top = GameObject.Find("HitList/Slot1").transform.position.y;
             var since = new Dictionary<HitRecord, float>();
             var stays = new Dictionary<HitRecord, float>();
-            var console = Console.Out;
-            var log = new StringWriter();
-            Console.SetOut(log);
-            try
+            Do("click UseButton");
+            Me.UseWeapon(PlayerItemType.DiscoBall);
+            EngineLoop.RunUntil(() =>
             {
-                GameObject.Find("UseButton").GetComponent<Button>().onClick.Invoke();
-                Me.UseWeapon(PlayerItemType.DiscoBall);
-                EngineLoop.RunUntil(() =>
+                foreach (var record in Object.FindObjectsOfType<HitRecord>())
                 {
-                    foreach (var record in Object.FindObjectsOfType<HitRecord>())
-                    {
-                        since.TryAdd(record, Time.time);
-                        if (record.transform.position.y > top)
-                            stays.TryAdd(record, Time.time - since[record]);
-                    }
-                    return false;
-                }, 8);
-            }
-            finally
-            {
-                Console.SetOut(console);
-            }
+                    since.TryAdd(record, Time.time);
+                    if (record.transform.position.y > top)
+                        stays.TryAdd(record, Time.time - since[record]);
+                }
+                return false;
+            }, 8);
 
-            Assert.DoesNotContain("[Exception]", log.ToString());
+            Assert.DoesNotContain("[Exception]", Log.ToString());
             // Three hits and the disco: the fourth pushes the first out, the others stay HitList's 2 s.
             Assert.Equal(4, stays.Count);
             Assert.All(stays.Values.Skip(1), stay => Assert.InRange(stay, 2f, 3f));
