@@ -102,7 +102,8 @@ namespace DeadlyRun.Tests
         {
             Start(friends: true);
             OpenFriends();
-            Press(Find<FriendPanel>(), "Remove");
+            Do("click FriendPanel(Clone)");
+            Do("click Remove");
             Wait(() => PlayFabTitle.Answer(bob.PlayFabId, me, "RemoveFriend"));
             EngineLoop.RunFor(1);
 
@@ -139,7 +140,7 @@ namespace DeadlyRun.Tests
         }
 
         [Fact]
-        public void TheHostInvitesAFriendIntoItsLobbyAndStartsTheFriendsRaceInARoomItsLobbyNames()
+        public void TheHostInvitesAFriendIntoItsLobbyPicksTheMapAndStartsTheFriendsRaceInARoomItsLobbyNames()
         {
             Start(friends: true);
             OpenFriends();
@@ -149,11 +150,18 @@ namespace DeadlyRun.Tests
             Assert.Contains(Zombies, z => z.friend.PlayFabId == bob.PlayFabId);
             Assert.True(At(Find<FriendPanel>(), "InviteToRace/Kick").activeSelf);
 
-            Find<NextButton>().OnClick();
+            Do("click SelectMap");
+            Wait(() => In("SelectLevelState"));
+            Do("click Level2");
+            Do("click NextButton(Clone)");
+            Wait(() => In("PlayWithFriendsState") && Shown<FriendsWindow>());
+            Wait(() => PlayFabTitle.GetSharedGroupData(Profile.Data.Username, "LevelName") == "Level2");
+            Do("click NextButton(Clone)");
             Wait(() => Shown<WeaponryWindow>());
-            Find<NextButton>().OnClick();
+            Do("click NextButton(Clone)");
             Wait(() => PhotonNetwork.inRoom && GameSceneController.Instance?.Race is FriendsRace, 20);
             Assert.Equal(PhotonNetwork.room.name, PlayFabTitle.GetSharedGroupData(Profile.Data.Username, "Room"));
+            Assert.Equal("Level2", GameSceneController.Instance.LoadedLevel);
             Wait(() => GameSceneController.Instance.LocalPlayer?.CurrentState?.StateType == Game.Players.States.StateType.RunState, 40);
         }
 

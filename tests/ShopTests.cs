@@ -47,11 +47,19 @@ namespace DeadlyRun.Tests
 
         private static T Find<T>() where T : Object => Object.FindObjectOfType<T>();
 
-        private static T Item<T>(ShopItemCell cell) where T : ShopItem =>
-            typeof(ShopItemCell).GetField("shopItem", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(cell) as T;
+        /// <summary>
+        /// N of the host's `click NAME N`: the place of the first control that matches among these, in hierarchy order.
+        /// </summary>
+        private static int Nth<T>(IEnumerable<T> controls, Func<T, bool> which) => controls.TakeWhile(control => !which(control)).Count() + 1;
 
-        private static ShopItemCell Cell<T>(Func<T, bool> which = null) where T : ShopItem =>
-            Object.FindObjectsOfType<ShopItemCell>().First(cell => Item<T>(cell) != null && (which == null || which(Item<T>(cell))));
+        /// <summary>
+        /// The bank's cell that shows this icon: Ticket2 is the second tickets pack, Hard1 the first teeth pack.
+        /// </summary>
+        private static ShopItemCell Cell(string icon) =>
+            Find<BankWindow>().GetComponentsInChildren<ShopItemCell>().First(cell => cell.transform.Find(icon).gameObject.activeSelf);
+
+        private static void Buy(string icon) => Do("click ShopItemCell(Clone)/Buy " + Nth(Find<BankWindow>().GetComponentsInChildren<Button>()
+            .Where(buy => buy.interactable && buy.transform.parent.name == "ShopItemCell(Clone)"), buy => buy.transform.parent == Cell(icon).transform));
 
         private static object Call(object target, string method) => target.GetType().GetMethod(method).Invoke(target, null);
 
@@ -61,17 +69,16 @@ namespace DeadlyRun.Tests
         public void ABoosterBoughtWithCoinsLandsInTheChestAndTooFewCoinsOpenTheCoinsBank()
         {
             StartMenu(() => Profile.Wallet.AddCurrency(CurrencyType.CoinZ, 2000, CurrencyItemType.Cheat));
-            Menu.OnBoostersClicked();
+            Do("click Boosters");
             Reach("BoostersModalWindowState", 1);
-            var cell = Find<BoosterShopItemCell>();
             int coins = Coins, boosters = Boosters;
 
-            cell.OnClick();
+            Do("click BoosterShopItemCell(Clone)");
             Assert.Equal(coins - GameValues.PerkCost(), Coins);
             Assert.Equal(boosters + 1, Boosters);
 
             Profile.Wallet.AddCurrency(CurrencyType.CoinZ, -Coins, CurrencyItemType.Cheat);
-            cell.OnClick();
+            Do("click BoosterShopItemCell(Clone)");
             Reach("CoinsBankState", 2);
             Assert.Equal(boosters + 1, Boosters);
             EngineLoop.Step(5);
@@ -92,9 +99,8 @@ namespace DeadlyRun.Tests
             var me = GameSceneController.Instance.LocalPlayer;
             float speed = me.Values.Get(Configs.PlayerParam.Speed);
 
-            GameObject.Find("SpeedBooster").GetComponent<BoosterToggle>().OnClick();
-            GameObject.Find("SpeedBooster").GetComponent<BoosterToggle>().OnClick();
-            EngineLoop.Step(2);
+            Do("click SpeedBooster");
+            Do("click SpeedBooster");
 
             Assert.Equal(speedBoosters - 1, Profile.Inventory.Chest.GetBoosterAmounts(BoosterType.Speed));
             Assert.True(me.Values.Get(Configs.PlayerParam.Speed) > speed);
@@ -107,7 +113,7 @@ namespace DeadlyRun.Tests
             int teeth = Teeth;
             Menu.OnBankClicked(CurrencyType.Teeth);
             Reach("TeethBankState", 2);
-            Cell<HardCoinsPackShopItem>(item => item.Size == 2).OnClick();
+            Buy("Hard2");
             EngineLoop.RunFor(1);
             Assert.Equal(teeth, Teeth);
             Assert.Empty(StandInBilling.CompletedPurchases);
@@ -115,7 +121,7 @@ namespace DeadlyRun.Tests
             Menu.OnBankClicked(CurrencyType.Teeth);
             Reach("TeethBankState", 2);
             StandInBilling.CompleteNextPurchaseForTest();
-            Cell<HardCoinsPackShopItem>(item => item.Size == 2).OnClick();
+            Buy("Hard2");
             Assert.True(EngineLoop.RunUntil(() => StandInBilling.CompletedPurchases.Count == 1, 5));
             Assert.Equal(teeth + GameValues.AmountOfCurrencyPackForLevel(Profile.Level.Level, 2, ShopItemType.CoinsPackHard), Teeth);
         }
@@ -127,14 +133,16 @@ namespace DeadlyRun.Tests
             int coins = Coins;
             Menu.OnBankClicked(CurrencyType.Tickets);
             Reach("TicketsBankState", 2);
+            int tickets = int.Parse(Cell("Ticket2").transform.Find("Amount").GetComponent<Text>().text);
+            int price = int.Parse(Cell("Ticket2").transform.Find("Price").GetComponent<Text>().text.Split(' ')[0]);
 
-            Cell<TicketsPackShopItem>(item => item.Size == 2).OnClick();
+            Buy("Ticket2");
 
-            Assert.Equal(TicketsPackShopItem.amountsOfTickets[1], Profile.Inventory.Tickets);
-            Assert.Equal(coins - TicketsPackShopItem.pricesInSoft[1], Coins);
+            Assert.Equal(tickets, Profile.Inventory.Tickets);
+            Assert.Equal(coins - price, Coins);
             EngineLoop.Step(5);
             RestartToMenu();
-            Assert.Equal(TicketsPackShopItem.amountsOfTickets[1], Profile.Inventory.Tickets);
+            Assert.Equal(tickets, Profile.Inventory.Tickets);
         }
 
         [Fact]
@@ -147,29 +155,30 @@ namespace DeadlyRun.Tests
             Reach("CoinsBankState", 2);
 
             Advertisement.StandInResult = ShowResult.Skipped;
-            Cell<AdCoinsPackShopItem>().OnClick();
+            Do("click ShopItemCellWithAd(Clone)/Buy");
             EngineLoop.Step(5);
             Assert.Equal(coins, Coins);
 
             Advertisement.StandInResult = ShowResult.Finished;
-            Cell<AdCoinsPackShopItem>().OnClick();
+            Do("click ShopItemCellWithAd(Clone)/Buy");
             EngineLoop.Step(5);
             Assert.Equal(coins + pack, Coins);
         }
 
-        private static CustomizeWindow OpenCustomize(int clothId, out CustomizeElement element)
+        /// <summary>
+        /// Opens Customize and presses the tile of this cloth.
+        /// </summary>
+        private static void PressCloth(int clothId)
         {
-            Menu.OnCustomizeClicked();
+            Do("click Customize");
             Reach("CustomizeWindowState", 1);
-            CustomizeElement found = null;
-            Assert.True(EngineLoop.RunUntil(() => (found = Object.FindObjectsOfType<CustomizeElement>().FirstOrDefault(e => e.Cloth.id == clothId)) != null, 5));
-            element = found;
-            return Find<CustomizeWindow>();
+            Assert.True(EngineLoop.RunUntil(() => Object.FindObjectsOfType<CustomizeElement>().Any(e => e.Cloth.id == clothId), 5));
+            Do("click CustomizeElement(Clone) " + Nth(Find<CustomizeWindow>().GetComponentsInChildren<CustomizeElement>(), e => e.Cloth.id == clothId));
         }
 
         private static void CloseCustomize()
         {
-            MenuFlowController.Instance.OnBackClicked();
+            Do("click BackButton(Clone)");
             Assert.True(EngineLoop.RunUntil(() => Find<CustomizeWindow>() == null, 5));
             EngineLoop.Step(5);
         }
@@ -179,20 +188,18 @@ namespace DeadlyRun.Tests
         {
             StartMenu();
             int coins = Coins;
-            var window = OpenCustomize(2, out var hat);
-            hat.OnClick();
-            window.OnBuyClicked();
-            Assert.Equal(coins - hat.Cloth.price, Coins);
+            PressCloth(2);
+            Do("click Buy");
+            Assert.Equal(coins - Profile.Inventory.GetClothById(2).Price, Coins);
             CloseCustomize();
 
             RestartToMenu();
             Assert.True(Profile.Inventory.GetClothById(2).IsPurchased);
             Assert.Equal(2, Profile.Costume.GetWearedCloth(Configs.ClothType.Hat));
 
-            window = OpenCustomize(2, out hat);
-            hat.OnClick();
-            window.OnTakeOffClicked();
-            window.OnWeaponsButtonClick();
+            PressCloth(2);
+            Do("click TakeOff");
+            Do("click WeaponsButton");
             Assert.Equal(WeaponsInfo.Instance.Weapons.Count, Object.FindObjectsOfType<WeaponPanel>().Length);
             CloseCustomize();
             RestartToMenu();
@@ -384,7 +391,7 @@ namespace DeadlyRun.Tests
             var bonus = (List<Reward>)typeof(RewardForAdvertisingWindow).GetField("rewards", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(chest);
             Assert.Contains(bonus, reward => reward.Type == RewardType.Key);
             int wealth = Wealth() + Profile.Level.ExpInfo.ExpValue;
-            chest.WatchAd();
+            Do("click WatchAd");
             EngineLoop.Step(5);
             Next();
             Assert.True(EngineLoop.RunUntil(() => !In("RewardForAdvertisingState"), 10));
@@ -469,7 +476,7 @@ namespace DeadlyRun.Tests
 
             Menu.OnBankClicked(CurrencyType.Teeth);
             Reach("TeethBankState", 2);
-            Cell<HardCoinsPackShopItem>().OnClick();
+            Buy("Hard1");
             Assert.False(AnInterstitialShows(() => LeaveTheGameFor(11)));
             Assert.True(AnInterstitialShows(() => LeaveTheGameFor(11)));
 
