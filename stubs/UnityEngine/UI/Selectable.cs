@@ -40,6 +40,9 @@ namespace UnityEngine.UI
         [SerializeField] ToggleGroup m_Group;
         public ToggleEvent onValueChanged = new ToggleEvent();
 
+        // As Unity's, a toggle joins its group when enabled (a copied window's toggles too).
+        void OnEnable() { if (m_Group) m_Group.Register(this); }
+
         public ToggleGroup group
         {
             get => m_Group;
