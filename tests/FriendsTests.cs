@@ -177,7 +177,7 @@ namespace DeadlyRun.Tests
             Wait(() => In("PlayWithFriendsState") && Zombies.Length == 2);
             Assert.Contains(me, PlayFabTitle.GetSharedGroupMembers(bob.Username));
 
-            Find<NextButton>().OnClick();
+            Do("click NextButton(Clone)");
             Wait(() => Shown<WeaponryWindow>());
             PhotonNetwork.StandInCreateRoom("bobs-room", new ExitGames.Client.Photon.Hashtable { { "type", "Friends" }, { "level", "Level2" } });
             PlayFabTitle.SetSharedGroupData(bob.Username, "Room", "bobs-room");
@@ -190,7 +190,7 @@ namespace DeadlyRun.Tests
         public void AGuestWhoJoinedFromTheWeaponRollSeesPlayersWhoJoinTheLobbyLater()
         {
             Start(friends: true);
-            Find<SideMenuWindow>().OnRaceClickedHandler();
+            Do("click Race");
             Wait(() => Shown<WeaponryWindow>());
             PlayFabTitle.SendMessage(bob.PlayFabId, me, "RaceInvite");
             Wait(() => Shown<PlayFabNotification>());
@@ -213,7 +213,7 @@ namespace DeadlyRun.Tests
             Press(Find<PlayFabNotification>(), "Yes");
             Wait(() => PlayFabTitle.Answer(bob.PlayFabId, me, "RaceInviteConfirm"));
             Wait(() => In("PlayWithFriendsState") && Zombies.Length == 2);
-            Find<NextButton>().OnClick();
+            Do("click NextButton(Clone)");
             Wait(() => Shown<WeaponryWindow>());
 
             PlayFabTitle.DeleteSharedGroup(bob.Username);

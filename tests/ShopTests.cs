@@ -61,8 +61,6 @@ namespace DeadlyRun.Tests
         private static void Buy(string icon) => Do("click ShopItemCell(Clone)/Buy " + Nth(Find<BankWindow>().GetComponentsInChildren<Button>()
             .Where(buy => buy.interactable && buy.transform.parent.name == "ShopItemCell(Clone)"), buy => buy.transform.parent == Cell(icon).transform));
 
-        private static object Call(object target, string method) => target.GetType().GetMethod(method).Invoke(target, null);
-
         private static int Boosters => Profile.Inventory.Chest.Boosters.Sum(pair => pair.Second);
 
         [Fact]
@@ -210,7 +208,7 @@ namespace DeadlyRun.Tests
         private static WeaponryWindow OpenWeaponry()
         {
             MenuSceneController.Instance.IsLocalGameMode = true;
-            Find<SideMenuWindow>().OnRaceClickedHandler();
+            Do("click Race");
             Assert.True(EngineLoop.RunUntil(() => Find<WeaponryWindow>() != null, 5));
             return Find<WeaponryWindow>();
         }
@@ -265,12 +263,12 @@ namespace DeadlyRun.Tests
         public void AKeyOpensAChestAndItsRewardsArrive()
         {
             StartMenu(() => Profile.Inventory.AddKeys(1, CurrencyItemType.Cheat));
-            Menu.OnKeyClicked();
+            Do("click Keys");
             Reach("Choose Chest", 1);
             int keys = Profile.Inventory.Keys, wealth = Wealth();
             var chest = Object.FindObjectsOfType<ChestView>().First(view => !view.isSilver);
 
-            chest.GetComponent<Button>().onClick.Invoke();
+            Do("click " + chest.name);
             Assert.True(EngineLoop.RunUntil(() => Find<ChestRewardWindow>() != null, 2));
             Assert.Equal(keys - 1, Profile.Inventory.Keys);
             Next();
@@ -278,7 +276,8 @@ namespace DeadlyRun.Tests
 
             Assert.Equal(wealth - 1 + chest.Rewards.Sum(reward => reward.Amount), Wealth());
 
-            Find<ChestRoomWindow>().OnBuyClicked();
+            Do("click KeyToggle");
+            Do("click BuyKeys");
             Assert.Equal(keys + 2, Profile.Inventory.Keys);
         }
 
@@ -291,18 +290,18 @@ namespace DeadlyRun.Tests
             {
                 Assert.True(seed < 30);
                 UnityEngine.Random.seed = seed;
-                Menu.OnKeyClicked();
+                Do("click Keys");
                 Reach("Choose Chest", 1);
                 silver = Object.FindObjectsOfType<ChestView>().FirstOrDefault(view => view.isSilver);
                 if (silver == null)
                 {
-                    MenuFlowController.Instance.OnBackClicked();
+                    Do("click BackButton(Clone)");
                     Assert.True(EngineLoop.RunUntil(() => Find<ChestRoomWindow>() == null, 5));
                 }
             }
             int keys = Profile.Inventory.Keys, wealth = Wealth();
 
-            silver.GetComponent<Button>().onClick.Invoke();
+            Do("click " + silver.name);
             Assert.True(EngineLoop.RunUntil(() => Find<ChestRewardWindow>() != null, 2));
             Next();
             Assert.True(EngineLoop.RunUntil(() => Find<ChestRewardWindow>() == null, 10));
@@ -321,7 +320,7 @@ namespace DeadlyRun.Tests
                 bool ad = order[i].isSilver;
                 keys = Profile.Inventory.Keys;
                 wealth = Wealth() - (ad ? 0 : 1);
-                order[i].GetComponent<Button>().onClick.Invoke();
+                Do("click " + order[i].name);
                 Assert.True(EngineLoop.RunUntil(() => Find<ChestRewardWindow>() != null, 2));
                 Next();
                 Assert.True(EngineLoop.RunUntil(() => i == 7 ? chests.Any(view => view.transform.localScale.x < 1) : Find<ChestRewardWindow>() == null, 10));
@@ -366,13 +365,13 @@ namespace DeadlyRun.Tests
             Next();
             Assert.True(EngineLoop.RunUntil(() => GameSceneController.Instance == null && MenuSceneController.Instance != null, 30));
             int coins = Coins;
-            Menu.OnQuestsClicked();
+            Do("click Quests");
             Reach("QuestsModalWindowState", 1);
             Assert.True(EngineLoop.RunUntil(() => Coins > coins, 5));
             Assert.Equal(coins + GameValues.RewardForQuestTier(0), Coins);
 
-            var item = Object.FindObjectsOfType<MonoBehaviour>().First(row => row.GetType().Name == "QuestItem" && Call(row, "get_Quest") is JumpNTimes);
-            Call(item, "OnCrossButtonClicked");
+            Do("click QuestItem(Clone)/Close " + Nth(Find<QuestListWindow>().GetComponentsInChildren<Button>().Where(close => close.name == "Close"),
+                close => close.transform.parent.Find("Description").GetComponent<Text>().text.StartsWith("Jump")));
             Reach("CloseQuestPopUpState", 2);
             Find<OkCancelWindow>().Ok();
             Assert.Equal(teeth - 2, Teeth);
@@ -538,7 +537,7 @@ namespace DeadlyRun.Tests
 
             PlayADay();
             Assert.All(quests, quest => Assert.True(quest.IsCompleted));
-            Menu.OnQuestsClicked();
+            Do("click Quests");
             Reach("QuestsModalWindowState", 1);
             Assert.True(EngineLoop.RunUntil(() => Coins == coins + quests.Sum(quest => quest.Reward), 10));
             MenuFlowController.Instance.OnBackClicked();

@@ -122,9 +122,9 @@ namespace DeadlyRun.Tests
             Assert.Equal(PlayerItemType.None, Me.CurrentWeapons.First);
 
             Assert.True(EngineLoop.RunUntil(() => Tutorial.IsRaceTutorialComplete && UnityEngine.Object.FindObjectOfType<NextButton>() != null, 10));
-            UnityEngine.Object.FindObjectOfType<NextButton>().OnClick();
+            Do("click NextButton(Clone)");
             Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<RewardWindow>() != null, 5));
-            UnityEngine.Object.FindObjectOfType<NextButton>().OnClick();
+            Do("click NextButton(Clone)");
             Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<CreateZombieWindow>() != null, 30));
         }
 
@@ -157,18 +157,18 @@ namespace DeadlyRun.Tests
             ReadOn();
             EngineLoop.Step();
             Assert.Contains("Click here", Hint());
-            UnityEngine.Object.FindObjectOfType<ObjectsPanel>().OnCustomizeClick();
+            Do("click Customize");
             TapUntil("weapons");
             Assert.False(Tutorial.IsCustomizeTutorialComplete);
             Assert.True(EngineLoop.RunUntil(() => Tutorial.IsCustomizeTutorialComplete || ReadOn(), 10));
 
             Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<TutorialShade>() == null, 5));
-            MenuFlowController.Instance.OnBackClicked();
+            Do("click BackButton(Clone)");
             TapUntil("Tap Play");
-            UnityEngine.Object.FindObjectOfType<SideMenuWindow>().OnRaceClickedHandler();
+            Do("click Race");
             TapUntil("click RACE");
             Assert.False(Tutorial.IsWeaponryWindowTutorialComplete);
-            UnityEngine.Object.FindObjectOfType<NextButton>().OnClick();
+            Do("click NextButton(Clone)");
             Assert.True(Tutorial.IsWeaponryWindowTutorialComplete);
             Assert.True(EngineLoop.RunUntil(() => GameSceneController.Instance?.Race is LocalRace, 30));
         }
