@@ -351,13 +351,20 @@ namespace DeadlyRun.Tests
             OpenWeaponry();
             Next();
             Assert.True(EngineLoop.RunUntil(Running, 30));
+            var me = GameSceneController.Instance.LocalPlayer;
+            Assert.True(EngineLoop.RunUntil(() => GameObject.Find("RunButton") != null, 5));
+            me.transform.position = GameObject.Find("Food").transform.position + new Vector3(-1.5f, 0.5f);
+            Assert.True(EngineLoop.RunUntil(() => me.Stomach.Count == 1, 2));
+            Do("click RunButton");
+            EngineLoop.RunFor(AppConfig.GameConfig.BrainsDuration[0] + 0.1f);
             Input.PressKey(KeyCode.Space);
             EngineLoop.Step(2);
             Assert.True(EngineLoop.RunUntil(Running, 5));
-            GameSceneController.Instance.LocalPlayer.transform.position = Find<FinishLevelItem>().transform.position + new Vector3(-2, 1);
+            me.transform.position = Find<FinishLevelItem>().transform.position + new Vector3(-2, 1);
             Assert.True(EngineLoop.RunUntil(() => In("ShowNextButtonState"), 30));
             Assert.Equal(1, GameSceneController.Instance.Race.UserFinishPlace);
             Assert.Equal("49", Profile.Quests.GetAllQuests().OfType<JumpNTimes>().Single().LeftToDoValue);
+            Assert.Equal("4", Profile.Quests.GetAllQuests().OfType<UseJerkNTimes>().Single().LeftToDoValue);
             Assert.True(Profile.Quests.HasNotRewardedQuests);
 
             Next();
