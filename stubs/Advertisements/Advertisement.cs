@@ -18,7 +18,6 @@ namespace UnityEngine.Advertisements
 
         static Advertisement() => EngineLoop.Resetting += () => { StandInResult = ShowResult.Finished; isInitialized = false; };
 
-        public static bool isSupported => true;
         public static bool isInitialized { get; private set; }
 
         public static void Initialize(string gameId, bool testMode = false)

@@ -48,17 +48,15 @@ namespace Facebook.Unity
 
     public static class FB
     {
-        // Stand-in's own: the local Facebook user who logs in next (null: this machine's stored user), and how the next
-        // log-in ends (null: logged in; "cancel": cancelled by the user; any other text: fails with that error).
+        // Stand-in's own: the local Facebook user who logs in next (null: this machine's stored user).
         public static string StandInUserId;
-        public static string StandInNextLogin;
 
         public static bool IsInitialized { get; private set; }
         public static bool IsLoggedIn => AccessToken.CurrentAccessToken != null;
 
         static FB() => EngineLoop.Resetting += () =>
         {
-            IsInitialized = false; AccessToken.CurrentAccessToken = null; StandInUserId = null; StandInNextLogin = null;
+            IsInitialized = false; AccessToken.CurrentAccessToken = null; StandInUserId = null;
         };
 
         public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null) =>
@@ -77,17 +75,9 @@ namespace Facebook.Unity
             var perms = permissions?.ToList();
             EngineLoop.Post(() =>
             {
-                string mode = StandInNextLogin;
-                StandInNextLogin = null;
-                FbResult result;
-                if (mode == "cancel") result = new FbResult { Cancelled = true };
-                else if (mode != null) result = new FbResult { Error = mode };
-                else
-                {
-                    AccessToken.CurrentAccessToken = AccessToken.Issue(StandInUserId ?? LocalUserId(), perms);
-                    result = new FbResult { AccessToken = AccessToken.CurrentAccessToken };
-                }
-                Debug.Log($"[Facebook] log-in: {(result.Cancelled ? "cancelled" : result.Error ?? "user " + result.AccessToken.UserId)}");
+                AccessToken.CurrentAccessToken = AccessToken.Issue(StandInUserId ?? LocalUserId(), perms);
+                var result = new FbResult { AccessToken = AccessToken.CurrentAccessToken };
+                Debug.Log($"[Facebook] log-in: user {result.AccessToken.UserId}");
                 callback?.Invoke(result);
             });
         }

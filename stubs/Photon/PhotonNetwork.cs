@@ -156,32 +156,6 @@ public static class PhotonNetwork
 
     public static bool JoinRoom(string roomName) => RoomOperation("JoinRoom", roomName, null, false, true);
 
-    public static bool JoinOrCreateRoom(string roomName, RoomOptions roomOptions, TypedLobby typedLobby) => RoomOperation("JoinOrCreateRoom", roomName, roomOptions, true, true);
-
-    public static bool LeaveRoom()
-    {
-        if (room == null)
-        {
-            Debug.LogWarning("PhotonNetwork.LeaveRoom() called while not in a room.");
-            return false;
-        }
-        LeaveRoomLocal();
-        if (offline)
-        {
-            state = State.Master;
-            Send("OnLeftRoom");
-            return true;
-        }
-        state = State.Busy;
-        Deliver(() =>
-        {
-            state = State.Master;
-            Send("OnLeftRoom");
-            ArriveAtMaster();
-        });
-        return true;
-    }
-
     public static GameObject Instantiate(string prefabName, Vector3 position, Quaternion rotation, int group, object[] data = null)
     {
         if (room == null)
@@ -390,7 +364,6 @@ public static class PhotonNetwork
     {
         UnregisterView(view);
         view.ownerId = owner;
-        view.instantiationData = data;
         view.instantiationId = id;
         view.viewID = NewViewId(owner);
         views[view.viewID] = view;

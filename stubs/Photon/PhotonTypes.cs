@@ -1,4 +1,4 @@
-// Stand-in for Photon PUN classic 1.x data types (global namespace): PhotonPlayer, Room, RoomInfo, RoomOptions, TypedLobby,
+// Stand-in for Photon PUN classic 1.x data types (global namespace): PhotonPlayer, Room, RoomOptions, TypedLobby,
 // DisconnectCause, PhotonTargets, PunRPC, PhotonMessageInfo, PhotonStream; and ExitGames.Client.Photon's Hashtable and OperationResponse.
 using System;
 using System.Collections.Generic;
@@ -47,13 +47,13 @@ public class PhotonStream
     private readonly List<object> data = new List<object>();
     private int read;
 
-    public bool isWriting { get; }
+    private readonly bool writing;
 
-    internal PhotonStream(bool write) { isWriting = write; }
+    internal PhotonStream(bool write) { writing = write; }
 
     public void Serialize(ref float value)
     {
-        if (isWriting) data.Add(value);
+        if (writing) data.Add(value);
         else value = (float)data[read++];
     }
 }
@@ -66,9 +66,7 @@ public class PhotonPlayer
     public override string ToString() => $"#{ID:00} '{name}'";
 }
 
-public class RoomInfo { }
-
-public class Room : RoomInfo
+public class Room
 {
     internal readonly List<PhotonPlayer> players = new List<PhotonPlayer>();
     internal readonly List<(GameObject go, int owner)> instantiated = new List<(GameObject, int)>();

@@ -15,7 +15,6 @@ public class PhotonView : Photon.MonoBehaviour
     public int viewID { get; set; }
     internal int ownerId;
     internal int instantiationId;
-    public object[] instantiationData { get; internal set; }
 
     public PhotonPlayer owner => PhotonNetwork.room?.players.FirstOrDefault(p => ownerId > 0 && p.ID == ownerId);
     public bool isMine => PhotonNetwork.IsMine(ownerId);

@@ -667,11 +667,5 @@ namespace PlayFab
             Find(playFabId).FacebookId = facebookUserId;
             Save();
         }
-
-        public static void SetBanned(string playFabId, bool banned)
-        {
-            Find(playFabId).Banned = banned;
-            Save();
-        }
     }
 }

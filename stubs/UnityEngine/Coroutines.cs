@@ -1,4 +1,4 @@
-// Stand-in for Unity's coroutine scheduler and yield instructions (WaitForSeconds, WaitUntil, ...), AsyncOperation, and WWW/WWWForm (no network: a WWW completes on a later frame with an error).
+// Stand-in for Unity's coroutine scheduler and yield instructions (WaitForSeconds, WaitForSecondsRealtime, ...), AsyncOperation, and WWW/WWWForm (no network: a WWW completes on a later frame with an error).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -29,24 +29,11 @@ namespace UnityEngine
         public WaitForSecondsRealtime(float time) { until = Time.realtimeSinceStartup + time; }
         public override bool keepWaiting => !Time.RealReached(until);
     }
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => !predicate();
-    }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => predicate();
-    }
 
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
         public float progress => isDone ? 1f : 0f;
-        public bool allowSceneActivation { get; set; } = true;
     }
 
     public sealed class Coroutine : YieldInstruction

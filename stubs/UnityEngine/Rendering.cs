@@ -9,7 +9,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float orthographicSize = 5f;
-        public bool orthographic = true;
         public float fieldOfView = 60f;
         public TransparencySortMode transparencySortMode;
         float? aspectField;

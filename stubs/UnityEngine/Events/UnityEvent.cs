@@ -37,16 +37,13 @@ namespace UnityEngine.Events
         }
 
         protected void Add(Delegate d) { if (d != null) (listeners ??= new List<Delegate>()).Add(d); }
-        protected void Remove(Delegate d) => listeners?.Remove(d);
         protected Delegate[] Listeners => listeners?.ToArray() ?? Array.Empty<Delegate>();
-        public void RemoveAllListeners() => listeners?.Clear();
     }
 
     [Serializable]
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => Add(call);
-        public void RemoveListener(UnityAction call) => Remove(call);
         public void Invoke() { InvokePersistent(); foreach (UnityAction a in Listeners) a(); }
     }
 
@@ -54,7 +51,6 @@ namespace UnityEngine.Events
     public abstract class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => Add(call);
-        public void RemoveListener(UnityAction<T0> call) => Remove(call);
         public void Invoke(T0 arg0) { InvokePersistent(arg0); foreach (UnityAction<T0> a in Listeners) a(arg0); }
     }
 }

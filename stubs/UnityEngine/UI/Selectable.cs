@@ -71,7 +71,7 @@ namespace UnityEngine.UI
     {
         [Serializable] public class SliderEvent : UnityEvent<float> { }
         [SerializeField] float m_Value;
-        public float minValue = 0f, maxValue = 1f;
+        public float maxValue = 1f;
         public SliderEvent onValueChanged = new SliderEvent();
 
         public float value
@@ -79,18 +79,14 @@ namespace UnityEngine.UI
             get => m_Value;
             set
             {
-                float v = Mathf.Clamp(value, minValue, maxValue);
+                float v = Mathf.Clamp(value, 0f, maxValue);
                 if (v == m_Value) return;
                 m_Value = v;
                 onValueChanged?.Invoke(v);
             }
         }
 
-        public float normalizedValue
-        {
-            get => maxValue == minValue ? 0f : Mathf.InverseLerp(minValue, maxValue, m_Value);
-            set => this.value = Mathf.Lerp(minValue, maxValue, value);
-        }
+        public float normalizedValue { set => this.value = value * maxValue; }
     }
 
     public class InputField : Selectable
