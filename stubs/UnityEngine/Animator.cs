@@ -210,9 +210,13 @@ namespace UnityEngine
 
         // ---- running ----
 
+        // As in Unity, all layers are stepped first on the parameters of this moment, then the behaviours get their
+        // messages, upper layer first: a trigger reset in one layer's message is still seen by another layer's transition.
         void Update()
         {
-            for (int i = 0; i < G.layers.Count; i++) StepLayer(i, G.layers[i], Pick(G.layers[i]));
+            var taken = G.layers.Select(Pick).ToArray();
+            var leaves = G.layers.Select((l, i) => l.current == null ? (l.root.children.Count > 0 ? Enter(l.root) : null) : taken[i] != null ? Target(taken[i]) : null).ToArray();
+            for (int i = 0; i < G.layers.Count; i++) StepLayer(i, G.layers[i], taken[i], leaves[i]);
         }
 
         Trans Pick(Layer l)
@@ -223,16 +227,15 @@ namespace UnityEngine
                    ?? l.current.transitions.FirstOrDefault(a => Holds(a, l));
         }
 
-        void StepLayer(int index, Layer l, Trans t)
+        void StepLayer(int index, Layer l, Trans t, Node leaf)
         {
-            if (l.current == null) { if (l.root.children.Count > 0) Go(index, l, null, Enter(l.root)); return; }
-            if (t == null)
+            if (l.current != null && t == null)
             {
                 var info = new AnimatorStateInfo(l.current.name, l.current.path);
                 Call(l.current, b => b.OnStateUpdate(this, info, index));
                 return;
             }
-            Go(index, l, t, Target(t));
+            Go(index, l, t, leaf);
         }
 
         bool Holds(Trans t, Layer l)

@@ -138,6 +138,13 @@ namespace UnityEngine
             foreach (var c in go.components.ToArray())
                 if (!c.destroyed && c.IsEnabled) Lifecycle.Call(c, method, args ?? new object[0]);
         }
+
+        // Trigger and collision messages reach disabled MonoBehaviours too, as in Unity.
+        public static void SendToDisabledToo(GameObject go, string method, object arg)
+        {
+            foreach (var c in go.components.ToArray())
+                if (!c.destroyed) Lifecycle.Call(c, method, arg);
+        }
     }
 
     internal static class Lifecycle

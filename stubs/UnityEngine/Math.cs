@@ -198,13 +198,16 @@ namespace UnityEngine
 
     public static class Random
     {
-        static System.Random rng = new System.Random(0);
+        static System.Random rng;
         static int _seed;
+        static Random() => Reset();
         public static int seed { get => _seed; set { _seed = value; rng = new System.Random(value); } }
+        public static void InitState(int seed) => Random.seed = seed;
         public static float value => (float)rng.NextDouble();
         public static float Range(float min, float max) => min + (max - min) * (float)(rng.Next(0, (1 << 24) + 1) / (double)(1 << 24));
         public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
-        internal static void Reset() => seed = 0;
+        // As in Unity, each start draws other numbers: the seed comes from the clock.
+        internal static void Reset() => seed = Environment.TickCount;
     }
 
     public struct LayerMask

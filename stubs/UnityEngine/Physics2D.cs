@@ -166,9 +166,9 @@ namespace UnityEngine
             if (!trigger)
                 arg = new Collision2D { collider = other, rigidbody = other ? other.attachedRigidbody : null, contacts = new[] { new ContactPoint2D { point = point } } };
             string method = (trigger ? "OnTrigger" : "OnCollision") + phase + "2D";
-            EngineMessages.Send(self.gameObject, method, arg);
+            EngineMessages.SendToDisabledToo(self.gameObject, method, arg);
             var body = self.attachedRigidbody;
-            if (body != null && body.gameObject != self.gameObject && body.gameObject.activeInHierarchy) EngineMessages.Send(body.gameObject, method, arg);
+            if (body != null && body.gameObject != self.gameObject && body.gameObject.activeInHierarchy) EngineMessages.SendToDisabledToo(body.gameObject, method, arg);
         }
     }
 }
