@@ -75,6 +75,9 @@ namespace DeadlyRun.Tests
             EngineLoop.Step(2);
         }
 
+        private static void Click(string name) =>
+            UnityEngine.Object.FindObjectsOfType<Button>().First(button => button.name == name && button.interactable).onClick.Invoke();
+
         private static int Riches() => Profile.Wallet.GetAmount(CurrencyType.CoinZ) + Profile.Wallet.GetAmount(CurrencyType.Teeth)
             + Profile.Inventory.Keys + Profile.Inventory.Tickets + Profile.Level.ExpInfo.ExpValue;
 
@@ -146,6 +149,53 @@ namespace DeadlyRun.Tests
             MenuFlowController.Instance.MenuStateMachine.OnExitClicked();
 
             Assert.True(EngineLoop.RunUntil(() => EngineLoop.QuitRequested, 1));
+        }
+
+        [Fact]
+        public void TheExitPopUpsCancelAndTheChestRoomsBackLeaveSettingsAndEscapeWorking()
+        {
+            StartAs();
+            Reach("MenuScreenState");
+            Input.PressKey(KeyCode.Escape);
+            Reach("ExitAppPopUpState", 2);
+            Click("Cancel");
+            Reach("PopupDefaultState", 2);
+            Click("Settings");
+            Reach("SettingsPopUpState", 2);
+            Input.PressKey(KeyCode.Escape);
+            Reach("PopupDefaultState", 2);
+
+            Click("Customize");
+            Reach("CustomizeWindowState", 1);
+            Input.PressKey(KeyCode.Escape);
+            Reach("DefaultModalWindowState", 1);
+            EngineLoop.Step(2);
+            Assert.True(In("PopupDefaultState", 2));
+            Click("Keys");
+            Reach("Choose Chest", 1);
+            Input.PressKey(KeyCode.Escape);
+            Reach("DefaultModalWindowState", 1);
+            Input.PressKey(KeyCode.Escape);
+            Reach("ExitAppPopUpState", 2);
+        }
+
+        [Fact]
+        public void InTheTutorialReplayedFromSettingsPauseOpensTheExitWindowWhoseExitLeadsBackToTheMenu()
+        {
+            StartAs();
+            Reach("MenuScreenState");
+            Click("Settings");
+            Reach("SettingsPopUpState", 2);
+            Click("ReplayTutorial");
+            Assert.True(EngineLoop.RunUntil(() => UI.Game.GameSceneController.Instance?.LocalPlayer != null, 30));
+
+            Click("PauseButton");
+            Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<ExitWindow>() != null, 1));
+            Click("Exit");
+            Reach("MenuScreenState");
+            Click("Settings");
+            Reach("SettingsPopUpState", 2);
+            Assert.False(EngineLoop.QuitRequested);
         }
 
         [Fact]

@@ -34,7 +34,9 @@ namespace DeadlyRun.UI.States
         {
             // This throws if the sub-machine is left before the "Init" state ran.
             chestRoomWindow.Close();
-            menuFlow.CurrentWindow = null;
+            // DefaultModalWindowState, entered before this exit, may already have brought its window back.
+            if (menuFlow.CurrentWindow == chestRoomWindow)
+                menuFlow.CurrentWindow = null;
         }
 
         public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)

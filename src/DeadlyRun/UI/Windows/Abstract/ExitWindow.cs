@@ -37,12 +37,13 @@ namespace DeadlyRun.UI.Windows.Abstract
         [UsedImplicitly]
         public void Cancel()
         {
-            Close();
+            OnOutsideClick();
         }
 
         public override void OnOutsideClick()
         {
-            Close();
+            // The exit pop-up state closes the window as the menu leaves it.
+            base.OnOutsideClick();
         }
 
         [UsedImplicitly]
