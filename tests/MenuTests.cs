@@ -50,9 +50,6 @@ namespace DeadlyRun.Tests
 
         private static void Next() => Do("click NextButton(Clone)");
 
-        private static void Click(string name) =>
-            UnityEngine.Object.FindObjectsOfType<Button>().First(button => button.name == name && button.interactable).onClick.Invoke();
-
         private static int Riches() => Profile.Wallet.GetAmount(CurrencyType.CoinZ) + Profile.Wallet.GetAmount(CurrencyType.Teeth)
             + Profile.Inventory.Keys + Profile.Inventory.Tickets + Profile.Level.ExpInfo.ExpValue;
 
@@ -133,26 +130,26 @@ namespace DeadlyRun.Tests
         {
             StartAs();
             Reach("MenuScreenState");
-            Input.PressKey(KeyCode.Escape);
+            Do("key Escape");
             Reach("ExitAppPopUpState", 2);
-            Click("Cancel");
+            Do("click Cancel");
             Reach("PopupDefaultState", 2);
-            Click("Settings");
+            Do("click Settings");
             Reach("SettingsPopUpState", 2);
-            Input.PressKey(KeyCode.Escape);
+            Do("key Escape");
             Reach("PopupDefaultState", 2);
 
-            Click("Customize");
+            Do("click Customize");
             Reach("CustomizeWindowState", 1);
-            Input.PressKey(KeyCode.Escape);
+            Do("key Escape");
             Reach("DefaultModalWindowState", 1);
             EngineLoop.Step(2);
             Assert.True(In("PopupDefaultState", 2));
-            Click("Keys");
+            Do("click Keys");
             Reach("Choose Chest", 1);
-            Input.PressKey(KeyCode.Escape);
+            Do("key Escape");
             Reach("DefaultModalWindowState", 1);
-            Input.PressKey(KeyCode.Escape);
+            Do("key Escape");
             Reach("ExitAppPopUpState", 2);
         }
 
@@ -161,16 +158,16 @@ namespace DeadlyRun.Tests
         {
             StartAs();
             Reach("MenuScreenState");
-            Click("Settings");
+            Do("click Settings");
             Reach("SettingsPopUpState", 2);
-            Click("ReplayTutorial");
+            Do("click ReplayTutorial");
             Assert.True(EngineLoop.RunUntil(() => UI.Game.GameSceneController.Instance?.LocalPlayer != null, 30));
 
-            Click("PauseButton");
+            Do("click PauseButton");
             Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<ExitWindow>() != null, 1));
-            Click("Exit");
+            Do("click Exit");
             Reach("MenuScreenState");
-            Click("Settings");
+            Do("click Settings");
             Reach("SettingsPopUpState", 2);
             Assert.False(EngineLoop.QuitRequested);
         }
