@@ -67,7 +67,7 @@ namespace DeadlyRun.Tests
 
         private static FriendsWindow OpenFriends()
         {
-            Press(Find<SideMenuWindow>(), "Friends");
+            Do("click Friends");
             Wait(() => In("PlayWithFriendsState") && Shown<FriendsWindow>());
             EngineLoop.RunFor(1);
             return Find<FriendsWindow>();
@@ -85,11 +85,11 @@ namespace DeadlyRun.Tests
             Wait(() => At(window, "Found").activeSelf);
             Assert.Equal("Bob", Text(window, "Found/Name"));
 
-            Press(window, "Found/AddToFriends");
+            Do("click AddToFriends");
             Wait(() => PlayFabTitle.Answer(bob.PlayFabId, me, "AddToFriend"));
             FriendPanel panel = null;
             Wait(() => (panel = At(window, "Friends/Container").GetComponentInChildren<FriendPanel>(true)) != null);
-            Press(window, "Find/CloseButton");
+            Do("click Find/CloseButton");
             Assert.Equal("Bob", Text(panel, "Name"));
             Assert.Equal("id: " + bob.Uid, Text(panel, "Id"));
             Wait(() => At(panel, "Online").activeSelf && !At(panel, "Offline").activeSelf);
@@ -123,12 +123,12 @@ namespace DeadlyRun.Tests
             Wait(() => Shown<PlayFabNotification>());
             Assert.Contains("Bob", Text(Find<PlayFabNotification>(), "Text"));
 
-            Press(Find<MessagesButton>());
+            Do("click " + Find<MessagesButton>().name);
             Wait(() => Object.FindObjectsOfType<MessagePanel>().Length == 2);
             var panels = Object.FindObjectsOfType<MessagePanel>();
             Press(panels.First(p => Text(p, "Text").Contains("Bob")));
             Wait(() => Shown<MessagePopUp>());
-            Press(Find<MessagePopUp>(), "Yes");
+            Do("click Yes");
             Press(panels.First(p => Text(p, "Text").Contains("Carol")), "Remove");
             EngineLoop.RunFor(3);
 
@@ -144,7 +144,7 @@ namespace DeadlyRun.Tests
         {
             Start(friends: true);
             OpenFriends();
-            Press(Find<FriendPanel>(), "InviteToRace");
+            Do("click InviteToRace");
             Wait(() => PlayFabTitle.Answer(bob.PlayFabId, me, "RaceInvite"));
             Wait(() => Zombies.Length == 2);
             Assert.Contains(Zombies, z => z.friend.PlayFabId == bob.PlayFabId);
@@ -172,7 +172,7 @@ namespace DeadlyRun.Tests
             PlayFabTitle.SendMessage(bob.PlayFabId, me, "RaceInvite");
             Wait(() => Shown<PlayFabNotification>());
             Assert.Contains("Bob", Text(Find<PlayFabNotification>(), "Text"));
-            Press(Find<PlayFabNotification>(), "Yes");
+            Do("click Yes");
             Wait(() => PlayFabTitle.Answer(bob.PlayFabId, me, "RaceInviteConfirm"));
             Wait(() => In("PlayWithFriendsState") && Zombies.Length == 2);
             Assert.Contains(me, PlayFabTitle.GetSharedGroupMembers(bob.Username));
@@ -194,10 +194,10 @@ namespace DeadlyRun.Tests
             Wait(() => Shown<WeaponryWindow>());
             PlayFabTitle.SendMessage(bob.PlayFabId, me, "RaceInvite");
             Wait(() => Shown<PlayFabNotification>());
-            Press(Find<PlayFabNotification>(), "Yes");
+            Do("click Yes");
             Wait(() => PlayFabTitle.Answer(bob.PlayFabId, me, "RaceInviteConfirm"));
             EngineLoop.RunFor(3);
-            Press(Find<BackButton>());
+            Do("click BackButton(Clone)");
             Wait(() => In("PlayWithFriendsState") && Zombies.Length == 2);
 
             PlayFabTitle.JoinSharedGroup(PlayFabTitle.CreatePlayer("Carol").PlayFabId, bob.Username);
@@ -210,7 +210,7 @@ namespace DeadlyRun.Tests
             Start(friends: true);
             PlayFabTitle.SendMessage(bob.PlayFabId, me, "RaceInvite");
             Wait(() => Shown<PlayFabNotification>());
-            Press(Find<PlayFabNotification>(), "Yes");
+            Do("click Yes");
             Wait(() => PlayFabTitle.Answer(bob.PlayFabId, me, "RaceInviteConfirm"));
             Wait(() => In("PlayWithFriendsState") && Zombies.Length == 2);
             Do("click NextButton(Clone)");
@@ -229,7 +229,7 @@ namespace DeadlyRun.Tests
             var window = OpenFriends();
             int teeth = Profile.Wallet.GetAmount(CurrencyType.Teeth);
             Facebook.Unity.FB.StandInUserId = "fb-gus";
-            Press(window, "FbConnect");
+            Do("click FbConnect");
             Wait(() => Shown<FacebookSuccessWindow>());
 
             Assert.Equal("fb-gus", PlayFabTitle.GetUserData(me, "FacebookId"));
@@ -244,9 +244,9 @@ namespace DeadlyRun.Tests
             PlayFabTitle.LinkFacebook(bob.PlayFabId, "fb-bob");
             var window = OpenFriends();
             Facebook.Unity.FB.StandInUserId = "fb-bob";
-            Press(window, "FbConnect");
+            Do("click FbConnect");
             Wait(() => Shown<OldFbAccountWindow>());
-            Press(Find<OldFbAccountWindow>(), "Yes");
+            Do("click Yes");
 
             Wait(() => PlayFabManager.Instance?.PlayFabId == bob.PlayFabId && Profile.Data?.DisplayName == "Bob", 30);
             Assert.Equal(bob.Username, Profile.Data.Username);

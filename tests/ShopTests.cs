@@ -205,27 +205,26 @@ namespace DeadlyRun.Tests
             Assert.True(Profile.Inventory.GetClothById(2).IsPurchased);
         }
 
-        private static WeaponryWindow OpenWeaponry()
+        private static void OpenWeaponry()
         {
             MenuSceneController.Instance.IsLocalGameMode = true;
             Do("click Race");
             Assert.True(EngineLoop.RunUntil(() => Find<WeaponryWindow>() != null, 5));
-            return Find<WeaponryWindow>();
         }
 
         [Fact]
         public void ARaceRerollIsFreeAndTheExtraSlotOpensForATooth()
         {
             StartMenu();
-            var window = OpenWeaponry();
+            OpenWeaponry();
             int coins = Coins, teeth = Teeth, seed = Profile.Data.RandomSeed;
-            window.Reroll();
+            Do("click Reroll");
             Assert.Equal(coins, Coins);
             Assert.NotEqual(seed, Profile.Data.RandomSeed);
 
-            window.ShowUnlockWindow();
+            Do("click AdBlock");
             Reach("UnlockWeaponSlotPopUpState", 2);
-            Find<UnlockWeaponSlotPopUp>().OnBuyClick();
+            Do("click BuySlot");
             Assert.Equal(teeth - GameValues.OpenWeaponSlotCost(), Teeth);
             int slots = MenuSceneController.Instance.GameMode.WeaponSlots;
             Next();
@@ -236,17 +235,17 @@ namespace DeadlyRun.Tests
         public void TheExtraSlotOpensForAWatchedAdOnly()
         {
             StartMenu();
-            var window = OpenWeaponry();
+            OpenWeaponry();
             int teeth = Teeth;
-            window.ShowUnlockWindow();
+            Do("click AdBlock");
             Reach("UnlockWeaponSlotPopUpState", 2);
             Advertisement.StandInResult = ShowResult.Skipped;
-            Find<UnlockWeaponSlotPopUp>().WatchAd();
+            Do("click WatchAd");
             EngineLoop.Step(5);
             Assert.NotNull(Find<UnlockWeaponSlotPopUp>());
 
             Advertisement.StandInResult = ShowResult.Finished;
-            Find<UnlockWeaponSlotPopUp>().WatchAd();
+            Do("click WatchAd");
             Reach("PopupDefaultState", 2);
             Next();
             Assert.Equal(MenuSceneController.Instance.GameMode.WeaponSlots + 1, Profile.Weapons.Count);
@@ -353,13 +352,13 @@ namespace DeadlyRun.Tests
             Assert.True(EngineLoop.RunUntil(Running, 30));
             var me = GameSceneController.Instance.LocalPlayer;
             Assert.True(EngineLoop.RunUntil(() => GameObject.Find("RunButton") != null, 5));
-            me.transform.position = GameObject.Find("Food").transform.position + new Vector3(-1.5f, 0.5f);
-            Assert.True(EngineLoop.RunUntil(() => me.Stomach.Count == 1, 2));
-            Do("click RunButton");
-            EngineLoop.RunFor(AppConfig.GameConfig.BrainsDuration[0] + 0.1f);
             Input.PressKey(KeyCode.Space);
             EngineLoop.Step(2);
             Assert.True(EngineLoop.RunUntil(Running, 5));
+            me.transform.position = GameObject.Find("Food").transform.position + new Vector3(-1.5f, 0.5f);
+            Assert.True(EngineLoop.RunUntil(() => me.Stomach.Count == 1, 2));
+            Do("click RunButton");
+            EngineLoop.RunFor(AppConfig.GameConfig.BrainsDuration[0]);
             me.transform.position = Find<FinishLevelItem>().transform.position + new Vector3(-2, 1);
             Assert.True(EngineLoop.RunUntil(() => In("ShowNextButtonState"), 30));
             Assert.Equal(1, GameSceneController.Instance.Race.UserFinishPlace);
