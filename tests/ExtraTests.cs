@@ -1,22 +1,14 @@
 using System;
 using System.IO;
-using System.Linq;
 using System.Reflection;
 using Analytics;
 using DeadlyRun.Cheats;
 using DeadlyRun.Configs;
-using DeadlyRun.Core.Players;
 using DeadlyRun.Game.Players;
 using DeadlyRun.Game.Players.Wallet;
 using DeadlyRun.Game.Players.States;
-using DeadlyRun.UI.Game;
-using DeadlyRun.Menu.Controllers;
-using DeadlyRun.PlayFabIntegration;
 using DeadlyRun.UI.Windows.Leaderbords;
 using PlayFab;
-using UnityEngine;
-using UnityEngine.UI;
-using Xunit;
 using Object = UnityEngine.Object;
 
 namespace DeadlyRun.Tests

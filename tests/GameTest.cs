@@ -1,13 +1,18 @@
+global using Xunit;
+global using UnityEngine;
+global using System.Linq;
+global using DeadlyRun.Core.Players;
+global using UnityEngine.UI;
+global using DeadlyRun.UI.Game;
+global using DeadlyRun.Menu.Controllers;
+global using DeadlyRun.UI.Windows.Abstract;
+global using DeadlyRun.UI.Windows.Abstract.Menu;
+global using DeadlyRun.PlayFabIntegration;
+global using System.Collections.Generic;
 using System;
-using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Reflection;
-using DeadlyRun.Menu.Controllers;
-using DeadlyRun.PlayFabIntegration;
-using UnityEngine;
 using UnityEngine.SceneManagement;
-using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 

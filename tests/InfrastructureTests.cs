@@ -1,9 +1,5 @@
 using System.Text.RegularExpressions;
-using DeadlyRun.Menu.Controllers;
-using DeadlyRun.UI.Game;
-using UnityEngine;
 using Utils;
-using Xunit;
 
 namespace DeadlyRun.Tests
 {

@@ -1,18 +1,8 @@
 using System;
-using System.Collections.Generic;
 using System.Globalization;
-using System.Linq;
 using System.Reflection;
-using DeadlyRun.Core.Players;
 using DeadlyRun.Game.Players.Wallet;
-using DeadlyRun.Menu.Controllers;
-using DeadlyRun.PlayFabIntegration;
-using DeadlyRun.UI.Windows.Abstract;
-using DeadlyRun.UI.Windows.Abstract.Menu;
 using PlayFab;
-using UnityEngine;
-using UnityEngine.UI;
-using Xunit;
 using TutorialState = DeadlyRun.Tutorial.PlayerTutorial.TutorialState;
 
 namespace DeadlyRun.Tests

@@ -1,13 +1,6 @@
-using DeadlyRun.Core.Players;
 using DeadlyRun.Game.Players;
 using DeadlyRun.Game.Players.BotController;
 using DeadlyRun.Game.Players.States;
-using DeadlyRun.UI.Game;
-using DeadlyRun.UI.Windows.Abstract;
-using DeadlyRun.UI.Windows.Abstract.Menu;
-using UnityEngine;
-using UnityEngine.UI;
-using Xunit;
 
 namespace DeadlyRun.Tests
 {

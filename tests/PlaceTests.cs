@@ -1,12 +1,4 @@
-using System.Linq;
-using DeadlyRun.Core.Players;
-using DeadlyRun.Menu.Controllers;
 using DeadlyRun.Tutorial;
-using DeadlyRun.UI.Game;
-using DeadlyRun.UI.Windows.Abstract;
-using UnityEngine;
-using UnityEngine.UI;
-using Xunit;
 
 namespace DeadlyRun.Tests
 {

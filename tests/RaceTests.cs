@@ -1,7 +1,4 @@
-using System.Collections.Generic;
-using System.Linq;
 using DeadlyRun.Configs;
-using DeadlyRun.Core.Players;
 using DeadlyRun.Game;
 using DeadlyRun.Game.Items.PlayerItems;
 using DeadlyRun.Game.Players;
@@ -9,14 +6,7 @@ using DeadlyRun.Game.Players.BotController;
 using DeadlyRun.Game.Players.Commands;
 using DeadlyRun.Game.Players.States;
 using DeadlyRun.Levels;
-using DeadlyRun.Menu.Controllers;
-using DeadlyRun.UI.Game;
 using DeadlyRun.UI.Game.Items;
-using DeadlyRun.UI.Windows.Abstract;
-using DeadlyRun.UI.Windows.Abstract.Menu;
-using UnityEngine;
-using UnityEngine.UI;
-using Xunit;
 
 namespace DeadlyRun.Tests
 {

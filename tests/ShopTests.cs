@@ -1,34 +1,23 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Reflection;
 using Analytics;
-using DeadlyRun.Core.Players;
 using DeadlyRun.Core.Players.Boosters;
 using DeadlyRun.Core.Players.Data;
 using DeadlyRun.Data;
 using DeadlyRun.Game.Players.Rewards;
 using DeadlyRun.Game.Players.Store;
 using DeadlyRun.Game.Players.Wallet;
-using DeadlyRun.Menu.Controllers;
-using DeadlyRun.PlayFabIntegration;
 using DeadlyRun.Quests;
 using DeadlyRun.UI;
 using DeadlyRun.UI.Components.Views;
-using DeadlyRun.UI.Game;
 using DeadlyRun.UI.Game.Items;
 using DeadlyRun.UI.States;
-using DeadlyRun.UI.Windows.Abstract;
-using DeadlyRun.UI.Windows.Abstract.Menu;
 using DeadlyRun.UI.Windows.InventoryWindow;
 using Newtonsoft.Json;
 using PlayFab;
-using UnityEngine;
 using UnityEngine.Advertisements;
 using UnityEngine.Purchasing;
-using UnityEngine.UI;
-using Xunit;
 using Object = UnityEngine.Object;
 
 namespace DeadlyRun.Tests

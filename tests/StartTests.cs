@@ -1,22 +1,16 @@
-using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Reflection;
 using Analytics;
 using DeadlyRun.Configs;
-using DeadlyRun.Core.Players;
 using DeadlyRun.Core.Players.Boosters;
 using DeadlyRun.Core.Players.Data;
 using DeadlyRun.Core.Players.Saves;
 using DeadlyRun.Game.Items.PlayerItems;
 using DeadlyRun.Game.Players.Clothes;
 using DeadlyRun.Game.Players.Wallet;
-using DeadlyRun.PlayFabIntegration;
 using DeadlyRun.Tutorial;
 using Newtonsoft.Json.Linq;
 using PlayFab;
-using UnityEngine;
-using Xunit;
 
 namespace DeadlyRun.Tests
 {

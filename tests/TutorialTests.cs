@@ -1,17 +1,9 @@
 using System;
-using System.Linq;
-using DeadlyRun.Core.Players;
 using DeadlyRun.Game.Items.PlayerItems;
 using DeadlyRun.Game.Players;
 using DeadlyRun.Game.Players.BotController;
 using DeadlyRun.Game.Players.States;
 using DeadlyRun.Tutorial;
-using DeadlyRun.UI.Game;
-using DeadlyRun.UI.Windows.Abstract;
-using DeadlyRun.UI.Windows.Abstract.Menu;
-using UnityEngine;
-using UnityEngine.UI;
-using Xunit;
 
 namespace DeadlyRun.Tests
 {

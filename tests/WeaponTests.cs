@@ -1,9 +1,6 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using DeadlyRun.Configs;
-using DeadlyRun.Core.Players;
 using DeadlyRun.Game;
 using DeadlyRun.Game.Items.PlayerItems;
 using DeadlyRun.Game.Items.Weapons;
@@ -11,12 +8,7 @@ using DeadlyRun.Game.Players;
 using DeadlyRun.Game.Players.BotController;
 using DeadlyRun.Game.Players.Commands;
 using DeadlyRun.Game.Players.States;
-using DeadlyRun.Menu.Controllers;
-using DeadlyRun.UI.Game;
 using DeadlyRun.UI.Game.Hitlist;
-using UnityEngine;
-using UnityEngine.UI;
-using Xunit;
 using Object = UnityEngine.Object;
 
 namespace DeadlyRun.Tests
