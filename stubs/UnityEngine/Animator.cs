@@ -229,12 +229,7 @@ namespace UnityEngine
 
         void StepLayer(int index, Layer l, Trans t, Node leaf)
         {
-            if (l.current != null && t == null)
-            {
-                var info = new AnimatorStateInfo(l.current.name, l.current.path);
-                Call(l.current, b => b.OnStateUpdate(this, info, index));
-                return;
-            }
+            if (l.current != null && t == null) return;
             Go(index, l, t, leaf);
         }
 
