@@ -465,10 +465,9 @@ namespace DeadlyRun.Tests
 
         private static void LeaveTheGameFor(float seconds)
         {
-            EngineLoop.SetApplicationFocus(false);
+            Do("focus off");
             EngineLoop.RunFor(seconds);
-            EngineLoop.SetApplicationFocus(true);
-            EngineLoop.Step(2);
+            Do("focus on");
         }
 
         [Fact]
