@@ -196,7 +196,6 @@ namespace UnityEngine
         static int _seed;
         static Random() => Reset();
         public static int seed { get => _seed; set { _seed = value; rng = new System.Random(value); } }
-        public static void InitState(int seed) => Random.seed = seed;
         public static float value => (float)rng.NextDouble();
         public static float Range(float min, float max) => min + (max - min) * (float)(rng.Next(0, (1 << 24) + 1) / (double)(1 << 24));
         public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
