@@ -107,9 +107,8 @@ namespace Host
                     Input.Tap();
                     break;
                 case "click":
-                    int n = 1;
-                    bool numbered = words.Length > 2 && int.TryParse(words[words.Length - 1], out n);
-                    Selectable control = Control<Selectable>(string.Join(" ", words.Skip(1).Take(words.Length - (numbered ? 2 : 1))), n);
+                    int n = words.Length > 2 && int.TryParse(words[words.Length - 1], out int last) ? last : 0;
+                    Selectable control = Control<Selectable>(string.Join(" ", words.Skip(1).Take(words.Length - (n > 0 ? 2 : 1))), Math.Max(n, 1));
                     if (control is Toggle toggle)
                     {
                         toggle.isOn = !toggle.isOn;

@@ -1,6 +1,5 @@
 using System;
 using System.Globalization;
-using System.Reflection;
 using DeadlyRun.Game.Players.Wallet;
 using DeadlyRun.Players;
 using DeadlyRun.PlayFabIntegration.PlayFabMessaging;
@@ -36,8 +35,7 @@ namespace DeadlyRun.Tests
         {
             bool loaded = false;
             SceneCatalog.Register("MainMenu", () => loaded = true);
-            typeof(PlayFabUidManager).GetField("registred", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-            LoadScene(AppController.FirstScene);
+            GameTest.Start();
             Wait(() => loaded, 30);
             Profile.Tutorial.CompleteUITutorial();
             Profile.Level.AddExp(1000, Analytics.CurrencyItemType.Race);
