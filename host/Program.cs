@@ -111,7 +111,8 @@ namespace Host
                     Selectable control = Control<Selectable>(string.Join(" ", words.Skip(1).Take(words.Length - (n > 0 ? 2 : 1))), Math.Max(n, 1));
                     if (control is Toggle toggle)
                     {
-                        toggle.isOn = !toggle.isOn;
+                        // As Unity's: a toggle that is on in a group (none lets switching off) stays on.
+                        toggle.isOn = !toggle.isOn || toggle.group != null;
                     }
                     else if (control is Button button)
                     {
@@ -140,6 +141,11 @@ namespace Host
                     break;
                 case "net":
                     Application.internetReachability = words[1] == "off" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
+                    if (words[1] == "off")
+                    {
+                        // A device that loses its network times out of Photon's server.
+                        PhotonNetwork.StandInDropConnection(DisconnectCause.DisconnectByClientTimeout);
+                    }
                     break;
                 case "focus":
                     EngineLoop.SetApplicationFocus(words[1] == "on");
@@ -148,7 +154,7 @@ namespace Host
                     foreach (Transform t in Shown())
                     {
                         Text text = t.GetComponent<Text>();
-                        if (text != null && text.enabled && text.text.Length > 0)
+                        if (text != null && text.enabled && text.text.Length > 0 && !Faded(t))
                         {
                             Console.WriteLine(Path(t) + ": " + text.text);
                         }
@@ -174,6 +180,11 @@ namespace Host
             return UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null).SelectMany(Below)
                 .Where(t => t.gameObject.activeInHierarchy);
         }
+
+        /// <summary>
+        /// True under a CanvasGroup whose alpha is 0: kept, but not seen.
+        /// </summary>
+        private static bool Faded(Transform t) => t != null && (t.GetComponent<CanvasGroup>() is CanvasGroup group && group.alpha == 0 || Faded(t.parent));
 
         private static string Path(Transform t) => t.parent == null ? t.name : Path(t.parent) + "/" + t.name;
 

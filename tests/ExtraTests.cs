@@ -104,12 +104,11 @@ namespace DeadlyRun.Tests
             Do("click AddKey");
             Do("click RemoveKey");
             Do("click AddTicket");
-            var cheats = Object.FindObjectOfType<CheatController>();
-            cheats.AddExp(40);
-            cheats.AddCoins(300);
-            cheats.AddTeeth(7);
+            Do("click AddExp");
+            Do("click AddCoins");
+            Do("click AddTeeth");
             Do("click UnblockAllClothes");
-            Assert.Equal((keys + 1, tickets + 1, exp + 40, coins + 300, teeth + 7), (Profile.Inventory.Keys, Profile.Inventory.Tickets,
+            Assert.Equal((keys + 1, tickets + 1, exp + 100, coins + 1000, teeth + 100), (Profile.Inventory.Keys, Profile.Inventory.Tickets,
                 Profile.Level.ExpInfo.ExpValue, Riches(CurrencyType.CoinZ), Riches(CurrencyType.Teeth)));
             Assert.Empty(Profile.Inventory.GetRandomClosedClothes(1000, false).Concat(Profile.Inventory.GetRandomClosedClothes(1000, true)));
             Do("click RemoveTicket");
@@ -146,17 +145,16 @@ namespace DeadlyRun.Tests
         public void TheTuningSlidersChangeTheRunningPlayersParametersAndAreKept()
         {
             StartLocalRace();
-            float speed = Me.CurrentHorizontalSpeed;
+            float speed = Me.Values.Get(PlayerParam.Speed);
             Do("click ParamsSwitcher");
             EngineLoop.Step();
             var slider = Object.FindObjectsOfType<ParameterSlider>().Single(s => s.name == "Speed").GetComponent<Slider>();
             Assert.Equal(Me.Values.GetBase(PlayerParam.Speed), slider.value);
 
             Do("slide Speed " + (2 * slider.value).ToString(System.Globalization.CultureInfo.InvariantCulture));
-            Assert.Equal(2 * speed, Me.CurrentHorizontalSpeed, 3);
+            Assert.Equal(2 * speed, Me.Values.Get(PlayerParam.Speed), 3);
 
-            EngineLoop.Reset();
-            Host.Scenes.Register();
+            ResetEngine();
             LoadScene(AppController.FirstScene);
             Assert.Equal(2 * AppConfig.GameConfig.BasicPlayerRunSpeed, RunTimeConfig.Instance.GetBasic(PlayerParam.Speed), 3);
         }

@@ -33,23 +33,17 @@ namespace DeadlyRun.Tests
         /// </summary>
         private void Start(bool friends = false)
         {
-            bool loaded = false;
-            SceneCatalog.Register("MainMenu", () => loaded = true);
-            GameTest.Start();
-            Wait(() => loaded, 30);
-            Profile.Tutorial.CompleteUITutorial();
-            Profile.Level.AddExp(1000, Analytics.CurrencyItemType.Race);
-            _ = Profile.Level.SetRewardedForLevelUp(true);
-            Profile.Inventory.UpdateLastDailyRewardDate(PlayFabTime.Date.Date.ToString(CultureInfo.InvariantCulture));
-            EngineLoop.Step(5);
-            me = PlayFabManager.Instance.PlayFabId;
-            bob = PlayFabTitle.CreatePlayer("Bob");
-            PlayFabTitle.SetFriends(me, bob.PlayFabId, friends);
-            PlayFabTitle.Ping(bob.PlayFabId);
-            EngineLoop.Reset();
-            RestoreGameStatics();
-            Host.Scenes.Register();
-            LoadScene(AppController.FirstScene);
+            StartAgain(() =>
+            {
+                Profile.Tutorial.CompleteUITutorial();
+                Profile.Level.AddExp(1000, Analytics.CurrencyItemType.Race);
+                _ = Profile.Level.SetRewardedForLevelUp(true);
+                Profile.Inventory.UpdateLastDailyRewardDate(PlayFabTime.Date.Date.ToString(CultureInfo.InvariantCulture));
+                me = PlayFabManager.Instance.PlayFabId;
+                bob = PlayFabTitle.CreatePlayer("Bob");
+                PlayFabTitle.SetFriends(me, bob.PlayFabId, friends);
+                PlayFabTitle.Ping(bob.PlayFabId);
+            });
             Wait(() => In("MenuScreenState") && PlayFabListeningController.Incoming.IncomingMessagesLoaded, 30);
         }
 
@@ -141,6 +135,8 @@ namespace DeadlyRun.Tests
             Do("click SelectMap");
             Wait(() => In("SelectLevelState"));
             Do("click Level2");
+            Do("click Level2");
+            Assert.True(GameObject.Find("Level2").GetComponent<Toggle>().isOn);
             Do("click NextButton(Clone)");
             Wait(() => In("PlayWithFriendsState") && Shown<FriendsWindow>());
             Wait(() => PlayFabTitle.GetSharedGroupData(Profile.Data.Username, "LevelName") == "Level2");

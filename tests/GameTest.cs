@@ -36,10 +36,22 @@ namespace DeadlyRun.Tests
         {
             DataFolder = Path.Combine(Path.GetTempPath(), "deadlyrun-tests", Guid.NewGuid().ToString("N"));
             Environment.SetEnvironmentVariable("DEADLYRUN_DATA", DataFolder);
-            EngineLoop.Reset();
+            // The server's clock stands at today's noon, so no run crosses midnight.
+            PlayFab.PlayFabTitle.ServerTimeOffset = DateTime.UtcNow.Date.AddHours(12) - DateTime.UtcNow;
+            ResetEngine();
             RestoreGameStatics();
-            Host.Scenes.Register();
             Console.SetOut(Log);
+        }
+
+        /// <summary>
+        /// A fresh engine with the host's scenes, whose draws start from a fixed seed (the host's
+        /// come from the clock), so a failure repeats.
+        /// </summary>
+        protected static void ResetEngine()
+        {
+            EngineLoop.Reset();
+            UnityEngine.Random.seed = 0;
+            Host.Scenes.Register();
         }
 
         private static List<(FieldInfo field, object value)> gameStatics;
@@ -69,6 +81,7 @@ namespace DeadlyRun.Tests
         public virtual void Dispose()
         {
             Console.SetOut(console);
+            PlayFab.PlayFabTitle.ServerTimeOffset = TimeSpan.Zero;
             EngineLoop.Reset();
             Environment.SetEnvironmentVariable("DEADLYRUN_DATA", null);
             try
@@ -123,8 +136,7 @@ namespace DeadlyRun.Tests
 
         protected static void Restart()
         {
-            EngineLoop.Reset();
-            Host.Scenes.Register();
+            ResetEngine();
             Start();
         }
 

@@ -197,16 +197,9 @@ namespace DeadlyRun.Tests
             Reach("MenuScreenState");
             Assert.Equal(after, Riches());
 
-            PlayFabTitle.ServerTimeOffset = TimeSpan.FromDays(1);
-            try
-            {
-                Restart();
-                Reach("DailyRewardsState");
-            }
-            finally
-            {
-                PlayFabTitle.ServerTimeOffset = TimeSpan.Zero;
-            }
+            PlayFabTitle.ServerTimeOffset += TimeSpan.FromDays(1);
+            Restart();
+            Reach("DailyRewardsState");
         }
 
         [Fact]

@@ -79,8 +79,7 @@ namespace DeadlyRun.Tests
             StartFromSideMenu(false);
             WaitForTheRoom();
             EngineLoop.RunFor(5);
-            PhotonNetwork.StandInDropConnection(DisconnectCause.DisconnectByServerTimeout);
-            EngineLoop.Step(2);
+            Do("net off");
             Assert.Equal("Disconected from server.", GameObject.Find("ErrorPanel/Text")?.GetComponent<Text>().text);
             Assert.False(EngineLoop.RunUntil(Running, 30));
         }

@@ -34,8 +34,7 @@ namespace DeadlyRun.Tests
         /// </summary>
         private new void Restart()
         {
-            EngineLoop.Reset();
-            Host.Scenes.Register();
+            ResetEngine();
             Prepare();
         }
 

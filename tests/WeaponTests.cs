@@ -135,6 +135,8 @@ namespace DeadlyRun.Tests
             Assert.True(EngineLoop.RunUntil(() => !Me.HasShield, Me.Values.Get(PlayerParam.WingsDuration) + 1));
             Assert.False(FeedShows(Me.Name));
             var rival = Rival(3, 60);
+            // The rival takes no jump of its own at the hurdle: only the wings keep it up.
+            rival.InputHandler = null;
             rival.UseWeapon(PlayerItemType.AngelWings);
             Assert.True(rival.HasShield);
             var fell = 0;
@@ -151,6 +153,8 @@ namespace DeadlyRun.Tests
         {
             StartRace();
             var rival = Rival(3, 60);
+            // No jump of its own either: only immortality keeps it up.
+            rival.InputHandler = null;
             rival.UseWeapon(PlayerItemType.ImmortalModfier);
             var fell = 0;
             rival.OnFall += obstacle => fell++;
@@ -308,6 +312,9 @@ namespace DeadlyRun.Tests
             // Three hits and the disco: the fourth pushes the first out, the others stay HitList's 2 s.
             Assert.Equal(4, stays.Count);
             Assert.All(stays.Values.Skip(1), stay => Assert.InRange(stay, 2f, 3f));
+            int shown = Log.ToString().Length;
+            Do("screen");
+            Assert.DoesNotContain("/HitList/", Log.ToString().Substring(shown));
         }
     }
 }

@@ -120,7 +120,7 @@ public static class PhotonNetwork
         Deliver(() => Send("OnDisconnectedFromPhoton"));
     }
 
-    // Stand-in-own, for tests: the connection is lost (OnConnectionFail, or OnFailedToConnectToPhoton while connecting), then OnDisconnectedFromPhoton.
+    // Stand-in-own, for tests and the host's `net off`: the connection is lost (OnConnectionFail, or OnFailedToConnectToPhoton while connecting), then OnDisconnectedFromPhoton.
     public static void StandInDropConnection(DisconnectCause cause)
     {
         if (offline || state == State.Disconnected) return;
