@@ -1,8 +1,4 @@
-using System;
-using System.IO;
-using System.Reflection;
 using Analytics;
-using DeadlyRun.Cheats;
 using DeadlyRun.Configs;
 using DeadlyRun.Game.Players;
 using DeadlyRun.Game.Players.Wallet;
@@ -44,7 +40,7 @@ namespace DeadlyRun.Tests
             Assert.Contains("1\t Rival12 (1200)", Log.ToString());
             Assert.Contains("<color=green>12\t New Player (150)</color>", Log.ToString());
 
-            MenuFlowController.Instance.MenuStateMachine.OnBackClicked();
+            Do("click BackButton(Clone)");
             Reach("DefaultModalWindowState", 1);
             Profile.Level.AddExp(2000, CurrencyItemType.Cheat);
             EngineLoop.Step(5);

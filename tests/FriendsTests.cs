@@ -22,7 +22,6 @@ namespace DeadlyRun.Tests
         private static T Find<T>() where T : Object => Object.FindObjectOfType<T>();
         private static bool Shown<T>() where T : Object => Find<T>() != null;
         private static GameObject At(Component root, string path) => root.transform.Find(path).gameObject;
-        private static void Press(Component root, string path = null) => (path == null ? root.gameObject : At(root, path)).GetComponent<Button>().onClick.Invoke();
         private static string Text(Component root, string path) => At(root, path).GetComponent<Text>().text;
         private static void Wait(Func<bool> condition, float seconds = 10) => Assert.True(EngineLoop.RunUntil(condition, seconds));
 
@@ -108,10 +107,12 @@ namespace DeadlyRun.Tests
             Do("click " + Find<MessagesButton>().name);
             Wait(() => Object.FindObjectsOfType<MessagePanel>().Length == 2);
             var panels = Object.FindObjectsOfType<MessagePanel>();
-            Press(panels.First(p => Text(p, "Text").Contains("Bob")));
+            Assert.Contains("Bob", Text(panels[0], "Text"));
+            Do("click MessagePanel(Clone)");
             Wait(() => Shown<MessagePopUp>());
             Do("click Yes");
-            Press(panels.First(p => Text(p, "Text").Contains("Carol")), "Remove");
+            Assert.Contains("Carol", Text(panels[1], "Text"));
+            Do("click MessagePanel(Clone)/Remove 2");
             EngineLoop.RunFor(3);
 
             Assert.False(Shown<MessagePanel>());

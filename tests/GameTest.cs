@@ -185,6 +185,15 @@ namespace DeadlyRun.Tests
             ReachTheMenu();
         }
 
+        /// <summary>
+        /// Taps the tutorial hero's hint, if one is shown, to read on.
+        /// </summary>
+        protected static bool ReadOn()
+        {
+            if (GameObject.Find("TutorialNext") != null) Do("click TutorialNext");
+            return false;
+        }
+
         protected static T Create<T>(string name = null) where T : Component
         {
             return new GameObject(name ?? typeof(T).Name).AddComponent<T>();

@@ -1,10 +1,37 @@
+using System;
 using System.Text.RegularExpressions;
+using DeadlyRun.Queue;
+using DeadlyRun.Queue.Commands;
 using Utils;
 
 namespace DeadlyRun.Tests
 {
     public class InfrastructureTests : GameTest
     {
+        private class BrokenCommand : SimpleCommand
+        {
+            public override void Start() => throw new InvalidOperationException("broken command");
+        }
+
+        private class PlainCommand : SimpleCommand
+        {
+        }
+
+        [Fact]
+        public void TheQueueSkipsACommandWhoseStartThrowsAndGoesOn()
+        {
+            Create<Coroutiner>();
+            var queue = new ExecutionQueue(new MassInjector());
+            var next = new PlainCommand();
+            queue.AddToEndOfQueue(new BrokenCommand());
+            queue.AddToEndOfQueue(next);
+            queue.StartProcessing();
+            EngineLoop.Step(10);
+
+            Assert.Contains("broken command", Log.ToString());
+            Assert.True(next.IsOver);
+        }
+
         /// <summary>
         /// The debug panel's cheat during a new player's tutorial race (in Photon's offline room):
         /// the game loads again as from a fresh start, out of the room, with one ping loop and no

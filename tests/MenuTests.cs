@@ -1,6 +1,5 @@
 using System;
 using System.Globalization;
-using System.Reflection;
 using DeadlyRun.Game.Players.Wallet;
 using PlayFab;
 using TutorialState = DeadlyRun.Tutorial.PlayerTutorial.TutorialState;

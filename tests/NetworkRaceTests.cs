@@ -9,18 +9,15 @@ namespace DeadlyRun.Tests
         private static bool Running() => GameSceneController.Instance?.LocalPlayer?.CurrentState?.StateType == StateType.RunState;
 
         /// <summary>
-        /// From the start to the side menu, then Race (or Arena) and Next on the weapon roll.
+        /// A player past the menu tutorial (the arena open) on the menu, then Race (or Arena) and
+        /// Next on the weapon roll.
         /// </summary>
         private static void StartFromSideMenu(bool arena, int tickets = 0)
         {
-            StartPastRaceTutorial();
-            Profile.Inventory.AddTickets(tickets, Analytics.CurrencyItemType.Event);
-            Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<SideMenuWindow>() != null, 30));
-            var sideMenu = Object.FindObjectOfType<SideMenuWindow>();
-            if (arena) sideMenu.OnArenaClickedHandler();
-            else sideMenu.OnRaceClickedHandler();
+            StartMenu(() => Profile.Inventory.AddTickets(tickets, Analytics.CurrencyItemType.Event));
+            Do(arena ? "click Arena" : "click Race");
             Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<WeaponryWindow>() != null, 5));
-            Object.FindObjectOfType<NextButton>().OnClick();
+            Do("click NextButton(Clone)");
         }
 
         private static void WaitForTheRoom()

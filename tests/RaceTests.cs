@@ -161,7 +161,7 @@ namespace DeadlyRun.Tests
             MoveMeTo("Food", -1.5f);
             Assert.True(EngineLoop.RunUntil(() => Me.Stomach.Count == 1, 2));
 
-            GameObject.Find("RunButton").GetComponent<Button>().onClick.Invoke();
+            Do("click RunButton");
 
             Assert.Equal(speed * Me.Values.Get(PlayerParam.Acceleration), Me.CurrentHorizontalSpeed, 3);
             Assert.Equal(0, Me.Stomach.Count);

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Reflection;
 using Analytics;
 using DeadlyRun.Core.Players.Boosters;
@@ -9,7 +8,6 @@ using DeadlyRun.Game.Players.Rewards;
 using DeadlyRun.Game.Players.Store;
 using DeadlyRun.Game.Players.Wallet;
 using DeadlyRun.Quests;
-using DeadlyRun.UI;
 using DeadlyRun.UI.Components.Views;
 using DeadlyRun.UI.Game.Items;
 using DeadlyRun.UI.States;
@@ -118,7 +116,8 @@ namespace DeadlyRun.Tests
         {
             StartMenu(() => Profile.Wallet.AddCurrency(CurrencyType.CoinZ, 5000, CurrencyItemType.Cheat));
             int coins = Coins;
-            Menu.OnBankClicked(CurrencyType.Tickets);
+            Do("click Arena");
+            Next();
             Reach("TicketsBankState", 2);
             int tickets = int.Parse(Cell("Ticket2").transform.Find("Amount").GetComponent<Text>().text);
             int price = int.Parse(Cell("Ticket2").transform.Find("Price").GetComponent<Text>().text.Split(' ')[0]);
@@ -368,7 +367,7 @@ namespace DeadlyRun.Tests
             Do("click QuestItem(Clone)/Close " + Nth(Find<QuestListWindow>().GetComponentsInChildren<Button>().Where(close => close.name == "Close"),
                 close => close.transform.parent.Find("Description").GetComponent<Text>().text.StartsWith("Jump")));
             Reach("CloseQuestPopUpState", 2);
-            Find<OkCancelWindow>().Ok();
+            Do("click Ok");
             Assert.Equal(teeth - 2, Teeth);
             EngineLoop.Step(5);
 
@@ -534,7 +533,7 @@ namespace DeadlyRun.Tests
             Do("click Quests");
             Reach("QuestsModalWindowState", 1);
             Assert.True(EngineLoop.RunUntil(() => Coins == coins + quests.Sum(quest => quest.Reward), 10));
-            MenuFlowController.Instance.OnBackClicked();
+            Do("click BackButton(Clone)");
             Reach("DefaultModalWindowState", 1);
             EngineLoop.Step(5);
 

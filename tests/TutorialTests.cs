@@ -15,15 +15,6 @@ namespace DeadlyRun.Tests
         private static bool Asks(string control) => Time.timeScale < 0.05f && GameObject.Find(control)?.transform.parent.name == "TutorialCanvas";
 
         /// <summary>
-        /// Taps the tutorial hero's hint, if one is shown, to read on.
-        /// </summary>
-        private static bool ReadOn()
-        {
-            Button("TutorialNext")?.onClick.Invoke();
-            return false;
-        }
-
-        /// <summary>
         /// The first start of a new player, or of one whose tutorial got as far as a level's start,
         /// until that level's race has its player.
         /// </summary>
@@ -43,9 +34,9 @@ namespace DeadlyRun.Tests
             Assert.True(EngineLoop.RunUntil(() =>
             {
                 ReadOn();
-                if (Asks("JumpButton")) Input.Tap();
-                if (Asks("RunButton")) Button("RunButton").onClick.Invoke();
-                if (Asks("UseButton")) Button("UseButton").onClick.Invoke();
+                if (Asks("JumpButton")) Do("tap");
+                if (Asks("RunButton")) Do("click RunButton");
+                if (Asks("UseButton")) Do("click UseButton");
                 return Me.CurrentState?.StateType == StateType.FinishState;
             }, 120));
         }
@@ -61,14 +52,13 @@ namespace DeadlyRun.Tests
             StartAt("Level0-a");
             Assert.True(EngineLoop.RunUntil(() => Button("TutorialNext") != null, 5));
             Assert.Equal(StateType.PrepareState, Me.CurrentState.StateType);
-            Button("TutorialNext").onClick.Invoke();
+            Do("click TutorialNext");
             Assert.True(EngineLoop.RunUntil(() => Me.CurrentState.StateType == StateType.RunState, 5));
-            Input.Tap();
-            EngineLoop.Step();
+            Do("tap");
             Assert.Equal(StateType.RunState, Me.CurrentState.StateType);
             Assert.True(EngineLoop.RunUntil(() => Asks("JumpButton"), 30));
-            Input.Tap();
             var tapped = Time.realtimeSinceStartup;
+            Do("tap");
             Assert.True(EngineLoop.RunUntil(() => Time.timeScale >= 1, 1));
             Assert.InRange(Time.realtimeSinceStartup - tapped, 0.25f, 0.35f);
             Assert.Equal(StateType.JumpState, Me.CurrentState.StateType);
@@ -84,7 +74,7 @@ namespace DeadlyRun.Tests
             Assert.True(EngineLoop.RunUntil(() => Asks("RunButton"), 30));
             Assert.Equal(1, Me.Stomach.Count);
             var speed = Me.CurrentHorizontalSpeed;
-            Button("RunButton").onClick.Invoke();
+            Do("click RunButton");
             Assert.True(Me.CurrentHorizontalSpeed > speed);
 
             PlayToTheFinish();
@@ -125,13 +115,15 @@ namespace DeadlyRun.Tests
         {
             StartAt("Level0-a");
             Assert.True(EngineLoop.RunUntil(() => Asks("JumpButton") || ReadOn(), 30));
-            var exit = GameObjectDefinition.Build("{ \"name\": \"ExitWindow\", \"components\": [ { \"type\": \"DeadlyRun.UI.Windows.Abstract.ExitWindow\" } ] }");
-            exit.GetComponent<ExitWindow>().Exit();
+            Do("click PauseButton");
+            Assert.True(GameObject.Find("ExitWindow(Clone)/TutorialText") != null);
+            Do("click Exit");
 
             Assert.Equal(1, Time.timeScale);
             Assert.True(Tutorial.IsRaceTutorialComplete);
             Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<CreateZombieWindow>() != null, 30));
             Assert.Null(GameSceneController.Instance);
+            Assert.False(EngineLoop.QuitRequested);
         }
 
         [Fact]

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using DeadlyRun.Configs;
 using DeadlyRun.Game;
 using DeadlyRun.Game.Items.PlayerItems;
@@ -173,7 +172,7 @@ namespace DeadlyRun.Tests
         {
             StartRace();
             EngineLoop.RunFor(Me.Values.Get(PlayerParam.WeaponCooldownTime) + 0.1f);
-            GameObject.Find("UseButton").GetComponent<Button>().onClick.Invoke();
+            Do("click UseButton");
 
             Assert.All(Bots, bot => Assert.Equal(StateType.FallState, State(bot)));
             Assert.Equal(StateType.RunState, State(Me));

@@ -4,7 +4,8 @@ using System.Runtime.Serialization;
 namespace DeadlyRun.Quests
 {
     /// <summary>
-    /// Counts jerks (the burst of speed from eating the gathered brains at once) over any number of races; the count is saved when a race ends.
+    /// Counts jerks (the burst of speed from eating the gathered brains at once) over any number
+    /// of races; the count is saved when a race ends.
     /// </summary>
     [Serializable]
     public class UseJerkNTimes : QuestWithCounter

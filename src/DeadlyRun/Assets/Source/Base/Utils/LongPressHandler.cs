@@ -4,7 +4,7 @@ using UnityEngine;
 namespace DeadlyRun.Assets.Source.Base.Utils
 {
     /// <summary>
-    /// Tells a tap from a long press; a drag that starts in between cancels the press.
+    /// The press events that booster slots subscribe to; nothing in the game raises them.
     /// </summary>
     public class LongPressHandler : MonoBehaviour
     {
