@@ -1,4 +1,3 @@
-using System.IO;
 using System.Reflection;
 using Analytics;
 using DeadlyRun.Configs;
@@ -9,7 +8,6 @@ using DeadlyRun.Game.Items.PlayerItems;
 using DeadlyRun.Game.Players.Clothes;
 using DeadlyRun.Game.Players.Wallet;
 using DeadlyRun.Tutorial;
-using Newtonsoft.Json.Linq;
 using PlayFab;
 
 namespace DeadlyRun.Tests
@@ -17,7 +15,7 @@ namespace DeadlyRun.Tests
     /// <summary>
     /// J1 (start), J27 (saves) and J30 (lost connection) from the first scene, through
     /// LoadingSceneController and Profile.Load on the PlayFab stand-in. MainMenu is stood in for by
-    /// a scene holding only the first scene's loading error window.
+    /// an empty scene.
     /// </summary>
     public class StartTests : GameTest
     {
@@ -42,13 +40,7 @@ namespace DeadlyRun.Tests
         private void Prepare()
         {
             menuLoaded = false;
-            var scene = JArray.Parse(File.ReadAllText(Path.Combine(System.AppContext.BaseDirectory, "Scenes", "LoadingScene.json")));
-            string window = scene.First(o => (string)o["name"] == "LoadingCanvas").ToString();
-            SceneCatalog.Register("MainMenu", () =>
-            {
-                menuLoaded = true;
-                GameObjectDefinition.Build(window);
-            });
+            SceneCatalog.Register("MainMenu", () => menuLoaded = true);
             typeof(PlayFabUidManager).GetField("registred", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
         }
 
@@ -189,14 +181,25 @@ namespace DeadlyRun.Tests
             Assert.True(PlayFabManager.Instance.LoggedIn);
         }
 
+        /// <summary>
+        /// A new player's first start plays the tutorial race (LevelScene); the next one reaches MainMenu.
+        /// </summary>
         [Fact]
         public void AnotherDeviceOnTheSameAccountStopsThisOne()
         {
-            Assert.True(StartGame());
-
+            Host.Scenes.Register();
+            Start();
+            Assert.True(EngineLoop.RunUntil(() => GameSceneController.Instance != null, 30));
             PlayFabTitle.Ping(PlayFabManager.Instance.PlayFabId, "another-device");
             EngineLoop.RunFor(6);
+            Assert.NotNull(GameObject.Find("AnotherDevice"));
 
+            Profile.Tutorial.CompleteZombieCreation();
+            Profile.Tutorial.CompleteUITutorial();
+            EngineLoop.Step(5);
+            RestartToMenu();
+            PlayFabTitle.Ping(PlayFabManager.Instance.PlayFabId, "another-device");
+            EngineLoop.RunFor(6);
             Assert.NotNull(GameObject.Find("AnotherDevice"));
         }
     }
