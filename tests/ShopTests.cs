@@ -241,6 +241,28 @@ namespace DeadlyRun.Tests
             Assert.Equal(teeth, Teeth);
         }
 
+        [Fact]
+        public void TooFewTeethForTheExtraSlotOrAQuestSkipOpenTheTeethBank()
+        {
+            StartMenu(() => Profile.Wallet.AddCurrency(CurrencyType.Teeth, -Teeth, CurrencyItemType.Cheat));
+            OpenWeaponry();
+            Do("click AdBlock");
+            Reach("UnlockWeaponSlotPopUpState", 2);
+            Do("click BuySlot");
+            Reach("TeethBankState", 2);
+            Assert.True(EngineLoop.RunUntil(() => Find<UnlockWeaponSlotPopUp>() == null, 5));
+
+            Do("click BackButton(Clone)");
+            Do("click BackButton(Clone)");
+            Reach("MenuScreenState");
+            Do("click Quests");
+            Do("click Close");
+            Reach("CloseQuestPopUpState", 2);
+            Do("click Ok");
+            Reach("TeethBankState", 2);
+            Assert.True(EngineLoop.RunUntil(() => Find<OkCancelWindow>() == null, 5));
+        }
+
         /// <summary>
         /// Everything a chest can hold, counted one for each cloth or weapon.
         /// </summary>
