@@ -8,6 +8,7 @@ using DeadlyRun.Game.Players.Rewards;
 using DeadlyRun.Game.Players.Store;
 using DeadlyRun.Game.Players.Wallet;
 using DeadlyRun.Quests;
+using DeadlyRun.UI;
 using DeadlyRun.UI.Components.Views;
 using DeadlyRun.UI.Game.Items;
 using DeadlyRun.UI.States;
