@@ -180,7 +180,7 @@ namespace DeadlyRun.Core.Players
 
 			GameLogInCommand.LoginResult loginResultVersion2 = await new GameLogInCommand().Execute();
 
-			if (loginResultVersion2.updateRequired == GameLogInCommand.LoginResult.UpdateRequired.NotRequired)
+			if (loginResultVersion2.updateRequired == GameLogInCommand.LoginResult.UpdateRequired.Required)
 			{
 				Debug.LogWarning($"Update is required");
 				

@@ -50,9 +50,8 @@ namespace DeadlyRun.PlayFabIntegration.CloudCommands
             // The server returns the flag as text; a missing or non-boolean value makes Parse
             // throw.
             bool needUpdate = bool.Parse(result["NeedUpdate"]);
-            // The flag maps true to 1 and false to 0; given the enum's numbering, true becomes
-            // NotRequired and false becomes Required.
-            loginResult.updateRequired = (LoginResult.UpdateRequired)(needUpdate? 1 : 0);
+            // True becomes Required and false NotRequired.
+            loginResult.updateRequired = needUpdate ? LoginResult.UpdateRequired.Required : LoginResult.UpdateRequired.NotRequired;
 
             // The date is optional: when absent, ServerDate stays at its default value.
             if(result["ServerDate"]!=null)
