@@ -13,6 +13,7 @@ namespace DeadlyRun.PlayFabIntegration
 	public static class PlayFabDataTools
 	{
 		private const string PLAY_FAB_USER_NAME = "PlayFabUserName";
+		private const string PLAY_FAB_PASSWORD = "PlayFabPassword";
 		private const string FACEBOOK_TOKEN_STRING = "FacebookTokenString";
 		private const string FACEBOOK_TOKEN_EXPERATION_TIME = "FacebookTokenExperationTime";
 
@@ -28,9 +29,7 @@ namespace DeadlyRun.PlayFabIntegration
 		{
 			int id = -1;
 			// Every occurrence of the prefix is removed, not only the leading one.
-			int.TryParse(playFabName.Replace("deadlyrun",""), out id);
-
-			if (id == -1)
+			if (int.TryParse(playFabName.Replace("deadlyrun",""), out id) == false)
 			{
 				throw new System.Exception("Invalid username!");
 			}
@@ -46,6 +45,19 @@ namespace DeadlyRun.PlayFabIntegration
 		public static void SetPlayFabUserNameToLocalStorage(string username)
 		{
 			PlayerPrefs.SetString(PLAY_FAB_USER_NAME, username);
+		}
+
+		/// <summary>
+		/// An account registered before passwords were kept here has the shared default password.
+		/// </summary>
+		public static string GetPlayFabPasswordFromLocalStorage(string defaultPassword)
+		{
+			return PlayerPrefs.GetString(PLAY_FAB_PASSWORD, defaultPassword);
+		}
+
+		public static void SetPlayFabPasswordToLocalStorage(string password)
+		{
+			PlayerPrefs.SetString(PLAY_FAB_PASSWORD, password);
 		}
 
 		public static string GetFacebookTokenStringFromLocalStorage() 

@@ -24,7 +24,8 @@ namespace DeadlyRun.PlayFabIntegration {
                 // as Items[0].
                 async void Result(PurchaseItemResult result) {
                     Debug.Log("Start items container recives succes.");
-                    tcs.SetResult(await RemoveItem(result.Items[0].ItemInstanceId));
+                    try { tcs.SetResult(await RemoveItem(result.Items[0].ItemInstanceId)); }
+                    catch (Exception exception) { tcs.SetException(exception); }
                 }
                 void Error(PlayFabError error) {
                     tcs.SetException(new Exception(error.ErrorMessage));

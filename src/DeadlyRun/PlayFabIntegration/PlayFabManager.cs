@@ -47,7 +47,7 @@ namespace DeadlyRun.PlayFabIntegration
             {
                 TitleId = TITLE_ID,
                 Username = username,
-                Password = PASSWORD,
+                Password = Guid.NewGuid().ToString("N"),
                 Email = "player." + userId + "@players.example",
             };
 
@@ -57,11 +57,12 @@ namespace DeadlyRun.PlayFabIntegration
             {
                 this.OnRegistred(result);
                 PlayFabDataTools.SetPlayFabUserNameToLocalStorage(username);
+                PlayFabDataTools.SetPlayFabPasswordToLocalStorage(request.Password);
 
                 this.UpdateDataOnServer("DisplayName", displayName);
 
                 // Take a default inventory
-                await PlayFabInventory.Instance.GetStartItemsPack();
+                try { await PlayFabInventory.Instance.GetStartItemsPack(); } catch (Exception exception) { tcs.SetException(exception); return; }
 
                 // Create player lobby
                 await PlayFabLobbyController.Instance.Own.Create();
@@ -71,9 +72,10 @@ namespace DeadlyRun.PlayFabIntegration
 
             async void onFail(PlayFabError error)
             {
-                // Try again registrating if unsuccess
-                Debug.LogWarning($"{error.ErrorMessage} {request.Username}. Try again.");
-                tcs.SetResult(await this.RegisterPlayFabUser(displayName));
+                // Try again registrating with the next uid if this username is taken; another error fails the registration
+                Debug.LogWarning($"{error.ErrorMessage} {request.Username}.");
+                if (error.Error != PlayFabErrorCode.UsernameNotAvailable) { tcs.SetException(new Exception(error.ErrorMessage)); return; }
+                try { tcs.SetResult(await this.RegisterPlayFabUser(displayName)); } catch (Exception exception) { tcs.SetException(exception); }
                 return;
             }
 
@@ -114,7 +116,7 @@ namespace DeadlyRun.PlayFabIntegration
             {
                 TitleId = TITLE_ID,
                 Username = username,
-                Password = PASSWORD,
+                Password = PlayFabDataTools.GetPlayFabPasswordFromLocalStorage(PASSWORD),
             };
 
             Debug.Log($"Login Username: {request.Username}");
@@ -248,7 +250,8 @@ namespace DeadlyRun.PlayFabIntegration
             {
                 this.OnLoggedIn(result);
 
-                var allPlayersData = await this.GetPlayerData(false);
+                GetPlayerCombinedInfoResult allPlayersData;
+                try { allPlayersData = await this.GetPlayerData(false); } catch (Exception exception) { tcs.SetException(exception); return; }
                 var username = allPlayersData.InfoResultPayload.AccountInfo.Username;
 
                 PlayFabDataTools.SetPlayFabUserNameToLocalStorage(username);
@@ -267,8 +270,13 @@ namespace DeadlyRun.PlayFabIntegration
                 {
                     PlayFabDataTools.SetFacebookTokenToLocalStorage(fbResult.AccessToken);
                 }
+                else
+                {
+                    tcs.SetException(new Exception(error.ErrorMessage));
+                    return;
+                }
 
-                tcs.SetResult(await this.AsyncLoginFacebook(fbResult.AccessToken?.TokenString));
+                try { tcs.SetResult(await this.AsyncLoginFacebook(fbResult.AccessToken.TokenString)); } catch (Exception exception) { tcs.SetException(exception); }
             }
 
             var request = new LoginWithFacebookRequest
@@ -423,7 +431,7 @@ namespace DeadlyRun.PlayFabIntegration
         {
             if (this.LoggedIn)
             {
-                if (this.getUserCombinedInfoResult != null) return this.getUserCombinedInfoResult;
+                if (allowUseOldData && this.getUserCombinedInfoResult != null) return this.getUserCombinedInfoResult;
 
                 var tcs = new TaskCompletionSource<GetPlayerCombinedInfoResult>();
 
@@ -447,7 +455,7 @@ namespace DeadlyRun.PlayFabIntegration
                 };
 
                 PlayFabClientAPI.GetPlayerCombinedInfo(request, onSuccess,
-                    error => { Debug.LogError($"LOADING ERROR! {error.ErrorMessage}"); });
+                    error => { Debug.LogError($"LOADING ERROR! {error.ErrorMessage}"); tcs.SetException(new Exception(error.ErrorMessage)); });
 
                 return await tcs.Task;
             }

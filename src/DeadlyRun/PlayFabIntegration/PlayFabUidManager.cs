@@ -24,7 +24,7 @@ namespace DeadlyRun.PlayFabIntegration
 
         /// <summary>
         /// Logs in with a random 32-character custom id and creates the account; on failure it
-        /// retries with a fresh id, with no limit or delay.
+        /// throws with the service error message.
         /// </summary>
         private static async Task<LoginResult> RegisterTestAccount()
         {
@@ -38,12 +38,10 @@ namespace DeadlyRun.PlayFabIntegration
 
             PlayFabClientAPI.LoginWithCustomID(request, result =>
                 { registred = true;
-                    tcs.SetResult(result); }, async error =>
+                    tcs.SetResult(result); }, error =>
             {
                 Debug.LogError(error.ErrorMessage + " " + request.CustomId);
-                // The retry result completes this call's task, so the caller waits until some
-                // attempt succeeds.
-                tcs.SetResult(await RegisterTestAccount());
+                tcs.SetException(new Exception(error.ErrorMessage));
             }, null);
             return await tcs.Task;
         }
