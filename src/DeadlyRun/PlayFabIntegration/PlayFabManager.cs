@@ -104,7 +104,8 @@ namespace DeadlyRun.PlayFabIntegration
             {
                 Debug.Log($"Error Play Fab login: {error.ErrorMessage}");
 
-                var result = await this.TryToSolveLoginError(error);
+                LoginResult result;
+                try { result = await this.TryToSolveLoginError(error); } catch (Exception exception) { tcs.SetException(exception); return; }
 
                 if (result != null)
                     tcs.SetResult(result);
