@@ -69,7 +69,7 @@ namespace DeadlyRun.Game.Players
 
         public Bone GetBone(GameObject obj)
         {
-            return bones.FirstOrDefault(bone => bone.Joint == obj);
+            return bones.FirstOrDefault(bone => bone.Joint.gameObject == obj);
         }
 
 
