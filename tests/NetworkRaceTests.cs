@@ -50,6 +50,32 @@ namespace DeadlyRun.Tests
         }
 
         [Fact]
+        public void BotsLeaveTheSlotThatAnotherPlayerClaimedBeforeSpawning()
+        {
+            StartFromSideMenu(false);
+            WaitForTheRoom();
+            Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<PlayerController>() != null, 5));
+            PhotonNetwork.room.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { "player1", 2 }, { "pcount", 2 } });
+
+            Assert.True(EngineLoop.RunUntil(Running, 30));
+            var bots = Object.FindObjectsOfType<PlayerAIController>();
+            Assert.Equal(2, bots.Length);
+            Assert.NotEqual(bots[0].transform.position.x, bots[1].transform.position.x);
+        }
+
+        [Fact]
+        public void ClaimLostWhenTheOthersTakeEverySlotGentlyFailsTheRace()
+        {
+            StartFromSideMenu(false);
+            WaitForTheRoom();
+            // Another client wins slot 0 before this client's claim arrives; the rest are taken before it retries.
+            PhotonNetwork.room.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { "player0", 2 }, { "pcount", 1 } });
+            EngineLoop.Post(() => PhotonNetwork.room.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { "player1", 3 }, { "player2", 4 }, { "player3", 5 }, { "pcount", 4 } }));
+
+            Assert.True(EngineLoop.RunUntil(() => !PhotonNetwork.connected, 5));
+        }
+
+        [Fact]
         public void ArenaWithATicketSpendsItWhenTheRaceStarts()
         {
             StartFromSideMenu(true, 1);

@@ -308,12 +308,15 @@ namespace DeadlyRun.Game
 			try
 			{
 				ReadStartingPlaces();
+				// A claimed slot whose player has not spawned yet is not free, so bots get no more
+				// than the entries left after the claimed ones and the bots already spawned.
+				botsCount = Mathf.Min(botsCount, PlayersCount - PlayersConnected - this.botsCount);
 				for (int i = 0; i < botsCount; ++i)
 				{
 
-					// Bots take the queue entries after those already claimed by players, e.g.
-					// with 2 players connected the first bot uses startingPlacesQueue[2].
-					int place = startingPlacesQueue[PlayersConnected + i];
+					// Bots take the queue entries after those already claimed by players and bots, e.g.
+					// with 2 players connected and no bots yet the first bot uses startingPlacesQueue[2].
+					int place = startingPlacesQueue[PlayersConnected + this.botsCount];
 					PlayerSpawner playerSpawner = spawnPositions.SingleOrDefault(playerSpawner1 => playerSpawner1.Place == place);
 					Debug.Log($"Spawning bot at place number {place}");
 
@@ -547,6 +550,11 @@ namespace DeadlyRun.Game
 				// with the next free index; the 20-second watchdog set at the top still bounds the
 				// whole loop.
 				place = PlayersConnected;
+				if (place >= PlayersCount)
+				{
+					Failure("Connected after the server added more clients");
+					yield break;
+				}
 				key = $"player{place}";
 				spawnerIsTaken = null;
 			}
