@@ -33,7 +33,7 @@ namespace DeadlyRun.UI.Game.Hitlist
 
         public void OnItemUse(int playerId, PlayerItemType item)
         {
-            this.CheckAndFire(playerId, () => this.photonView.RPC("ItemUse", PhotonTargets.All, playerId, item));
+            this.CheckAndFire(playerId, () => this.photonView.RPC("ItemUse", PhotonTargets.All, playerId, (int)item));
         }
 
         private void WeaponOnHitPlayer(int killerId, int victimId, PlayerItemType weapon)
@@ -65,9 +65,9 @@ namespace DeadlyRun.UI.Game.Hitlist
         }
 
         [PunRPC]
-        private void ItemUse(int playerId, PlayerItemType weapon)
+        private void ItemUse(int playerId, int weapon)
         {
-            global::Utils.SingletonMonoBehaviour<GameSceneController>.Instance.OnItemUse(playerId, weapon);
+            global::Utils.SingletonMonoBehaviour<GameSceneController>.Instance.OnItemUse(playerId, (PlayerItemType)weapon);
         }
     }
 }
