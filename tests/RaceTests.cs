@@ -170,6 +170,25 @@ namespace DeadlyRun.Tests
         }
 
         [Fact]
+        public void FoodClaimedByAPlayerWhoHasLeftComesBack()
+        {
+            StartLocalRace();
+            GameObject.Find("Food").GetComponent<PhotonView>().RPC("OnCollide", PhotonTargets.AllViaServer, 999);
+            EngineLoop.RunFor(1.5f);
+            MoveMeTo("Food", -1.5f);
+            Assert.True(EngineLoop.RunUntil(() => Me.Stomach.Count == 1, 2));
+        }
+
+        [Fact]
+        public void FinishOfAPlayerWhoHasLeftIsSkipped()
+        {
+            StartLocalRace();
+            GameObject.Find("Finish").GetComponent<PhotonView>().RPC("AddFinisher", PhotonTargets.AllBufferedViaServer, 999);
+            MoveMeTo("Finish", -1.5f);
+            Assert.True(EngineLoop.RunUntil(() => GameSceneController.Instance.Race.UserFinishPlace == 1, 3));
+        }
+
+        [Fact]
         public void SlowingHurdleSlowsOnlyWhileInside()
         {
             StartLocalRace();

@@ -40,6 +40,8 @@ namespace DeadlyRun.UI.Game.Items
         void AddFinisher(int id)
         {
             var target = GetTargetByViewId(id);
+            // A finisher who has left, or has not spawned here, is skipped.
+            if (target == null) return;
             // Places are handed out in RPC arrival order, starting at 1.
             target.Finish(++place, ShouldStop);
             finishedPlayers.Add(target);

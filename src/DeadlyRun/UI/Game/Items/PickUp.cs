@@ -45,7 +45,11 @@ namespace DeadlyRun.UI.Game.Items
 
             this.IsConsumed = true;
             this.OnPickUp?.Invoke();
-            this.Action(this.GetTargetByViewId(playerId));
+            var target = this.GetTargetByViewId(playerId);
+            if (target != null)
+            {
+                this.Action(target);
+            }
 
             this.Animator.SetTrigger("PickUp");
             // Only the owner schedules the respawn, so it is sent once.
@@ -69,8 +73,8 @@ namespace DeadlyRun.UI.Game.Items
         protected PlayerController GetTargetByViewId(int id)
         {
             var players = FindObjectsOfType<PlayerController>();
-            // Returns null if no player has that view id, for example after a disconnect. Action
-            // gets that null.
+            // Returns null if no player has that view id, for example after a disconnect. OnCollide
+            // then skips Action, and the pickup still respawns.
             return players.FirstOrDefault(controller => controller.GetComponent<PhotonView>().viewID == id);
         }
 
