@@ -133,7 +133,7 @@ namespace DeadlyRun.UI.Game
 
         private void SwitchToRaceHud()
         {
-            gameUi?.SwitchToRaceHud();
+            if (gameUi != null) gameUi.SwitchToRaceHud();
         }
 
         public void ChangeToMainHud()
