@@ -127,6 +127,19 @@ namespace DeadlyRun.Tests
         }
 
         [Fact]
+        public void ExitWindowBetweenWeaponHintsLeavesTheMenuRunning()
+        {
+            StartAt("Level0-d", () => Tutorial.OnWeaponsTutorialStart());
+            Assert.True(EngineLoop.RunUntil(() => Asks("UseButton"), 30));
+            Do("click UseButton");
+            EngineLoop.RunFor(6.8f);
+            Do("click PauseButton");
+            Do("click Exit");
+            Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<CreateZombieWindow>() != null, 30));
+            Assert.Equal(1, Time.timeScale);
+        }
+
+        [Fact]
         public void MenuStepsHighlightTheirControlAndCompleteTheirStep()
         {
             LoadScene(AppController.FirstScene);

@@ -62,7 +62,7 @@ namespace DeadlyRun.Tutorial.Controllers
         {
             // Unity's overloaded null check: the delayed call can fire after this object has been
             // destroyed.
-            if (gameObject == null)
+            if (this == null)
                 return;
 
             var hint = UnityEngine.Object.Instantiate(TutorialHeroPanel);

@@ -56,6 +56,7 @@ namespace DeadlyRun.Tutorial.Controllers
         private float weaponCooldownTime = 7;
 
         private Tween timescaleTween;
+        private Tween nextTutorialCall;
         private Triggers.TutorialTrigger trigger;
 
         public static WeaponTutorialController Instance
@@ -92,14 +93,15 @@ namespace DeadlyRun.Tutorial.Controllers
         {
             base.DisableAllTriggers();
 
-            // Stops any running time-scale tween so it cannot leave time frozen or restart it
-            // after the triggers are disabled.
+            // Stops any running time-scale tween and the pending next hint so they cannot leave
+            // time frozen or restart it after the triggers are disabled.
             timescaleTween?.Kill();
+            nextTutorialCall?.Kill();
         }
 
         public void ShowWeaponTutorial()
         {
-            if (gameObject == null)
+            if (this == null)
                 return;
 
             // SetUpdate(true) makes the tween run on unscaled time; otherwise it would stall once
@@ -138,6 +140,7 @@ namespace DeadlyRun.Tutorial.Controllers
 
             Destroy(currentTutor);
 
+            timescaleTween?.Kill();
             timescaleTween = DOVirtual.Float(0, 1, 1.5f,
                 value => Time.timeScale = value)
                     .SetUpdate(true)
@@ -148,7 +151,7 @@ namespace DeadlyRun.Tutorial.Controllers
             {
                 // The next hint waits one weapon cooldown, so the button is ready again when it
                 // appears.
-                DOVirtual.DelayedCall(
+                nextTutorialCall = DOVirtual.DelayedCall(
                     playerController.Values.Get(PlayerParam.WeaponCooldownTime),
                     ShowWeaponTutorial);
             }
