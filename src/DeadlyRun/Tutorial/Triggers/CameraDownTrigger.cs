@@ -18,11 +18,14 @@ namespace DeadlyRun.Tutorial.Triggers
         }
 
         /// <summary>
-        /// Uses the camera found in StartTutorial, so an exit before the start finds the field
-        /// unset.
+        /// Only the local player's exit, once StartTutorial has found the camera, restores it.
         /// </summary>
         public void OnTriggerExit2D(UnityEngine.Collider2D collision)
         {
+            var playerController = collision.gameObject.GetComponent<Game.Players.PlayerController>();
+            if (cameraSmoothFollow2D == null || playerController == null || !playerController.IsControlledByLocalPlayer)
+                return;
+
             End();
 
             cameraSmoothFollow2D.Offset = UnityEngine.Vector3.zero;

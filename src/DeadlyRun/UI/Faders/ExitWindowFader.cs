@@ -43,7 +43,9 @@ namespace DeadlyRun.UI.Faders
 
             source = pauseButton.transform;
 
-            transform.DOMove(source.position, FadeOutDuration).SetUpdate(true);
+            // The window is put back where it was once it has shrunk, so the next FadeIn ends there.
+            var position = transform.position;
+            transform.DOMove(source.position, FadeOutDuration).SetUpdate(true).OnComplete(() => transform.position = position);
         }
     }
 }

@@ -15,9 +15,9 @@ namespace DeadlyRun.UI.Faders
 
         protected void SlideFrom(Transform transform, float delta = 1000)
         {
-            // Running tweens are killed first, so a quick show after a hide does not fight with
-            // its leftover tween.
-            transform.DOKill();
+            // Running tweens are completed first, so a quick show after a hide starts from the
+            // resting x that the hide puts back.
+            transform.DOKill(true);
             transform.gameObject.SetActive(true);
             // From(): the panel starts delta units to the right (1000 by default) and moves back
             // to its current x over 0.4 s.
@@ -26,7 +26,7 @@ namespace DeadlyRun.UI.Faders
 
         protected void SlideTo(Transform transform, float delta = 1000, Action onFinished = null)
         {
-            transform.DOKill();
+            transform.DOKill(true);
 
             // The x position is stored so the panel can be put back after it has slid out.
             var position = transform.localPosition.x;
@@ -34,7 +34,7 @@ namespace DeadlyRun.UI.Faders
             {
                 // The position is restored and the object turned off, so the next SlideFrom starts
                 // from the right spot.
-                transform.DOLocalMoveX(position, 0f);
+                transform.localPosition = new Vector3(position, transform.localPosition.y, transform.localPosition.z);
                 transform.gameObject.SetActive(false);
                 onFinished?.Invoke();
             });
