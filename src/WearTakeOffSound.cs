@@ -13,11 +13,11 @@ public class WearTakeOffSound : MonoBehaviour
 
     public void PlayWear()
     {
-        wearSound.Play();
+        if (wearSound != null) wearSound.Play();
     }
 
     public void PlayTakeOff()
     {
-        takeOffSound.Play();
+        if (takeOffSound != null) takeOffSound.Play();
     }
 }

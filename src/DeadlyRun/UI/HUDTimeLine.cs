@@ -51,7 +51,7 @@ public class HUDTimeLine : MonoBehaviour
     }
 
     /// <summary>
-    /// The list is not emptied, so destroyed entries stay in it after Clear.
+    /// Destroys the icons and empties the list, so a second Clear finds nothing destroyed.
     /// </summary>
     public void Clear()
     {
@@ -59,6 +59,7 @@ public class HUDTimeLine : MonoBehaviour
         {
             Destroy(icon.gameObject);
         }
+        icons.Clear();
     }
 
     List<GameObject> icons = new List<GameObject>();

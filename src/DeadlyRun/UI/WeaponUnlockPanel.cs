@@ -26,8 +26,8 @@ namespace DeadlyRun.UI
 		private bool isNextButton;
 
 		/// <summary>
-		/// Returns the total run time, e.g. 1 + 1 = 2 seconds with default durations, although the
-		/// fly starts at 2x the scale duration.
+		/// Returns the total run time: the fly starts at 2x the scale duration and the panel goes 0.1
+		/// s after it, e.g. 2 + 1 + 0.1 = 3.1 seconds with default durations.
 		/// </summary>
 		public float Init(GameObject viewParent)
 		{
@@ -103,7 +103,7 @@ namespace DeadlyRun.UI
 				}).SetUpdate(true);
 			}).SetUpdate(true);
 
-			return chestScaleDuration + chestFlyDuration;
+			return chestScaleDuration * 2 + chestFlyDuration + 0.1f;
 		}
 	}
 }

@@ -343,7 +343,7 @@ namespace DeadlyRun.UI.Components
 
         private Tweener PunchObject(Transform obj)
         {
-            return transform.DOScale(new Vector3(1.1f, 1.1f), 0.2f).SetLoops(2, LoopType.Yoyo);
+            return obj.DOScale(new Vector3(1.1f, 1.1f), 0.2f).SetLoops(2, LoopType.Yoyo);
         }
 
         /// <summary>
