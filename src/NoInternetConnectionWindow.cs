@@ -19,4 +19,9 @@ public class NoInternetConnectionWindow : MonoBehaviour
         }
     }
 
+    private void OnDestroy()
+    {
+        AppConfig.InternetStatusChanged -= OnInternetStatusChanged;
+    }
+
 }

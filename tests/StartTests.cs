@@ -176,8 +176,14 @@ namespace DeadlyRun.Tests
             Assert.False(PlayFabManager.Instance.LoggedIn);
 
             Do("net on");
+            Assert.True(EngineLoop.RunUntil(() => Log.ToString().Contains("Soft reset"), 30));
+            Do("net off");
+            EngineLoop.RunFor(3);
+            Assert.NotNull(GameObject.Find("NoInternetConnection"));
+            Do("net on");
             Assert.True(EngineLoop.RunUntil(() => menuLoaded, 30));
             Assert.True(PlayFabManager.Instance.LoggedIn);
+            Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(Log.ToString(), "Soft reset").Count);
         }
 
         /// <summary>
