@@ -30,7 +30,7 @@ namespace DeadlyRun.Tests
         /// stand-in (a friend of the player when asked), then a new start of the game up to the
         /// menu with its messages loaded.
         /// </summary>
-        private void Start(bool friends = false)
+        private void Start(bool friends = false, bool loaded = true)
         {
             StartAgain(() =>
             {
@@ -43,7 +43,7 @@ namespace DeadlyRun.Tests
                 PlayFabTitle.SetFriends(me, bob.PlayFabId, friends);
                 PlayFabTitle.Ping(bob.PlayFabId);
             });
-            Wait(() => In("MenuScreenState") && PlayFabListeningController.Incoming.IncomingMessagesLoaded, 30);
+            Wait(() => In("MenuScreenState") && (PlayFabListeningController.Incoming.IncomingMessagesLoaded || !loaded), 30);
         }
 
         private static FriendsWindow OpenFriends()
@@ -120,6 +120,21 @@ namespace DeadlyRun.Tests
             Assert.True(PlayFabTitle.Answer(bob.PlayFabId, me, "AddToFriendConfirm"));
             Assert.True(PlayFabTitle.Answer(carol.PlayFabId, me, "AddToFriendDenial"));
             Assert.Equal(" ", PlayFabTitle.GetUserData(me, DeadlyRun.PlayFabIntegration.PlayFabListning.PlayFabIncomingMessagesListener.INCOMING_MESSAGES));
+        }
+
+        [Fact]
+        public void MessagesClosedBeforeTheyLoadedShowNoPanelForALaterMessage()
+        {
+            Start(loaded: false);
+            Assert.False(PlayFabListeningController.Incoming.IncomingMessagesLoaded);
+            Do("click " + Find<MessagesButton>().name);
+            Wait(() => Shown<MessagesWindow>());
+            Do("click BackButton(Clone)");
+            Wait(() => !Shown<MessagesWindow>() && PlayFabListeningController.Incoming.IncomingMessagesLoaded);
+            PlayFabTitle.SendMessage(bob.PlayFabId, me, "AddToFriend");
+            Wait(() => Shown<PlayFabNotification>());
+            EngineLoop.RunFor(1);
+            Assert.False(Shown<MessagePanel>());
         }
 
         [Fact]

@@ -103,6 +103,7 @@ namespace DeadlyRun.UI.Windows.Abstract
         {
             // Panels that outlive this window must not call back into it, so every handler it
             // added is removed here.
+            PlayFabListeningController.Incoming.OnIncomingMessagesLoaded -= Init;
             PlayFabListeningController.Incoming.OnIncomingMessage -= AddMessage;
 
             foreach(MessagePanel message in messages)
