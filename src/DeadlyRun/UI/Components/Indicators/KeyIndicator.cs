@@ -42,8 +42,8 @@ namespace DeadlyRun.UI.Components.Indicators
         public void Init()
         {
             value.Value = Profile.Inventory.Keys;
-            // Reloads call Init again and subscribe again to KeysAmountChanged; OnDestroy removes
-            // only one of these subscriptions.
+            // Removing first keeps a single subscription when a reload calls Init again.
+            Profile.Inventory.KeysAmountChanged -= OnKeysAmountChanged;
             Profile.Inventory.KeysAmountChanged += OnKeysAmountChanged;
         }
 

@@ -48,6 +48,8 @@ namespace DeadlyRun.UI.Components.Indicators
             // Seeds the display from the inventory before listening, so the first change event is
             // not the only source of the value.
             value.Value = Profile.Inventory.Tickets;
+            // Level-ups and reloads call Init again: removing first keeps a single subscription.
+            Profile.Inventory.TicketsAmountChanged -= OnTicketsAmountChanged;
             Profile.Inventory.TicketsAmountChanged += OnTicketsAmountChanged;
         }
 
