@@ -189,8 +189,9 @@ namespace UI.Windows.Friends
             onlineText.SetActive(IsOnline);
             offlineText.SetActive(!IsOnline);
 
-            // Added on every UpdateView call, and OnLoaded may call it again. Each call adds
-            // another handler, and OnDestroy removes only one.
+            // Removed first, so each UpdateView call (OnLoaded may call it again) keeps one handler,
+            // which OnDestroy removes.
+            friend.OnOnlineStateChanged -= SwichOnline;
             friend.OnOnlineStateChanged += SwichOnline;
             
             // Costume fields are used as indexes into the ZombieSkin arrays and must be in range.
@@ -254,10 +255,13 @@ namespace UI.Windows.Friends
             inviteToRaceButton.SetActive(isInviteToRace);
             if (isInviteToRace)
             {
-                // Re-entered through OnAddingToFriendStateUpdate, so these handlers can be added
-                // more than once.
+                // Re-entered through OnAddingToFriendStateUpdate, so each handler is removed
+                // before it is added.
+                friend.OnRaceInviteRestore -= RaceInviteButtorRestore;
                 friend.OnRaceInviteRestore += RaceInviteButtorRestore;
+                friend.OnDisconnectedFromLobby -= UpdateInviteButton;
                 friend.OnDisconnectedFromLobby += UpdateInviteButton;
+                friend.OnConnectedToLobby -= UpdateInviteButton;
                 friend.OnConnectedToLobby += UpdateInviteButton;
                 UpdateInviteButton();
             }
@@ -265,6 +269,7 @@ namespace UI.Windows.Friends
             addToFriendsButton.SetActive(add);
             if (add)
             {
+                friend.OnFriendsInvateUpdated -= OnAddingToFriendStateUpdate;
                 friend.OnFriendsInvateUpdated += OnAddingToFriendStateUpdate;
                 addToFriendsButton.GetComponent<Button>().interactable = ready;
             }
@@ -357,6 +362,7 @@ namespace UI.Windows.Friends
             friend.OnConnectedToLobby -= UpdateInviteButton; 
             friend.OnRemoved -= DestroyPanel;
             friend.OnOnlineStateChanged -= SwichOnline;
+            friend.OnLoaded -= UpdateView;
         }
     }
 }
