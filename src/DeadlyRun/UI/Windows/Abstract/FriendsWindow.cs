@@ -299,9 +299,9 @@ namespace DeadlyRun.UI.Windows.Abstract
 
 		public async void Find()
 		{
-			// Parsing throws on text that is not an unsigned integer or is out of range; only
-			// empty text is rejected here.
-			if (inputField.text == string.Empty)
+			// Empty text, or text that is not an unsigned integer in range, is rejected here.
+			uint id;
+			if (inputField.text == string.Empty || !uint.TryParse(inputField.text, out id))
 			{
 				return;
 			}
@@ -314,7 +314,7 @@ namespace DeadlyRun.UI.Windows.Abstract
 			inputField.enabled = false;
 
 			ShowLoading();
-			var friend = await PlayFabFriend.Find(uint.Parse(inputField.text));
+			var friend = await PlayFabFriend.Find(id);
 
 			// The search was cancelled by ReturnToFriendList while the request was pending, or the
 			// window was destroyed; Unity's null comparison reports a destroyed object as null.
