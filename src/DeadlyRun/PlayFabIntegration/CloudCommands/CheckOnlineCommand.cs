@@ -55,10 +55,10 @@ namespace DeadlyRun.PlayFabIntegration.CloudCommands
 			{
 				Execute(x =>
 					{
-						// Missing, null or unparsable "Value" all count as offline; TryParse
-						// accepts only "true"/"false", case-insensitive.
+						// A failed call (null), missing, null or unparsable "Value" all count as
+						// offline; TryParse accepts only "true"/"false", case-insensitive.
 						bool result = false;
-						if (x.ContainsKey("Value"))
+						if (x != null && x.ContainsKey("Value"))
 						{
 							var value = x["Value"];
 							if (value != null)

@@ -3,6 +3,7 @@ using PlayFab;
 using PlayFab.ClientModels;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Threading.Tasks;
 using UnityEngine;
 
@@ -50,9 +51,8 @@ namespace DeadlyRun.PlayFabIntegration.CloudCommands
                     }
                 }
 
-                // The script must return a JSON object; any other result type makes this cast
-                // throw inside the callback.
-                var jsonResult = (PlayFab.Json.JsonObject)cloudResult.FunctionResult;
+                // A result that is not a JSON object counts as no result.
+                var jsonResult = cloudResult.FunctionResult as PlayFab.Json.JsonObject;
 
                 if (this.returnedValues != null && jsonResult != null)
                 {
@@ -67,13 +67,13 @@ namespace DeadlyRun.PlayFabIntegration.CloudCommands
                             // A missing key leaves value null, so the caller sees the key mapped
                             // to null rather than an absent key.
                             jsonResult.TryGetValue(returnedValue, out value);
-                            // Each value must be a string in the JSON; numbers or booleans make
-                            // this cast throw.
-                            returnValues.Add(returnedValue, (string)value);
+                            // Each value is read as its text, so a number or boolean in the
+                            // JSON gives the same text that the script's string would.
+                            returnValues.Add(returnedValue, (value as IConvertible)?.ToString(CultureInfo.InvariantCulture));
 
                             if (log)
                             {
-                                Debug.Log("Return: " + returnedValue + " - " + (string)value);
+                                Debug.Log("Return: " + returnedValue + " - " + value);
                             }
                         }
                     }
@@ -93,8 +93,8 @@ namespace DeadlyRun.PlayFabIntegration.CloudCommands
         }
 
         /// <summary>
-        /// Callback form: passes null both on failure and when no keys are requested, so callers
-        /// cannot tell the two apart.
+        /// Callback form: passes null on failure, when no keys are requested and when the script
+        /// returned nothing, so callers cannot tell these apart.
         /// </summary>
         protected void Execute(Action<Dictionary<string,string>> callback, bool log = false)
         {
@@ -116,21 +116,20 @@ namespace DeadlyRun.PlayFabIntegration.CloudCommands
                     }
                 }
 
-                var jsonResult = (PlayFab.Json.JsonObject)cloudResult.FunctionResult;
+                var jsonResult = cloudResult.FunctionResult as PlayFab.Json.JsonObject;
 
-                // Unlike the awaitable form, a null script result is not checked here.
-                if (this.returnedValues != null)
+                if (this.returnedValues != null && jsonResult != null)
                 {
                     var returnValues = new Dictionary<string, string>();
                     foreach (string returnedValue in this.returnedValues)
                     {
                         object value;
                         jsonResult.TryGetValue(returnedValue, out value);
-                        returnValues.Add(returnedValue, (string)value);
+                        returnValues.Add(returnedValue, (value as IConvertible)?.ToString(CultureInfo.InvariantCulture));
 
                         if(log)
                         {
-                            Debug.Log("Return: " + returnedValue + " - " + (string)value);
+                            Debug.Log("Return: " + returnedValue + " - " + value);
                         }
                     }
 
