@@ -123,6 +123,18 @@ namespace DeadlyRun.Tests
         }
 
         [Fact]
+        public void AFriendRequestDeniedOnItsNotificationTellsTheSenderAndLeavesTheMessages()
+        {
+            Start();
+            PlayFabTitle.SendMessage(bob.PlayFabId, me, "AddToFriend");
+            Wait(() => Shown<PlayFabNotification>());
+            Do("click PlayFabNotification(Clone)/No");
+            Wait(() => PlayFabTitle.Answer(bob.PlayFabId, me, "AddToFriendDenial"));
+            Wait(() => PlayFabTitle.GetUserData(me, DeadlyRun.PlayFabIntegration.PlayFabListning.PlayFabIncomingMessagesListener.INCOMING_MESSAGES) == " ");
+            Assert.Empty(PlayFabTitle.GetFriends(me));
+        }
+
+        [Fact]
         public void TheHostInvitesAFriendIntoItsLobbyPicksTheMapAndStartsTheFriendsRaceInARoomItsLobbyNames()
         {
             Start(friends: true);

@@ -94,12 +94,14 @@ namespace DeadlyRun.PlayFabIntegration.PlayFabMessaging
         }
 
         [UsedImplicitly]
-        public void Discard()
+        public async void Discard()
         {
             if (isHiding)
                 return;
             
             Hide();
+            if(message is IVerifyMessage)
+                await ((IVerifyMessage)message).Denial();
         }
         
         [UsedImplicitly]
