@@ -26,7 +26,7 @@ public class GameNetworkController : Photon.MonoBehaviour
     [PunRPC]
     void RaceStart()
     {
-        if (raceStartEventReceived) return;
+        if (raceStartEventProcessed) return;
 
         raceStartEventReceived = true;
 
