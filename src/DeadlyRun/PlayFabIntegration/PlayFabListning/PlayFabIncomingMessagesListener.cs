@@ -103,29 +103,37 @@ namespace DeadlyRun.PlayFabIntegration.PlayFabListning
             {
                 if (GameGlobalMonoBehaviour<PlayFabManager>.Instance.LoggedIn)
                 {
-                    var messages = await CheckIncomingMessages();
-
-                    // The first successful check only marks loading complete, so messages already
-                    // stored at startup are not shown or announced as new.
-                    if(IncomingMessagesLoaded)
+                    try
                     {
-                        if (messages.Count > 0)
+                        var messages = await CheckIncomingMessages();
+
+                        // The first successful check only marks loading complete, so messages already
+                        // stored at startup are not shown or announced as new.
+                        if(IncomingMessagesLoaded)
                         {
-                            isNewMessages = true;
-
-                            Debug.Log("new Incoming Messages " + messages.Count);
-
-                            foreach (PlayFabMessage x in messages)
+                            if (messages.Count > 0)
                             {
-                                GameGlobalMonoBehaviour<PlayFabListeningController>.Instance.ShowMessage(x);
-                                OnIncomingMessage?.Invoke(x);
+                                isNewMessages = true;
+
+                                Debug.Log("new Incoming Messages " + messages.Count);
+
+                                foreach (PlayFabMessage x in messages)
+                                {
+                                    GameGlobalMonoBehaviour<PlayFabListeningController>.Instance.ShowMessage(x);
+                                    OnIncomingMessage?.Invoke(x);
+                                }
                             }
                         }
+                        else
+                        {
+                            IncomingMessagesLoaded = true;
+                            OnIncomingMessagesLoaded?.Invoke();
+                        }
                     }
-                    else
+                    catch (System.Exception e)
                     {
-                        IncomingMessagesLoaded = true;
-                        OnIncomingMessagesLoaded?.Invoke();
+                        // A failed check is logged, and the next interval checks again.
+                        Debug.LogException(e);
                     }
                 }
 
@@ -147,92 +155,98 @@ namespace DeadlyRun.PlayFabIntegration.PlayFabListning
             var tcs = new System.Threading.Tasks.TaskCompletionSource<List<PlayFabMessage>>();
 
             // The callback is async, so tcs completes only after every message is parsed, its
-            // action awaited and the list saved; an error in that chain never reaches tcs and the
-            // caller's await stays pending.
+            // action awaited and the list saved; an error in that chain faults tcs.
             PlayFabClientAPI.GetUserData(new GetUserDataRequest { Keys = new List<string> { INCOMING_MESSAGES } }, async result =>
             {
-                var newMessages = new List<PlayFabMessage>();
-
-
-                var incomingMessagesString = PlayFabDataTools.GetValue(result.Data, INCOMING_MESSAGES, " ");
-
-                var incomingMessagesChanged = false;
-
-                // The stored string is rewritten after every change, so an unchanged value means
-                // nothing was added or removed remotely and parsing is skipped.
-                if(this.incomingMessagesString != incomingMessagesString) // to avoid unnessesary actions
+                try
                 {
-                    // A single space is the stored form of an empty list, so it is treated the
-                    // same as no data.
-                    if (!string.IsNullOrEmpty(incomingMessagesString) && incomingMessagesString != " ")
+                    var newMessages = new List<PlayFabMessage>();
+
+
+                    var incomingMessagesString = PlayFabDataTools.GetValue(result.Data, INCOMING_MESSAGES, " ");
+
+                    var incomingMessagesChanged = false;
+
+                    // The stored string is rewritten after every change, so an unchanged value means
+                    // nothing was added or removed remotely and parsing is skipped.
+                    if(this.incomingMessagesString != incomingMessagesString) // to avoid unnessesary actions
                     {
-                        // Splitting on single spaces yields empty entries for repeated spaces;
-                        // those are dropped before parsing.
-                        List<string> incomingMessagesArray = incomingMessagesString.Split(' ').Where(x => x != "").Where(x => x != " ").ToList();
-                        var incomingMessages = new List<PlayFabMessage>();
-
-                        foreach (var sample in incomingMessagesArray)
+                        // A single space is the stored form of an empty list, so it is treated the
+                        // same as no data.
+                        if (!string.IsNullOrEmpty(incomingMessagesString) && incomingMessagesString != " ")
                         {
-                            Debug.Log(sample);
+                            // Splitting on single spaces yields empty entries for repeated spaces;
+                            // those are dropped before parsing.
+                            List<string> incomingMessagesArray = incomingMessagesString.Split(' ').Where(x => x != "").Where(x => x != " ").ToList();
+                            var incomingMessages = new List<PlayFabMessage>();
 
-                            var message = await PlayFabMessage.Parse(sample);
-
-                            var actionMessage = message as IActionMessage;
-
-                            // Each action is awaited before the next message is parsed, so actions
-                            // run in stored order, and they run even for messages that are not
-                            // kept.
-                            var action = actionMessage?.Action();
-
-                            if (action != null)
+                            foreach (var sample in incomingMessagesArray)
                             {
-                                await action;
+                                Debug.Log(sample);
+
+                                var message = await PlayFabMessage.Parse(sample);
+
+                                var actionMessage = message as IActionMessage;
+
+                                // Each action is awaited before the next message is parsed, so actions
+                                // run in stored order, and they run even for messages that are not
+                                // kept.
+                                var action = actionMessage?.Action();
+
+                                if (action != null)
+                                {
+                                    await action;
+                                }
+
+
+                                // Only messages implementing IVerifyMessage are kept; others exist
+                                // just to trigger their action.
+                                var verifiedMessage = message as IVerifyMessage;
+
+                                if (verifiedMessage != null)
+                                {
+                                    incomingMessages.Add(message);
+                                }
                             }
 
+                            // Messages already held are matched by Equals, so a message that reappears
+                            // unchanged is not reported as new again.
+                            newMessages = incomingMessages.Where(x => IncomingMessages.Find(x.Equals) == null).ToList();
 
-                            // Only messages implementing IVerifyMessage are kept; others exist
-                            // just to trigger their action.
-                            var verifiedMessage = message as IVerifyMessage;
-
-                            if (verifiedMessage != null)
-                            {
-                                incomingMessages.Add(message);
-                            }
+                            IncomingMessages.AddRange(newMessages);
                         }
 
-                        // Messages already held are matched by Equals, so a message that reappears
-                        // unchanged is not reported as new again.
-                        newMessages = incomingMessages.Where(x => IncomingMessages.Find(x.Equals) == null).ToList();
-
-                        IncomingMessages.AddRange(newMessages);
+                        incomingMessagesChanged = true;
                     }
-
-                    incomingMessagesChanged = true;
-                }
 
                
 
-                // Removals are applied even when the remote string is unchanged, so a pending
-                // removal alone forces a save.
-                if (MessagesToRemove.Count > 0)
-                {
-                    foreach (var message in MessagesToRemove)
+                    // Removals are applied even when the remote string is unchanged, so a pending
+                    // removal alone forces a save.
+                    if (MessagesToRemove.Count > 0)
                     {
-                        IncomingMessages.Remove(message);
+                        foreach (var message in MessagesToRemove)
+                        {
+                            IncomingMessages.Remove(message);
+                        }
+
+                        MessagesToRemove.Clear();
+
+                        incomingMessagesChanged = true;
                     }
-
-                    MessagesToRemove.Clear();
-
-                    incomingMessagesChanged = true;
-                }
                
 
 
-                if (incomingMessagesChanged)
-                    await UpdateIncomingMessagesString();
+                    if (incomingMessagesChanged)
+                        await UpdateIncomingMessagesString();
 
 
-                tcs.SetResult(newMessages);
+                    tcs.SetResult(newMessages);
+                }
+                catch (System.Exception e)
+                {
+                    tcs.SetException(e);
+                }
             }, error =>
             {
                 tcs.SetException(new System.Exception(error.ErrorMessage));
