@@ -10,7 +10,7 @@ namespace DeadlyRun.Network
     {
         /// <summary>
         /// The timeout is in milliseconds; the default of 1000 gives up after about one second and
-        /// resolves with null.
+        /// resolves with null, as an error does.
         /// </summary>
         public static Task<string> ExecuteGet(string url, int timeout = 1000)
         {
@@ -24,7 +24,7 @@ namespace DeadlyRun.Network
         /// <summary>
         /// With a timeout of 0 or less there is no limit, so the POST path waits until the request
         /// finishes. The task never faults: the outcome is either the response text or null on
-        /// timeout.
+        /// an error or timeout.
         /// </summary>
         private static IEnumerator ProcessRequest(TaskCompletionSource<string> tcs, WWW www, int timeout = 0)
         {
@@ -40,7 +40,8 @@ namespace DeadlyRun.Network
                 if (www.isDone)
                 {
                     Debugger.Log($"result of request: {www.text}");
-                    tcs.SetResult(www.text);
+                    tcs.SetResult(string.IsNullOrEmpty(www.error) ? www.text : null);
+                    www.Dispose();
                     yield break;
                 }
 
@@ -48,6 +49,7 @@ namespace DeadlyRun.Network
                 {
                     Debugger.Log("Request to server timed out");
                     tcs.SetResult(null);
+                    www.Dispose();
                     yield break;
                 }
             }
