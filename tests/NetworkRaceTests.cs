@@ -82,6 +82,16 @@ namespace DeadlyRun.Tests
         }
 
         [Fact]
+        public void ARaceThatFailsDuringTheWaitDisconnectsAndShowsTheFailure()
+        {
+            StartFromSideMenu(false);
+            WaitForTheRoom();
+            EngineLoop.Post(() => GameSceneController.Instance.Race.Failure("Watchdog on spawner queue."));
+            EngineLoop.Step(3);
+            Assert.Equal("Disconected from server.", GameObject.Find("ErrorPanel/Text")?.GetComponent<Text>().text);
+        }
+
+        [Fact]
         public void ConnectionLostWhileMatchmakingShowsTheFailure()
         {
             StartFromSideMenu(false);

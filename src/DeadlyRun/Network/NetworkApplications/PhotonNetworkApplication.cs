@@ -45,10 +45,12 @@ namespace DeadlyRun.Network.NetworkApplications
 
         public void Disconnect()
         {
+            bool online = !PhotonNetwork.offlineMode && (NetworkProvider.IsConnected || NetworkProvider.Connecting);
             PhotonNetwork.Disconnect();
-            // OnDisconnect also runs from the provider's disconnect callback, so it can run twice
-            // for one disconnect.
-            OnDisconnect();
+            // Online, OnDisconnect runs from the provider's disconnect callback, which needs the
+            // listener until it arrives.
+            if (!online)
+                OnDisconnect();
         }
 
         private void AddListeners()
