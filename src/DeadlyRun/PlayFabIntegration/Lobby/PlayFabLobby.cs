@@ -92,6 +92,7 @@ namespace DeadlyRun.PlayFabIntegration.Lobby
                         // level, member and kick checks for a lobby that has just been left.
                         if (!IsActive)
                         {
+                            tcs.SetResult(false);
                             return;
                         }
                     }
