@@ -123,7 +123,7 @@ namespace DeadlyRun.Tests
         }
 
         [Fact]
-        public void AFriendRequestDeniedOnItsNotificationTellsTheSenderAndLeavesTheMessages()
+        public void AFriendRequestDeniedOnItsNotificationTellsTheSenderAndIsRemovedFromTheStoredMessages()
         {
             Start();
             PlayFabTitle.SendMessage(bob.PlayFabId, me, "AddToFriend");
