@@ -192,6 +192,13 @@ namespace DeadlyRun.Tests
             RestartToMenu();
             Assert.False(Profile.Costume.HasClothOfType(Configs.ClothType.Hat));
             Assert.True(Profile.Inventory.GetClothById(2).IsPurchased);
+
+            // Opened on the weapons tab (as a weapon reward opens it), the clothes tab shows the tiles.
+            CustomizeWindowState.StartCustomizeTab = CustomizeWindow.CustomizeTab.Weapons;
+            Do("click Customize");
+            Reach("CustomizeWindowState", 1);
+            Do("click ClothesButton");
+            Assert.True(EngineLoop.RunUntil(() => Object.FindObjectsOfType<CustomizeElement>().Any(), 5));
         }
 
         private static void OpenWeaponry()
