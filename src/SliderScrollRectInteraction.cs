@@ -26,7 +26,7 @@ public class SliderScrollRectInteraction : MonoBehaviour
 
     void OnScrollRectValueChanged(Vector2 value)
     {
-        // Ceil forces the slider to 0 or 1, so any scroll above the very bottom shows it full.
-        slider.normalizedValue = Mathf.Ceil(value.y);
+        // The slider follows the view's vertical position, 0 at the bottom and 1 at the top.
+        slider.normalizedValue = value.y;
     }
 }
