@@ -42,7 +42,7 @@ namespace DeadlyRun.Cheats
             var subject = "The Council for the Advancement of the Deadly Run";
             var body = "Is it true that the game made a real zombies?";
 
-            Application.OpenURL("mailto:" + to + "?subject:" + subject + "&body:" + body);
+            Application.OpenURL("mailto:" + to + "?subject=" + System.Uri.EscapeDataString(subject) + "&body=" + System.Uri.EscapeDataString(body));
         }
         [UsedImplicitly]
         public void RenewUITutorial()
