@@ -53,7 +53,7 @@ namespace DeadlyRun.UI.States
             // Nothing is hidden or faded when the exit is a transition named "ToRace".
             if (animator.GetAnimatorTransitionInfo(layerIndex).IsName("ToRace"))
             {
-
+                removeFade = restoreNext = false;
             }
             else
             {
