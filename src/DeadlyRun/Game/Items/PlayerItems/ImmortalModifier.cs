@@ -11,6 +11,7 @@ namespace DeadlyRun.Game.Items.PlayerItems
 	{
 		PlayerController owner;
 		Tweener tweener;
+		Tween finishCall;
 
 		public override PlayerItemType Type { get { return PlayerItemType.ImmortalModfier; } }
 
@@ -20,14 +21,14 @@ namespace DeadlyRun.Game.Items.PlayerItems
 			// Only one immortality entry at a time: a new use replaces the previous one.
 			if (player.HasItem(Type))
 			{
-				player.RemoveActiveItem(Type);
+				player.GetActiveItem(Type).ForceFinish(false);
 			}
 			player.AddActiveItem(this);
 			// Blinks alpha between 1 and Alpha every 0.25 s, yoyo with endless loops, until killed
 			// in ForceFinish.
 			tweener = DOTween.To(() => 1, player.Animator.UpdateBlinking, Alpha, 0.25f).SetLoops(-1, LoopType.Yoyo);
 			var immortalityDuration = player.Values.Get(PlayerParam.ImmortalityDuration);
-			DOVirtual.DelayedCall(immortalityDuration, () =>
+			finishCall = DOVirtual.DelayedCall(immortalityDuration, () =>
 			{
 				ForceFinish(false);
 			});
@@ -37,6 +38,7 @@ namespace DeadlyRun.Game.Items.PlayerItems
 		{
 			owner.SetShield(false);
 			tweener.Kill();
+			finishCall.Kill();
 			owner.Animator.StopBlink();
 			owner.RemoveActiveItem(this);
 			Destroy(gameObject);
