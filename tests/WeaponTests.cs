@@ -8,6 +8,7 @@ using DeadlyRun.Game.Players.BotController;
 using DeadlyRun.Game.Players.Commands;
 using DeadlyRun.Game.Players.States;
 using DeadlyRun.UI.Game.Hitlist;
+using DeadlyRun.UI.Game.Items;
 using Object = UnityEngine.Object;
 
 namespace DeadlyRun.Tests
@@ -123,6 +124,26 @@ namespace DeadlyRun.Tests
             Assert.All(Bots, bot => Assert.Equal(StateType.RunState, State(bot)));
             Assert.False(Me.HasItem(PlayerItemType.ProtectiveHeadphones) || Bots[0].HasItem(PlayerItemType.ProtectiveHeadphones));
             Assert.False(Object.FindObjectOfType<DiscoSound>().GetComponent<AudioSource>().isPlaying);
+        }
+
+        [Fact]
+        public void ADanceEndedAtTheFinishLeavesTheNextDanceItsDiscoImage()
+        {
+            StartRace();
+            var image = GameSceneController.Instance.GameUi.DiscoBallImage.gameObject;
+            var start = Time.time;
+            Bots[0].UseWeapon(PlayerItemType.DiscoBall);
+            EngineLoop.Step();
+            Assert.True(image.activeSelf);
+            Me.transform.position = Object.FindObjectOfType<FinishLevelItem>().transform.position;
+            Assert.True(EngineLoop.RunUntil(() => State(Me) == StateType.FinishState, 2));
+            EngineLoop.RunFor(1.5f);
+            Assert.False(image.activeSelf);
+
+            Bots[1].UseWeapon(PlayerItemType.DiscoBall);
+            // Past the end of the first dance and its image's way up, within the second dance.
+            EngineLoop.RunUntil(() => Time.time > start + Me.Values.Get(PlayerParam.DiscoBallDuration) + 1.2f, 10);
+            Assert.True(image.activeSelf);
         }
 
         [Fact]

@@ -61,7 +61,7 @@ namespace DeadlyRun.Game.Items.Weapons
 
         IEnumerator CheckIfShouldFinish()
         {
-            while (true)
+            while (playerController.GetActiveItem(Type) == this)
             {
                 if (finishTime < Time.time)
                 {
