@@ -207,13 +207,13 @@ namespace DeadlyRun.Game.Players
             Animator.SetInteger(FinishAnimationTypeValName, place);
             if(place <=1)
             {
-                int winAnimType = Random.Range(0, 4);
-                // Rolls 0..3 over 2, giving 0, 0.5, 1 or 1.5.
+                int winAnimType = Random.Range(0, WinAnimationsCount);
+                // Rolls 0..2 over 2, giving 0, 0.5 or 1.
                 Animator.SetFloat(WinAnimationTypeVarName, (float)winAnimType / (3 - 1));
             }
             else
             {
-                int winAnimType = Random.Range(0, 4);
+                int winAnimType = Random.Range(0, LoseAnimationsCount);
                 Animator.SetFloat(LoseAnimationTypeVarName, (float) winAnimType / (3 - 1));
             }
        }
@@ -241,8 +241,8 @@ namespace DeadlyRun.Game.Players
         public void Prepare()
         {
             SetTrigger(PrepareAnimationTrigger);
-            // Rolls 0..6 over 5, so values run from 0 up to 1.2.
-            int prepareAnimationType = Random.Range(0, PrepareAnimationsCount+1);
+            // Rolls 0..5 over 5, so values run from 0 up to 1.
+            int prepareAnimationType = Random.Range(0, PrepareAnimationsCount);
             Animator.SetFloat(PrepareAnimationTypeVarName, prepareAnimationType / 5f);
         }
 
