@@ -287,6 +287,8 @@ namespace DeadlyRun.Game.Players.BotController
         public override void OnDestroy()
         {
             Values.BoosterActivated -= ShowBoosterEffect;
+            if (GameSceneController.Instance)
+                GameSceneController.Instance.Race.Started -= GameSceneControllerOnGameStarted;
         }
     }
 }
