@@ -16,9 +16,11 @@ namespace DeadlyRun.Game.Items.Weapons
         /// </summary>
         private float topYPosition = Screen.height;
 
+        private Tween hiding;
+
         public void Show(float duration)
         {
-            if (!gameObject.activeSelf)
+            if (!gameObject.activeSelf || hiding.IsActive())
             {
                 // Finishes any running hide tween straight away, so its OnComplete cannot
                 // deactivate the object after it is shown.
@@ -34,7 +36,7 @@ namespace DeadlyRun.Game.Items.Weapons
         public void Hide()
         {
             transform.DOKill(true);
-            transform.DOLocalMoveY(topYPosition, 1).OnComplete(() => { gameObject.SetActive(false); });
+            hiding = transform.DOLocalMoveY(topYPosition, 1).OnComplete(() => { gameObject.SetActive(false); });
         }
     }
 }
