@@ -69,8 +69,8 @@ namespace DeadlyRun.UI.Game.Items
             if (this.ShouldRotate)
             {
                 // Negative Z turns clockwise, which is a roll to the right for a positive x
-                // offset.
-                this.transform.DOBlendableRotateBy(new Vector3(0, 0, -this.MovingOffset.magnitude / this.circumference * 360), this.MovingDuration, RotateMode.LocalAxisAdd)
+                // offset; a negative x offset rolls the other way.
+                this.transform.DOBlendableRotateBy(new Vector3(0, 0, -Mathf.Sign(this.MovingOffset.x) * this.MovingOffset.magnitude / this.circumference * 360), this.MovingDuration, RotateMode.LocalAxisAdd)
                             .SetEase(
                                 this.MoveCurve)
                             .SetLoops(-1, this.LoopType);
