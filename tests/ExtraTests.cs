@@ -83,6 +83,7 @@ namespace DeadlyRun.Tests
                 at = events.FindIndex(at, line => line.StartsWith(prefix));
                 Assert.True(at >= 0, prefix + " missing in\n" + string.Join("\n", events));
             }
+            Assert.DoesNotContain(events, line => line.EndsWith("NaN"));
         }
 
         private static int Riches(CurrencyType type) => Profile.Wallet.GetAmount(type);

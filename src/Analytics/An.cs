@@ -262,10 +262,10 @@ namespace Analytics
             GameAnalytics.NewDesignEvent(string.Format("race:brains:{0}", mapLevel), brainsTakenPerRace);
             // This is the average boost power per boost. For example, three boosts with a total
             // power of 6 give 2.
-            GameAnalytics.NewDesignEvent(string.Format("race:avgBoost:{0}", mapLevel), (float)totalBoostPower / boostsUsedPerRace);
+            GameAnalytics.NewDesignEvent(string.Format("race:avgBoost:{0}", mapLevel), (float)totalBoostPower / Math.Max(boostsUsedPerRace, 1));
             // This is the average number of brains gathered before each boost, at most 3 because
             // of the cap in GetBrains.
-            GameAnalytics.NewDesignEvent(string.Format("race:avgBrains:{0}", mapLevel), (float)totalBrainsUsedForBoost / boostsUsedPerRace);
+            GameAnalytics.NewDesignEvent(string.Format("race:avgBrains:{0}", mapLevel), (float)totalBrainsUsedForBoost / Math.Max(boostsUsedPerRace, 1));
             GameAnalytics.NewDesignEvent(string.Format("race:fplace:{0}:{1}", mapLevel, startPlace), finishPlace);
             GameAnalytics.NewDesignEvent(string.Format("race:falls:{0}", mapLevel), totalFallCount);
             GameAnalytics.NewDesignEvent(string.Format("race:resps:{0}", mapLevel), totalRespawnCount);
