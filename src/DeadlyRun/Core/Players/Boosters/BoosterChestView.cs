@@ -29,6 +29,7 @@ namespace DeadlyRun.Core.Players.Boosters
         [SerializeField, EditorAssigned] private GameObject tapLabel;
 
         private BoostersChest chest;
+        private readonly HashSet<BoosterSlot> wired = new HashSet<BoosterSlot>();
 
         [UsedImplicitly]
         public void Start()
@@ -50,6 +51,7 @@ namespace DeadlyRun.Core.Players.Boosters
                     var tup = dict[i];
                     slot.Type = tup.First;
                     slot.Amount = tup.Second;
+                    wired.Add(slot);
                     // A tap moves one booster, or the whole stack in infinite mode; a long press
                     // always moves the whole stack.
                     slot.SlotPressed += sl => Select(sl, infinteBoosters ? sl.Amount : 1);
@@ -163,11 +165,14 @@ namespace DeadlyRun.Core.Players.Boosters
             }
             else
             {
-                // Event handlers are attached only when a new slot is taken; if no empty slot
-                // exists this line throws.
+                // Event handlers are attached only when a slot without them is taken; if no
+                // empty slot exists this line throws.
                 slot = slots.FirstOrDefault(sl => sl.IsEmpty);
-                slot.SlotPressed += OnSlotPressed;
-                slot.SlotLongPressed += OnSlotLongPressed;
+                if (wired.Add(slot))
+                {
+                    slot.SlotPressed += OnSlotPressed;
+                    slot.SlotLongPressed += OnSlotLongPressed;
+                }
             }
 
             slot.Type = boosterType;
