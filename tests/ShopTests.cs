@@ -71,6 +71,7 @@ namespace DeadlyRun.Tests
 
             RestartToMenu();
             Assert.Equal(boosters + 1, Boosters);
+            Assert.Equal(boosters + 1, Profile.Inventory.Chest.TotalBoostersCount);
             Assert.Equal(0, Coins);
         }
 

@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.Serialization;
 using Analytics;
 using UnityEngine;
 
@@ -22,8 +23,7 @@ namespace DeadlyRun.Core.Players.Boosters
         [NonSerialized]
         private Action modified;
         /// <summary>
-        /// Not serialized, so after deserialization it starts at zero even when Boosters holds
-        /// entries.
+        /// Not serialized; counted again from Boosters after deserialization.
         /// </summary>
         [NonSerialized]
         private int totalBoostersCount;
@@ -69,6 +69,12 @@ namespace DeadlyRun.Core.Players.Boosters
             Capacity = capacity;
             Boosters = new List<Tuple<BoosterType, int>>();
             TotalBoostersCount = 0;
+        }
+
+        [OnDeserialized]
+        private void OnDeserialized(StreamingContext context)
+        {
+            TotalBoostersCount = Boosters.Sum(pair => pair.Second);
         }
 
         public bool HasSpaceForBooster(BoosterType type)
