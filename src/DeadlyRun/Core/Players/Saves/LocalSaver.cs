@@ -33,9 +33,9 @@ namespace DeadlyRun.Core.Players.Saves
 		[UsedImplicitly]
 		public void Update()
 		{
-			for (var index = _toSave.Count - 1; index >= 0; index--)
+			while (_toSave.Count > 0)
 			{
-				var save = _toSave[index];
+				var save = _toSave[0];
 				try
 				{
 					InternalSave(save);
@@ -46,7 +46,7 @@ namespace DeadlyRun.Core.Players.Saves
 				}
 				finally
 				{
-					_toSave.RemoveAt(index);
+					_toSave.RemoveAt(0);
 				}
 			}
 		}
