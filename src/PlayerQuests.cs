@@ -116,6 +116,7 @@ public class PlayerQuests
         foreach (var quest in ActiveQuests)
         {
             quest.Completed += QuestOnCompleted;
+            quest.OnUpdated += Save;
         }
 
         Refresh();

@@ -7,6 +7,7 @@ using DeadlyRun.Core.Players.Saves;
 using DeadlyRun.Game.Items.PlayerItems;
 using DeadlyRun.Game.Players.Clothes;
 using DeadlyRun.Game.Players.Wallet;
+using DeadlyRun.Quests;
 using DeadlyRun.Tutorial;
 using PlayFab;
 
@@ -117,7 +118,7 @@ namespace DeadlyRun.Tests
                 new List<PlayerItemType> { PlayerItemType.Tobasco, PlayerItemType.Missile }, new BoostersChest(8), null, 4, 2));
             SaveController.Save(new TutorialSave { ZombieCreated = true, TutorialCompleted = true });
             SaveController.Save(new CostumeSave(new Dictionary<ClothType, int> { { ClothType.Hat, 1 } }, 1, 2, 0));
-            SaveController.Save(PlayerQuestsSave.GetDefaultQuestsSave());
+            SaveController.Save(new PlayerQuestsSave(new List<Quest> { new UseNDifferentWeapons(0) }, new List<Quest>(), 0, System.DateTime.MinValue));
             EngineLoop.Step();
 
             Restart();
@@ -132,10 +133,13 @@ namespace DeadlyRun.Tests
             Assert.True(Profile.Tutorial.ZombieCreated);
             Assert.Equal(1, Profile.Costume.GetWearedCloth(ClothType.Hat));
 
-            // The quests given on the way count each completion once: claimed once, none is left.
+            // The old save's quest saves its progress, and the quests given on the way count each completion once: claimed once, none is left.
             Host.Scenes.Register();
             LoadScene("MainMenu");
             Assert.True(EngineLoop.RunUntil(() => MenuFlowController.Instance?.MenuStateMachine != null, 10));
+            Profile.Quests.AddWeaponUsage(PlayerItemType.Lego);
+            EngineLoop.Step(5);
+            Assert.Contains("\"counter\":1", PlayFabTitle.GetUserData(PlayFabManager.Instance.PlayFabId, PlayerQuests.QUESTS));
             for (int i = 0; i < 200; i++)
             {
                 Profile.Quests.Jump();
