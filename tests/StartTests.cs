@@ -60,6 +60,7 @@ namespace DeadlyRun.Tests
             Assert.Equal(500, Profile.Wallet.GetAmount(CurrencyType.CoinZ));
             Assert.Equal(20, Profile.Wallet.GetAmount(CurrencyType.Teeth));
             Assert.Contains(PlayerItemType.Tobasco, Profile.Inventory.Weapons);
+            Assert.Equal(PlayFabTitle.GetUserData(PlayFabManager.Instance.PlayFabId, PlayerData.AB_CUSTOM_DIMENSION), Profile.Data.ABCustomDimension.ToString());
         }
 
         [Fact]

@@ -167,10 +167,14 @@ namespace DeadlyRun.Core.Players.Data
                     break;
             }
 
-            // The key is written to the backend with a random value in 0..15, but the object below
-            // still reads the payload, so it gets 0 this session.
-            if (PlayFabDataTools.GetValue(data.UserData, AB_CUSTOM_DIMENSION, -1) == -1)
-                await GameGlobalMonoBehaviour<PlayFabManager>.Instance.UpdateDataAsync(AB_CUSTOM_DIMENSION, UnityEngine.Random.Range(0, 16));
+            // A player without a group gets a random one in 0..15, written to the backend and kept
+            // by the object below.
+            var abCustomDimension = PlayFabDataTools.GetValue(data.UserData, AB_CUSTOM_DIMENSION, -1);
+            if (abCustomDimension == -1)
+            {
+                abCustomDimension = UnityEngine.Random.Range(0, 16);
+                await GameGlobalMonoBehaviour<PlayFabManager>.Instance.UpdateDataAsync(AB_CUSTOM_DIMENSION, abCustomDimension);
+            }
             return new PlayerData
             {
                 DisplayName = PlayFabDataTools.GetValue(data.UserData, DISPLAY_NAME, ""),
@@ -181,7 +185,7 @@ namespace DeadlyRun.Core.Players.Data
                 LastRoomName = PlayFabDataTools.GetValue(data.UserData, LAST_ROOM_NAME, "-"),
                 Username = data.AccountInfo.Username,
                 language = systemLanguage,
-                ABCustomDimension = PlayFabDataTools.GetValue(data.UserData, AB_CUSTOM_DIMENSION, 0)
+                ABCustomDimension = abCustomDimension
             };
         }
 
