@@ -6,8 +6,8 @@ using UnityEngine;
 namespace Utils
 {
 	/// <summary>
-	/// Sets the single instance in Awake, so a later Awake replaces it. Any destroy clears
-	/// Instance, even if the object destroyed is not the current instance.
+	/// Sets the single instance in Awake, so a later Awake replaces it. Destroying the current
+	/// instance clears Instance; destroying another copy leaves it.
 	/// </summary>
 	public class SingletonMonoBehaviour<TSelf> : MonoBehaviour, ISingleton where TSelf : SingletonMonoBehaviour<TSelf>
 	{
@@ -24,7 +24,8 @@ namespace Utils
 		[UsedImplicitly]
 		protected virtual void OnDestroy()
 		{
-			Instance = null;
+			if (Instance == this)
+				Instance = null;
 		}
 
 		/// <summary>
