@@ -25,9 +25,9 @@ namespace Base.Configs
             var extension = Path.GetExtension(filePath);
             if (!string.IsNullOrEmpty(extension))
             {
-                // Resources.Load expects paths without the extension. Replace removes every
-                // occurrence, so "x.json.json" loses both.
-                filePath = filePath.Replace(extension, "");
+                // Resources.Load expects paths without the extension; only the last one is cut,
+                // so "x.json.json" keeps "x.json".
+                filePath = filePath.Substring(0, filePath.Length - extension.Length);
             }
           
             // Returns null when the asset is missing; a non-text asset fails at the cast.
