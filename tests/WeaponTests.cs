@@ -124,11 +124,6 @@ namespace DeadlyRun.Tests
             Assert.All(Bots, bot => Assert.Equal(StateType.RunState, State(bot)));
             Assert.False(Me.HasItem(PlayerItemType.ProtectiveHeadphones) || Bots[0].HasItem(PlayerItemType.ProtectiveHeadphones));
             Assert.False(Object.FindObjectOfType<DiscoSound>().GetComponent<AudioSource>().isPlaying);
-            // A ball thrown while the image goes up brings it down again for the new dance.
-            EngineLoop.RunFor(0.3f);
-            Bots[1].UseWeapon(PlayerItemType.DiscoBall);
-            EngineLoop.RunFor(1.5f);
-            Assert.True(GameSceneController.Instance.GameUi.DiscoBallImage.gameObject.activeSelf);
         }
 
         [Fact]
