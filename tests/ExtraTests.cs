@@ -10,7 +10,7 @@ using Object = UnityEngine.Object;
 namespace DeadlyRun.Tests
 {
     /// <summary>
-    /// J26 (leaderboard), J28 (analytics) and J29 (cheats and tuning), from the first scene.
+    /// The leaderboard, analytics, cheats and tuning, from the first scene.
     /// </summary>
     public class ExtraTests : GameTest
     {

@@ -11,7 +11,7 @@ using Object = UnityEngine.Object;
 namespace DeadlyRun.Tests
 {
     /// <summary>
-    /// J12 (friends), J13 (messages), J14 (friends lobby and race) and J15 (Facebook), with a second
+    /// Friends, messages, the friends lobby and race, and Facebook, with a second
     /// player ("Bob") made and played on the PlayFab stand-in.
     /// </summary>
     public class FriendsTests : GameTest

@@ -7,8 +7,8 @@ using TutorialState = DeadlyRun.Tutorial.PlayerTutorial.TutorialState;
 namespace DeadlyRun.Tests
 {
     /// <summary>
-    /// J2 (menu flow), J3 (create the zombie), J22 (daily rewards), J23 (level up) and J25 (settings
-    /// and language): from the first scene into MainMenu, whose Animator runs the menu graph.
+    /// The menu flow, creating the zombie, daily rewards, level up, and settings and
+    /// language: from the first scene into MainMenu, whose Animator runs the menu graph.
     /// </summary>
     public class MenuTests : GameTest
     {

@@ -3,8 +3,8 @@ using DeadlyRun.Tutorial;
 namespace DeadlyRun.Tests
 {
     /// <summary>
-    /// The menu's placed pieces as a player meets them: tutorial targets (J10), localised labels
-    /// (J25), the key indicator (J20).
+    /// The menu's placed pieces as a player meets them: tutorial targets, localised labels
+    /// and the key indicator.
     /// </summary>
     public class PlaceTests : GameTest
     {

@@ -22,7 +22,7 @@ using Object = UnityEngine.Object;
 namespace DeadlyRun.Tests
 {
     /// <summary>
-    /// J16 to J21 and J24: the wallet, banks, customize, weapon roll, chests, quests and the rewards
+    /// The wallet, banks, customize, weapon roll, chests, quests and the rewards
     /// after a race, from the first scene into MainMenu for a player past the menu tutorial.
     /// </summary>
     public class ShopTests : GameTest

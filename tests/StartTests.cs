@@ -14,7 +14,7 @@ using PlayFab;
 namespace DeadlyRun.Tests
 {
     /// <summary>
-    /// J1 (start), J27 (saves) and J30 (lost connection) from the first scene, through
+    /// The start, saves and lost connection from the first scene, through
     /// LoadingSceneController and Profile.Load on the PlayFab stand-in. MainMenu is stood in for by
     /// an empty scene.
     /// </summary>
