@@ -38,12 +38,12 @@ namespace DeadlyRun.UI.Windows.Leaderbords
 
         private void ShowUser(int position, PlayFabFriend user)
         {
-            var yadda = position + "\t " + user.DisplayName + " (" + user.Experience + ")";
+            var line = position + "\t " + user.DisplayName + " (" + user.Experience + ")";
 
             // Rich-text tag marks the player's own row.
             if (user.IsMe)
-                yadda = "<color=green>" + yadda + "</color>";
-            Debug.LogError(yadda);
+                line = "<color=green>" + line + "</color>";
+            Debug.LogError(line);
         }
     }
 }
