@@ -40,16 +40,16 @@ namespace DeadlyRun.UI.Components
 			step = (bounds.max.y - bounds.min.y)/stomach.Capacity;
 		}
 		
-		private void OnStomachFullnessChanged(int i)
+		private void OnStomachFullnessChanged(int fullness)
 		{
 			var ease = Ease.OutCubic;
 
 			DOTween.To(() => liquid.fillAmount,
 					value => liquid.fillAmount = value,
-					(float) i / stomach.Capacity, 1)
+					(float) fullness / stomach.Capacity, 1)
 				.SetEase(ease);
 
-			var y = minY + step * i;
+			var y = minY + step * fullness;
 
 			var anchoredPosition = liquidEdge.GetComponent<RectTransform>().anchoredPosition;
 			var x = anchoredPosition.x;
