@@ -34,7 +34,7 @@ namespace DeadlyRun.UI.Components.Indicators
         /// Runs on each level-up; the level number passed in is not used, only the tutorial flag is
         /// read.
         /// </summary>
-        private void CheckIfShouldEnable(int obj)
+        private void CheckIfShouldEnable(int level)
         {
             if (Profile.Tutorial.IsTicketShopEnabled)
             {
