@@ -46,7 +46,7 @@ namespace DeadlyRun.UI.Components.Views
         public void Start()
         {
             // Count of this booster type held in the inventory chest.
-            var chest = Profile.Inventory.Chest.GetBoosterAmounts(boosterType);
+            var amount = Profile.Inventory.Chest.GetBoosterAmounts(boosterType);
 
             boosterName.gameObject.SetActive(true);
             boosterName.text = boosterType.ToString();
@@ -58,7 +58,7 @@ namespace DeadlyRun.UI.Components.Views
 
             // Without stock the toggle stays inactive and greyed; infinite booster modes skip the
             // stock check.
-            if (chest == 0 && !MenuSceneController.Instance.GameMode.InfinteBoosters)
+            if (amount == 0 && !MenuSceneController.Instance.GameMode.InfinteBoosters)
             {
                 greyBottle.SetActive(true);
                 boosterName.color = effect.color = disabledColor;
