@@ -38,14 +38,14 @@ namespace DeadlyRun.UI.Windows.InventoryWindow
             AdController.Video.Show(GetReward, "adFromShop");
         }
 
-        private void GetReward(ShowResult obj)
+        private void GetReward(ShowResult result)
         {
             // Only a fully watched ad grants the reward; a skipped ad gives nothing.
-            if (obj == ShowResult.Finished)
+            if (result == ShowResult.Finished)
                 shopItem.GiveToPlayer();
 
             // After a failed ad the button stays disabled for this cell.
-            if (obj == ShowResult.Failed)
+            if (result == ShowResult.Failed)
                 buyButton.interactable = false;
         }
     }
