@@ -57,9 +57,9 @@ namespace DeadlyRun.UI.Windows.InventoryWindow
 
 		public virtual void OnClick()
 		{
-			var r = Core.Players.Profile.Wallet.BuyBooster(boosterType);
+			var result = Core.Players.Profile.Wallet.BuyBooster(boosterType);
 			// Nothing updates or fires unless the wallet reports a successful purchase.
-			if (r != BuyResult.Successfull) return;
+			if (result != BuyResult.Successfull) return;
 			currentAmount.text = Core.Players.Profile.Inventory.Chest.GetBoosterAmounts(boosterType)
 				.ToString();
 			// Completing any running punch first stops tweens stacking and leaving the scale off
