@@ -76,9 +76,9 @@ namespace DeadlyRun.UI.Windows.Abstract
 
             if(animate)
             {
-                CanvasGroup g = GetComponent<CanvasGroup>();
-                g.alpha = 0f;
-                g.DOFade(1f, 0.5f);
+                CanvasGroup canvasGroup = GetComponent<CanvasGroup>();
+                canvasGroup.alpha = 0f;
+                canvasGroup.DOFade(1f, 0.5f);
                 // SetRelative with From() slides the row in from 800 units to the right of where
                 // it was placed.
                 currentMove = transform.DOLocalMoveX(800, 0.5f).From().SetEase(Ease.OutExpo).SetRelative();
