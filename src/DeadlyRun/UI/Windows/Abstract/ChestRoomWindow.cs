@@ -128,11 +128,11 @@ namespace DeadlyRun.UI.Windows.Abstract
                     {
                         // The ad chest gets the first reward set that contains no Teeth reward; if
                         // every set has Teeth, no silver chest appears this round.
-                        foreach (var e in rewards)
+                        foreach (var rewardSet in rewards)
                         {
                             var hasTeeth = false;
 
-                            foreach (var reward in e)
+                            foreach (var reward in rewardSet)
                             {
                                 if (reward.Type == RewardType.Teeth)
                                 {
@@ -142,7 +142,7 @@ namespace DeadlyRun.UI.Windows.Abstract
 
                             if (!hasTeeth)
                             {
-                                adRewards = e;
+                                adRewards = rewardSet;
                                 break;
                             }
                         }
