@@ -83,13 +83,13 @@ namespace DeadlyRun.UI.Windows.Abstract
 
 			// Sorting on !Online puts online friends first, since false orders before true, so the
 			// panel list starts as one online block followed by one offline block.
-			List<PlayFabFriend> notOnlineFriends = PlayFabFriendsList.Instance.Friends.OrderBy(x=> !x.Online).ToList();
+			List<PlayFabFriend> sortedFriends = PlayFabFriendsList.Instance.Friends.OrderBy(x=> !x.Online).ToList();
 
 			Utils.GameGlobalMonoBehaviour<MenuFlowController>.Instance.MenuStateMachine.SetFriendsWeaponState(false);
 
-		    if (notOnlineFriends.Count > 0)
+		    if (sortedFriends.Count > 0)
 		    {
-		        foreach (PlayFabFriend friend in notOnlineFriends)
+		        foreach (PlayFabFriend friend in sortedFriends)
 		        {
 		            AddFriendPanel(friend, false);
 		        }
