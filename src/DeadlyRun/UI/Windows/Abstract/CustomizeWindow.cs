@@ -154,12 +154,12 @@ namespace DeadlyRun.UI.Windows.Abstract
         private void LoadWeapons(PlayerItemType focusToWeapon)
         {
             WeaponPanel targetPanel = null;
-            foreach (var w in WeaponsInfo.Instance.Weapons)
+            foreach (var weapon in WeaponsInfo.Instance.Weapons)
             {
                 var panel = Instantiate(WeaponPanelPrefab);
                 panel.transform.SetParent(weaponsContent, false);
-                panel.Init(w);
-                if (focusToWeapon == w.ItemType)
+                panel.Init(weapon);
+                if (focusToWeapon == weapon.ItemType)
                 {
                     targetPanel = panel;
                 }
