@@ -60,10 +60,10 @@ namespace DeadlyRun.UI.Components
 					0.2f)
 				.OnComplete(() =>
 				{
-					var y = ball.transform.localPosition;
+					var position = ball.transform.localPosition;
 					// Restores the height after the 200-unit drop, so the next Show starts from
 					// the same rest position.
-					ball.transform.localPosition = new Vector3(y.x, y.y + delta);
+					ball.transform.localPosition = new Vector3(position.x, position.y + delta);
 					ball.gameObject.SetActive(false);
 				});
 		}
