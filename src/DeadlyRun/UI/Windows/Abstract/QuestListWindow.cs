@@ -197,7 +197,7 @@ namespace DeadlyRun.UI.Windows.Abstract
             {
                 // Delays increase by 0.05 seconds per row from 0.2, so the rows move one after
                 // another.
-                item.SetDesiredPosition(questsPositions[counter].localPosition, (float)counter * 0.05f + 0.2f);
+                item.SetDesiredPosition(questsPositions[counter].localPosition, counter * 0.05f + 0.2f);
                 counter++;
             }
         }
