@@ -67,7 +67,7 @@ namespace DeadlyRun.UI.Windows.Abstract
 		    }
 		    // Finds the index of the first pack for the chosen currency within the list of shown
 		    // items, ignoring the ad cell; -1 if none.
-		    var i = shopItems.Where(item => true).Where(item => !(item is TicketsPackShopItem) | Core.Players.Profile.Tutorial.IsTicketShopEnabled).ToList().IndexOf(shopItems.Where(item => item is ICurrencyPack && item.Type == shopItemType).FirstOrDefault());
+		    var i = shopItems.Where(item => !(item is TicketsPackShopItem) | Core.Players.Profile.Tutorial.IsTicketShopEnabled).ToList().IndexOf(shopItems.Where(item => item is ICurrencyPack && item.Type == shopItemType).FirstOrDefault());
 		    if (withWatchAd) {
 			    // The ad cell is placed before coin packs, so hard-pack scrolling needs one extra
 			    // step.
