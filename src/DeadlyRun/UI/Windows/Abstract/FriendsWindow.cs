@@ -177,9 +177,9 @@ namespace DeadlyRun.UI.Windows.Abstract
 			}
 		}
 
-		private void RemoveFriendPanel(string friend)
+		private void RemoveFriendPanel(string playFabId)
 		{
-			FriendPanel found = friendPanels.Find(x => x.friend.PlayFabId == friend);
+			FriendPanel found = friendPanels.Find(x => x.friend.PlayFabId == playFabId);
 
 			if (found != null)
 			{
