@@ -131,7 +131,7 @@ namespace DeadlyRun.UI.Windows.Abstract
         public void Init(Skeleton skeleton, CustomizeTab startCustomizeTab, PlayerItemType focusToWeapon)
         {
             this.skeleton = skeleton;
-            LoadClothesCorouitine();
+            LoadClothes();
             
             if (startCustomizeTab == CustomizeTab.Weapons)
             {
@@ -179,10 +179,10 @@ namespace DeadlyRun.UI.Windows.Abstract
         }
 
         /// <summary>
-        /// Runs synchronously despite the name: it filters and sorts the list and builds the pages
+        /// Runs synchronously: it filters and sorts the list and builds the pages
         /// in a single call.
         /// </summary>
-        private void LoadClothesCorouitine()
+        private void LoadClothes()
         {
             clothes = AppConfig.ClothesConfig.clothes
                                .Where(cloth => cloth.Model != null)
