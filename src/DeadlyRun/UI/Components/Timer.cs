@@ -10,7 +10,7 @@ namespace DeadlyRun.UI.Components
 	{
 		private Text text;
 
-		private DateTime goalSpan;
+		private DateTime deadline;
 
 		private bool isActive;
 
@@ -32,7 +32,7 @@ namespace DeadlyRun.UI.Components
 		/// </summary>
 		public void StartTimer(TimeSpan time, bool updateText)
 		{
-		    goalSpan = DateTime.UtcNow.Add(time);
+		    deadline = DateTime.UtcNow.Add(time);
 		    isActive = true;
 			updateTextField = updateText;
 		}
@@ -47,7 +47,7 @@ namespace DeadlyRun.UI.Components
 
 			// Elapsed fires once; isActive is cleared first so later frames do nothing until a
 			// restart.
-			if (now > goalSpan)
+			if (now > deadline)
             {
                 UpdateText("");
                 isActive = false;
@@ -55,7 +55,7 @@ namespace DeadlyRun.UI.Components
             }
             else
             {
-                var ts = goalSpan.Subtract(now);
+                var ts = deadline.Subtract(now);
                 // Minutes ignores hours, so 1 h 5 min shows as 5:00.
                 UpdateText($"{ts.Minutes}:{ts.Seconds:D2}");
             }
