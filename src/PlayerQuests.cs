@@ -32,15 +32,15 @@ public class PlayerQuests
     public PlayerQuests(Dictionary<string, UserDataRecord> data)
     {
         var deserializeSettings = new JsonSerializerSettings {TypeNameHandling = TypeNameHandling.All};
-        var data1 = PlayFabDataTools.GetValue(data, QUESTS, null);
+        var questsJson = PlayFabDataTools.GetValue(data, QUESTS, null);
         PlayerQuestsSave save;
-        if (data1 == null)
+        if (questsJson == null)
         {
             save = PlayerQuestsSave.GetDefaultQuestsSave();
         }
         else
         {
-            save = JsonConvert.DeserializeObject<PlayerQuestsSave>(data1, deserializeSettings);
+            save = JsonConvert.DeserializeObject<PlayerQuestsSave>(questsJson, deserializeSettings);
         }
             
 
@@ -92,8 +92,8 @@ public class PlayerQuests
                     CompletedNotShownQuests,
                     questsLeftInStack,
                     timeOfLastStackRenewal);
-                string lol = JsonConvert.SerializeObject(playerQuestsSave);
-                GameGlobalMonoBehaviour<PlayFabManager>.Instance.UpdateData(QUESTS, lol);
+                string questsJson = JsonConvert.SerializeObject(playerQuestsSave);
+                GameGlobalMonoBehaviour<PlayFabManager>.Instance.UpdateData(QUESTS, questsJson);
             }
             needSave = false;
             yield return null;
