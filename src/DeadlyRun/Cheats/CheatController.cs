@@ -65,7 +65,7 @@ namespace DeadlyRun.Cheats
             PlayerPrefs.DeleteAll();
             // Writing the version key after the wipe makes the next start see a current profile
             // instead of a fresh one, so the tutorial is skipped.
-            PlayerPrefs.SetInt("version", 31);
+            PlayerPrefs.SetInt(Core.Players.Saves.LocalSaver.VersionKey, Core.Players.Saves.LocalSaver.SavesVersion);
             DOVirtual.DelayedCall(.1f, () => AppController.SoftReset());
         }
         [UsedImplicitly]
