@@ -25,11 +25,10 @@ namespace Base.Data
 
         public string StoreToString<T>(T item)
         {
-            var serializationObject = (object)item;
             Formatting formatting = Formatting.None;
             var setting = new JsonSerializerSettings();
             setting.TypeNameHandling = TypeNameHandling.Auto;
-            return JsonConvert.SerializeObject(serializationObject , formatting , setting);
+            return JsonConvert.SerializeObject(item , formatting , setting);
         }
 
         public T RestoreFromString<T>(string objectData)

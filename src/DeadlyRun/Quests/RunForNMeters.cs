@@ -45,7 +45,7 @@ namespace DeadlyRun.Quests
             {
                 int v = Mathf.RoundToInt(N - counter);
                 if (v < 0) v = 0;
-                return ((int)v).ToString();
+                return v.ToString();
             }
         }
 

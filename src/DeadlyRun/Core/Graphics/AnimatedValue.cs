@@ -43,12 +43,11 @@ namespace DeadlyRun.Core.Graphics
         }
 
         /// <summary>
-        /// The Unity object cast makes this return for a destroyed component, which a plain null
-        /// check would miss.
+        /// Unity's null check makes this return for a destroyed component.
         /// </summary>
         public void Add(int value)
         {
-            if ((UnityEngine.Object)this == (UnityEngine.Object)null)
+            if (this == null)
                 return;
             amount += value;
             // Any running tween is completed first, snapping to its end, so two tweens never write

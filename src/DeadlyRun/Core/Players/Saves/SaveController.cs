@@ -31,10 +31,8 @@ namespace DeadlyRun.Core.Players.Saves
 
 		#region Loading
 
-		public static async Task<T> Load<T>(object typ) where T : class, ISaveable<T>, new()
+		public static async Task<T> Load<T>(SaveType type) where T : class, ISaveable<T>, new()
 		{
-			var type = (SaveType) typ;
-			string key = type.ToKey();
 			var loadFromLocalSaver = LoadLocal<T>(type);
 			return loadFromLocalSaver.Key;
 		}
