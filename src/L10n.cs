@@ -72,8 +72,7 @@ public class L10n : GameGlobalMonoBehaviour<L10n>
 	    // Table keys store line breaks as a literal "\n", so the key is escaped to match. An
 	    // unknown key is returned as the text itself.
 	    key = key.Replace("\n", "\\n");
-        string text = null;
-        text = (texts.ContainsKey(key) ? (texts[key]) : key);
+        string text = (texts.ContainsKey(key) ? (texts[key]) : key);
         
         	text = text.Replace("\\n", "\n");
         	

@@ -36,8 +36,7 @@ namespace Base.Configs
             {
                 return null;
             }
-            var result = serializer.RestoreFromString<T>(((TextAsset)file).text);
-            return result;
+            return serializer.RestoreFromString<T>(((TextAsset)file).text);
         }
     }
 }

@@ -33,10 +33,9 @@ namespace Base.Data
 
         public T RestoreFromString<T>(string objectData)
         {
-            string json = objectData;
             var setting = new JsonSerializerSettings();
             setting.TypeNameHandling = TypeNameHandling.Auto;
-            return JsonConvert.DeserializeObject<T>( json, setting );
+            return JsonConvert.DeserializeObject<T>( objectData, setting );
         }
     }
 }

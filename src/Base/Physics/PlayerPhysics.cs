@@ -51,8 +51,7 @@ namespace Base.Physics
                 // Hits only colliders on the "platform" layer.
                 var result = UnityEngine.Physics2D.BoxCast(lineCastStart, boxSize, 0f, Vector3.down, distance, 1 << LayerMask.NameToLayer("platform"));
                 Debug.DrawLine(lineCastStart, lineCastStart + Vector3.down * (distance + boxSize.y), Color.yellow, 1f);
-                var value = result.collider != null;
-                return value;
+                return result.collider != null;
             }
         }
 

@@ -81,8 +81,7 @@ namespace DeadlyRun.Core.Players.Saves
 			try
 			{
 				var ms = new MemoryStream(Convert.FromBase64String(dataStr));
-				var o = _formatter.Deserialize(ms);
-				var readValue = (T) o;
+				var readValue = (T) _formatter.Deserialize(ms);
 				timestamp = Convert.ToInt64(PlayerPrefs.GetString(TimeStampKey));
 				return readValue;
 			}
