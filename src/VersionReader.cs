@@ -15,8 +15,8 @@ public class VersionReader
 		try
 		{
 			// The version resource must hold a DateTime.ToBinary value as text.
-			var bytearray = Resources.Load<TextAsset>("version");
-			var dateString = bytearray.text;
+			var versionAsset = Resources.Load<TextAsset>("version");
+			var dateString = versionAsset.text;
 			CurrentVersionDateTime = DateTime.FromBinary(long.Parse(dateString));
 		}
 		catch (Exception e)

@@ -38,7 +38,7 @@ namespace DeadlyRun.Core.Players.Boosters
             var infinteBoosters = GameGlobalMonoBehaviour<MenuSceneController>.Instance.GameMode.InfinteBoosters;
             // In infinite mode every known booster type is offered with int.MaxValue stock instead
             // of the chest contents.
-            var dict = infinteBoosters
+            var boosters = infinteBoosters
                 ? Profile.Boostery.boosters.Select(type => new Tuple<BoosterType, int>(type, int.MaxValue))
                     .ToList()
                 : chest.Boosters;
@@ -46,9 +46,9 @@ namespace DeadlyRun.Core.Players.Boosters
             for (var i = 0; i < slots.Count; i++)
             {
                 var slot = slots[i];
-                if (i < dict.Count)
+                if (i < boosters.Count)
                 {
-                    var tup = dict[i];
+                    var tup = boosters[i];
                     slot.Type = tup.First;
                     slot.Amount = tup.Second;
                     wired.Add(slot);
