@@ -322,8 +322,7 @@ namespace DeadlyRun.PlayFabIntegration
                     tcs.SetResult(null);
                     break;
             }
-            var taskConnected = await tcs.Task;
-            return taskConnected;
+            return await tcs.Task;
         }
 
         private void OnLoggedIn(LoginResult result)

@@ -13,10 +13,8 @@ namespace DeadlyRun.PlayFabIntegration.CloudCommands
         /// </summary>
         public async Task<uint> Execute()
         {
-            var stats = await ExecuteAsync(true);
-            var uidReceived = stats["Value"];
-            var uid = uint.Parse(uidReceived);
-            return uid;
+            var result = await ExecuteAsync(true);
+            return uint.Parse(result["Value"]);
         }
 
         #endregion

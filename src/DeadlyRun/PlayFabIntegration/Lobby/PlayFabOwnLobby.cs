@@ -114,8 +114,7 @@ namespace DeadlyRun.PlayFabIntegration.Lobby
                     tcs.SetResult(null);
                 });
             
-            var playerAddResult = await tcs.Task;
-            return playerAddResult;
+            return await tcs.Task;
         }
 
         public void Kick(PlayFabFriend friend)

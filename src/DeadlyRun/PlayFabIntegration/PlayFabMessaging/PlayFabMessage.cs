@@ -68,10 +68,8 @@ namespace DeadlyRun.PlayFabIntegration.PlayFabMessaging
         /// </summary>
         public static async Task<PlayFabMessage> Parse(string str)
         {
-            string[] temp = str.Split('-');
-            PlayFabMessage resultMessage = await Get(temp[0], temp[1]);
-
-            return resultMessage;
+            string[] parts = str.Split('-');
+            return await Get(parts[0], parts[1]);
         }
         
         public PlayFabMessage(string senderPlayFabId)
