@@ -85,9 +85,9 @@ namespace DeadlyRun.PlayFabIntegration
 
 		private IEnumerator LoadUserImage()
 		{
-			string url1 = $"https://graph.facebook.com/{FbUserId}/picture?type=large";
+			string url = $"https://graph.facebook.com/{FbUserId}/picture?type=large";
 
-			var www = new WWW(url1);
+			var www = new WWW(url);
 
 			// The texture is made before the request finishes; LoadImageIntoTexture then replaces
 			// its size and format with the downloaded image.

@@ -54,11 +54,11 @@ namespace DeadlyRun.PlayFabIntegration {
         private async Task<bool> RemoveItem(string itemInstanceID) {
             var tcs = new TaskCompletionSource<bool>();
 
-            void Re(ConsumeItemResult result) {
+            void Result(ConsumeItemResult result) {
                 Debug.Log($"{result} consumed succes.");
                 tcs.SetResult(true);
             }
-            void Er(PlayFabError error) {
+            void Error(PlayFabError error) {
                 Debug.LogError("Item not consumed succes! " + error.ErrorMessage);
                 tcs.SetException(new Exception(error.ErrorMessage));
             }
@@ -68,7 +68,7 @@ namespace DeadlyRun.PlayFabIntegration {
                 ConsumeCount = 1
             };
 
-            PlayFabClientAPI.ConsumeItem(consumeRequest, Re, Er);
+            PlayFabClientAPI.ConsumeItem(consumeRequest, Result, Error);
             
             return await tcs.Task;
         }
@@ -79,18 +79,18 @@ namespace DeadlyRun.PlayFabIntegration {
         /// </summary>
         public async Task LoadAndOpenBundles(List<ItemInstance> inventory) {
             inventoryList = inventory;
-            var tmp = new List<ItemInstance>();
+            var openedBundles = new List<ItemInstance>();
             foreach (var instance  in inventoryList) {
                 if (instance.BundleContents != null) {
                     Debug.Log("Opening bundle: " + instance.DisplayName);
                     await RemoveItem(instance.ItemInstanceId);
-                    tmp.Add(instance);
+                    openedBundles.Add(instance);
                 }
                 
             }
             // Bundles are removed only after the loop, because removing from a list while
             // iterating it with foreach throws.
-            tmp.ForEach(x => inventoryList.Remove(x));
+            openedBundles.ForEach(x => inventoryList.Remove(x));
            
 
         }

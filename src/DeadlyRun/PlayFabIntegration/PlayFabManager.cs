@@ -86,8 +86,8 @@ namespace DeadlyRun.PlayFabIntegration
 
         public void StartMatchWithFriends()
         {
-            var un = GameObject.FindObjectOfType<WeaponryWindow>();
-            un.ConnectToFriendsRace();
+            var weaponryWindow = GameObject.FindObjectOfType<WeaponryWindow>();
+            weaponryWindow.ConnectToFriendsRace();
         }
 
         public async Task<LoginResult> AsyncLoginOrRegistration(string username)

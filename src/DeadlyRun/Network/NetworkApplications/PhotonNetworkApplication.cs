@@ -66,7 +66,7 @@ namespace DeadlyRun.Network.NetworkApplications
             UnityEngine.Debug.LogError("Max Photon CCU reached!");
         }
 
-        private void OnPhotonPlayerDisconnected(PhotonPlayer obj)
+        private void OnPhotonPlayerDisconnected(PhotonPlayer otherPlayer)
         {
         }
 

@@ -45,9 +45,9 @@ namespace DeadlyRun.PlayFabIntegration.CloudCommands
             {
                 if (log)
                 {
-                    foreach (LogStatement i in cloudResult.Logs)
+                    foreach (LogStatement statement in cloudResult.Logs)
                     {
-                        Debug.Log("Logs:" + i.Message);
+                        Debug.Log("Logs:" + statement.Message);
                     }
                 }
 
@@ -110,9 +110,9 @@ namespace DeadlyRun.PlayFabIntegration.CloudCommands
             {
                 if (log)
                 {
-                    foreach(LogStatement i in cloudResult.Logs)
+                    foreach(LogStatement statement in cloudResult.Logs)
                     {
-                        Debug.Log("Logs:" + i.Message);
+                        Debug.Log("Logs:" + statement.Message);
                     }
                 }
 
@@ -165,9 +165,9 @@ namespace DeadlyRun.PlayFabIntegration.CloudCommands
             {
                 if (log)
                 {
-                    foreach (LogStatement i in cloudResult.Logs)
+                    foreach (LogStatement statement in cloudResult.Logs)
                     {
-                        Debug.Log("Logs:" + i.Message);
+                        Debug.Log("Logs:" + statement.Message);
                     }
                 }
             }, (error) =>

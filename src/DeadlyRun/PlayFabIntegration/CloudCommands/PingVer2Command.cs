@@ -18,9 +18,9 @@ namespace DeadlyRun.PlayFabIntegration.CloudCommands
 		/// </summary>
 		public async Task<bool> Execute()
 		{
-			Dictionary<string, string> stats = await ExecuteAsync(false);
+			Dictionary<string, string> result = await ExecuteAsync(false);
 
-			return stats == null || !stats.ContainsKey("Value") ? true : Boolean.Parse(stats["Value"]);
+			return result == null || !result.ContainsKey("Value") ? true : Boolean.Parse(result["Value"]);
 		}
 
 		/// <summary>
