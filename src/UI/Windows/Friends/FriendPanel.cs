@@ -56,7 +56,7 @@ namespace UI.Windows.Friends
         /// animations scale from.
         /// </summary>
         private float startSize;
-        private LayoutElement le;
+        private LayoutElement layoutElement;
 
         private ScrollRectEnsureVisible scrollRectEnsureVisible;
 
@@ -71,7 +71,7 @@ namespace UI.Windows.Friends
         }
 
         /// <summary>
-        /// Must run before any other member, since friend, le and startSize are all set here. An
+        /// Must run before any other member, since friend, layoutElement and startSize are all set here. An
         /// unloaded friend keeps the panel hidden until its OnLoaded event fires.
         /// </summary>
         public void Init(PlayFabFriend friend, ScrollRectEnsureVisible scrollRectEnsureVisible = null, bool showStartAnimation = false)
@@ -92,10 +92,10 @@ namespace UI.Windows.Friends
                 friend.OnLoaded += UpdateView;
             }
 
-            // Read after the UpdateView branch, so le and startSize are only set once the first
+            // Read after the UpdateView branch, so layoutElement and startSize are only set once the first
             // view update is done.
-            le = GetComponent<LayoutElement>();
-            startSize = le.minHeight;
+            layoutElement = GetComponent<LayoutElement>();
+            startSize = layoutElement.minHeight;
             
             if (showStartAnimation)
             {
@@ -114,7 +114,7 @@ namespace UI.Windows.Friends
         
         /// <summary>
         /// Scales the panel and its layout height from full size towards zero over time seconds. At
-        /// t = 0.25 of 0.5, i is 0.5, so scale is 0.5 and minHeight is half of startSize.
+        /// t = 0.25 of 0.5, progress is 0.5, so scale is 0.5 and minHeight is half of startSize.
         /// </summary>
         private IEnumerator ReductPanel(float time, Action callback)
         {
@@ -122,13 +122,11 @@ namespace UI.Windows.Friends
             
             while (t < time)
             {
-                var i = t / time;
+                var progress = t / time;
                 
-                transform.localScale = new Vector3(1 - i, 1 - i ,1 - i);
+                transform.localScale = new Vector3(1 - progress, 1 - progress ,1 - progress);
 
-                var s = startSize * (1 - i);
-                
-                le.minHeight = s;
+                layoutElement.minHeight = startSize * (1 - progress);
                 
                 // The last frame can overshoot by one deltaTime, so the final scale may sit just
                 // above zero before the callback runs.
@@ -149,22 +147,20 @@ namespace UI.Windows.Friends
             
             while (t < time)
             {
-                var i = t / time;
+                var progress = t / time;
                 
-                transform.localScale = new Vector3(i, i , i);
+                transform.localScale = new Vector3(progress, progress , progress);
 
-                var s = startSize * i;
-                
-                le.minHeight = s;
+                layoutElement.minHeight = startSize * progress;
 
                 t += Time.deltaTime;
                 
                 yield return null;
             }
             
-            // Snaps to the exact full size, because the loop stops before i reaches 1.
+            // Snaps to the exact full size, because the loop stops before progress reaches 1.
             transform.localScale = new Vector3(1, 1 , 1);
-            le.minHeight = startSize;
+            layoutElement.minHeight = startSize;
         }
 
         /// <summary>
