@@ -93,7 +93,7 @@ namespace DeadlyRun.Players
         public void HideKickButton(GameObject source)
         {
             // Returns in every case, so this method currently changes nothing.
-            if (source == gameObject || source == (UnityEngine.Object)kickButton || source == tapArea)
+            if (source == gameObject || source == kickButton || source == tapArea)
             {
                 return;
             }
