@@ -86,8 +86,8 @@ namespace DeadlyRun.PlayFabIntegration
 
         public void StartMatchWithFriends()
         {
-            var un = GameObject.FindObjectOfType<WeaponryWindow>();
-            un.ConnectToFriendsRace();
+            var weaponryWindow = GameObject.FindObjectOfType<WeaponryWindow>();
+            weaponryWindow.ConnectToFriendsRace();
         }
 
         public async Task<LoginResult> AsyncLoginOrRegistration(string username)
@@ -322,8 +322,7 @@ namespace DeadlyRun.PlayFabIntegration
                     tcs.SetResult(null);
                     break;
             }
-            var taskConnected = await tcs.Task;
-            return taskConnected;
+            return await tcs.Task;
         }
 
         private void OnLoggedIn(LoginResult result)
