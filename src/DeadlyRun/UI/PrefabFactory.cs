@@ -50,10 +50,7 @@ namespace DeadlyRun.UI
         {
             if(_prefabMap.ContainsKey(typeof(T)))
             {
-                T prefab = default(T);
-                prefab = PhotonNetwork.Instantiate(_prefabMap[typeof(T)], position, rotation, group).GetComponent<T>();
-
-                return prefab;
+                return PhotonNetwork.Instantiate(_prefabMap[typeof(T)], position, rotation, group).GetComponent<T>();
             } else
             {
                 // Unmapped types fail immediately instead of returning null.
