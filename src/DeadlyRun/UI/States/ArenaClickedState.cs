@@ -6,8 +6,7 @@ namespace DeadlyRun.UI.States
     {
         protected override void StartState()
         {
-            var sm = MenuFlowController.MenuStateMachine;
-            sm.SetRandomLevel(true);
+            MenuFlowController.MenuStateMachine.SetRandomLevel(true);
             // Random level selection is switched on before the mode is chosen.
             MenuSceneController.SelectGameMode(new ArenaMode());
         }
