@@ -31,8 +31,8 @@ namespace DeadlyRun.UI.Faders
         /// </summary>
         private void Init()
         {
-            if ((slideFromRight != null)) rightPosition = slideFromRight.transform.localPosition;
-            if ((slideFromLeft != null)) leftPosition = slideFromLeft.transform.localPosition;
+            if (slideFromRight != null) rightPosition = slideFromRight.transform.localPosition;
+            if (slideFromLeft != null) leftPosition = slideFromLeft.transform.localPosition;
 
             initialized = true;
         }
