@@ -403,9 +403,9 @@ namespace DeadlyRun.UI.States
             animator.SetTrigger(UiTrigger.LoadingComplete.ToString());
         }
 
-        public void SetAutoLoadNextLevel(bool b)
+        public void SetAutoLoadNextLevel(bool value)
         {
-            animator.SetBool(UiParam.AutoLoadNextLevel.ToString(), b);
+            animator.SetBool(UiParam.AutoLoadNextLevel.ToString(), value);
         }
 
         public void OnSetUnexit()
