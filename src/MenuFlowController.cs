@@ -295,8 +295,7 @@ public class MenuFlowController : GameGlobalMonoBehaviour<MenuFlowController>
     public MessagesWindow ShowMessagesWindow()
     {
         ShowBackButton();
-        MessagesWindow window = UIBuilder.CreateWindow<MessagesWindow>(messagesWindowPrefab, ModalWindows, false, true);
-        return window;
+        return UIBuilder.CreateWindow<MessagesWindow>(messagesWindowPrefab, ModalWindows, false, true);
     }
 
     [UsedImplicitly]
@@ -308,9 +307,7 @@ public class MenuFlowController : GameGlobalMonoBehaviour<MenuFlowController>
 
     public QuestListWindow ShowQuestsWindow()
     {
-        QuestListWindow window =
-            UIBuilder.CreateWindow<QuestListWindow>(questsWindowPrefab, ModalWindows, false, true);
-        return window;
+        return UIBuilder.CreateWindow<QuestListWindow>(questsWindowPrefab, ModalWindows, false, true);
     }
 
     public LeaderboardWindow ShowLeaderboardWindow()
