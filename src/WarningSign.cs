@@ -119,12 +119,12 @@ public class WarningSign : MonoBehaviour
             {
                 intersection = (linePoint1 + (lineVec1 * s));
 
-                var segUlt = lineVec2;
-                var pUln = intersection - linePoint2;
+                var segment = lineVec2;
+                var toIntersection = intersection - linePoint2;
 
-                var dotUnity = Vector3.Dot(pUln, segUlt);
+                var dot = Vector3.Dot(toIntersection, segment);
 
-                if (dotUnity > 0 && pUln.magnitude <= segUlt.magnitude)
+                if (dot > 0 && toIntersection.magnitude <= segment.magnitude)
                     return true;
                 else
                     return false;
