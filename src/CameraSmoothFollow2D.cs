@@ -104,7 +104,7 @@ public class CameraSmoothFollow2D : MonoBehaviour
 
         var targetOffsetCenter = target.position + Offset;
 
-        var sp = camera.WorldToScreenPoint(targetOffsetCenter);
+        var screenPoint = camera.WorldToScreenPoint(targetOffsetCenter);
 
         var snappingPointY = Mathf.Lerp(cameraWindow.yMin, cameraWindow.yMax, VerticalSnapPosition);
         // At speed 20, MinTargetSpeed 10 and multiplier 0.1 the lead is 1 world unit; below
@@ -113,16 +113,16 @@ public class CameraSmoothFollow2D : MonoBehaviour
         currentOffset = Mathf.Lerp(currentOffset, targetOffset, 0.1f);
 
 
-        var snappingPoint = new Vector3(cameraWindow.center.x, snappingPointY, sp.z);
+        var snappingPoint = new Vector3(cameraWindow.center.x, snappingPointY, screenPoint.z);
         var worldSnappingPoint = camera.ScreenToWorldPoint(snappingPoint);
 
         // Uses the raw targetOffset, so the smoothed currentOffset does not affect the position.
         offsetX = targetOffsetCenter.x - targetOffset - worldSnappingPoint.x;
 
-        var maxHeightPoint = new Vector3(cameraWindow.center.x, cameraWindow.yMax, sp.z);
+        var maxHeightPoint = new Vector3(cameraWindow.center.x, cameraWindow.yMax, screenPoint.z);
         var worldMaxHeightPoint = camera.ScreenToWorldPoint(maxHeightPoint);
 
-        var minHeightPoint = new Vector3(cameraWindow.center.x, cameraWindow.yMin, sp.z);
+        var minHeightPoint = new Vector3(cameraWindow.center.x, cameraWindow.yMin, screenPoint.z);
         var worldMinHeightPoint = camera.ScreenToWorldPoint(minHeightPoint);
 
         if (VerticalPositionSnapping)
@@ -154,12 +154,12 @@ public class CameraSmoothFollow2D : MonoBehaviour
         // Half the visible height at the target plane, derived from the vertical field of view and
         // the camera's negative z distance.
         float halfH = -transform.position.z * Mathf.Tan(camera.fieldOfView / 2 * Mathf.Deg2Rad);
-        int value = -2;
-        // Keeps the lower edge of the view above LevelFloor.Y plus 2, because subtracting value
-        // adds 2.
-        if (transform.position.y + offsetY < LevelDescr.LevelFloor.Y - value + halfH)
+        int floorOffset = -2;
+        // Keeps the lower edge of the view above LevelFloor.Y plus 2, because subtracting
+        // floorOffset adds 2.
+        if (transform.position.y + offsetY < LevelDescr.LevelFloor.Y - floorOffset + halfH)
         {
-            offsetY = LevelDescr.LevelFloor.Y - value + halfH - transform.position.y;
+            offsetY = LevelDescr.LevelFloor.Y - floorOffset + halfH - transform.position.y;
         }
 
         var delta = new Vector3(offsetX, offsetY, offsetZ);
@@ -232,21 +232,21 @@ public class CameraSmoothFollow2D : MonoBehaviour
             GL.Vertex3(snappingMin.x, snappingMin.y, snappingMin.z);
         }
 
-        var vec1 = camera.ScreenToWorldPoint(min);
-        var vec2 = camera.ScreenToWorldPoint(max);
+        var worldMin = camera.ScreenToWorldPoint(min);
+        var worldMax = camera.ScreenToWorldPoint(max);
 
-        GL.Vertex3(vec1.x, vec1.y, vec1.z);
-        GL.Vertex3(vec2.x, vec2.y, vec2.z);
+        GL.Vertex3(worldMin.x, worldMin.y, worldMin.z);
+        GL.Vertex3(worldMax.x, worldMax.y, worldMax.z);
 
         // Short horizontal caps 60 pixels wide at the window's top and bottom.
-        var derpVec = camera.ScreenToWorldPoint(max + new Vector3(30, 0));
-        GL.Vertex3(derpVec.x, derpVec.y, derpVec.z);
-        derpVec = camera.ScreenToWorldPoint(max - new Vector3(30, 0));
-        GL.Vertex3(derpVec.x, derpVec.y, derpVec.z);
-        derpVec = camera.ScreenToWorldPoint(min + new Vector3(30, 0));
-        GL.Vertex3(derpVec.x, derpVec.y, derpVec.z);
-        derpVec = camera.ScreenToWorldPoint(min - new Vector3(30, 0));
-        GL.Vertex3(derpVec.x, derpVec.y, derpVec.z);
+        var capPoint = camera.ScreenToWorldPoint(max + new Vector3(30, 0));
+        GL.Vertex3(capPoint.x, capPoint.y, capPoint.z);
+        capPoint = camera.ScreenToWorldPoint(max - new Vector3(30, 0));
+        GL.Vertex3(capPoint.x, capPoint.y, capPoint.z);
+        capPoint = camera.ScreenToWorldPoint(min + new Vector3(30, 0));
+        GL.Vertex3(capPoint.x, capPoint.y, capPoint.z);
+        capPoint = camera.ScreenToWorldPoint(min - new Vector3(30, 0));
+        GL.Vertex3(capPoint.x, capPoint.y, capPoint.z);
 
         GL.End();
     }
