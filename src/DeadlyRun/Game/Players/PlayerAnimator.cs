@@ -100,7 +100,7 @@ namespace DeadlyRun.Game.Players
             // Only one trail exists; a higher grade does not add another.
             if (grade > 0 && !currentTrail)
             {
-                var go = (GameObject)Instantiate(trailPrefab, Vector3.zero, Quaternion.identity);
+                var go = Instantiate(trailPrefab, Vector3.zero, Quaternion.identity);
                 currentTrail = go.transform;
                 currentTrail.parent = trailParent;
                 currentTrail.localPosition = Vector3.zero;
@@ -120,12 +120,12 @@ namespace DeadlyRun.Game.Players
         /// Maps speed onto 0..1 between base speed and 1.4 times it; with base 10, x of 12 gives
         /// about 0.5, clamped at both ends.
         /// </summary>
-        void OnSpeedChanged(Vector3 vector3)
+        void OnSpeedChanged(Vector3 speed)
         {
             float startSpeed = GameGlobalMonoBehaviour<RunTimeConfig>.Instance.GetBasic(PlayerParam.Speed);
             float maxSpeedGrade = startSpeed*1.4f;
 
-            float t = Mathf.InverseLerp(startSpeed, maxSpeedGrade, vector3.x);
+            float t = Mathf.InverseLerp(startSpeed, maxSpeedGrade, speed.x);
             speedTweener.Kill();
 
             speedTweener = DOVirtual.Float(currentRunSpeed, t, 0.5f, OnSpeedUpdate);
@@ -209,12 +209,12 @@ namespace DeadlyRun.Game.Players
             {
                 int winAnimType = Random.Range(0, WinAnimationsCount);
                 // Rolls 0..2 over 2, giving 0, 0.5 or 1.
-                Animator.SetFloat(WinAnimationTypeVarName, (float)winAnimType / (3 - 1));
+                Animator.SetFloat(WinAnimationTypeVarName, (float)winAnimType / (WinAnimationsCount - 1));
             }
             else
             {
-                int winAnimType = Random.Range(0, LoseAnimationsCount);
-                Animator.SetFloat(LoseAnimationTypeVarName, (float) winAnimType / (3 - 1));
+                int loseAnimType = Random.Range(0, LoseAnimationsCount);
+                Animator.SetFloat(LoseAnimationTypeVarName, (float) loseAnimType / (LoseAnimationsCount - 1));
             }
        }
 
