@@ -24,8 +24,8 @@ namespace DeadlyRun.Game.Players.Commands
 		{
 			// Delay grows with finishing place: place 1 waits 0s, place 3 waits 2*(0.25..0.35) =
 			// 0.5..0.7s, so later finishers enter the finish state after earlier ones.
-			float place = (this.place - 1)*(0.25f + Random.value*0.1f);
-			DOVirtual.DelayedCall(place, () =>
+			float delay = (this.place - 1)*(0.25f + Random.value*0.1f);
+			DOVirtual.DelayedCall(delay, () =>
 			{
 				FinishState finishState = PlayerState.Create(StateType.FinishState) as FinishState;
 				finishState.shouldStop = shouldStop;
