@@ -317,7 +317,7 @@ namespace DeadlyRun.Game
 					// Bots take the queue entries after those already claimed by players and bots, e.g.
 					// with 2 players connected and no bots yet the first bot uses startingPlacesQueue[2].
 					int place = startingPlacesQueue[PlayersConnected + this.botsCount];
-					PlayerSpawner playerSpawner = spawnPositions.SingleOrDefault(playerSpawner1 => playerSpawner1.Place == place);
+					PlayerSpawner playerSpawner = spawnPositions.SingleOrDefault(spawner => spawner.Place == place);
 					Debug.Log($"Spawning bot at place number {place}");
 
 					var networkPlayer = PrefabFactory.CreateNetworkInstance<NetworkPlayerHandler>
@@ -360,8 +360,7 @@ namespace DeadlyRun.Game
 				}
 				catch (Exception e)
 				{
-					var ex = e;
-					Debug.LogException(ex);
+					Debug.LogException(e);
 				}
 				yield return new WaitForSeconds(3);
 			}
@@ -390,9 +389,9 @@ namespace DeadlyRun.Game
 				}
 				
 				var movingItems = UnityEngine.Object.FindObjectsOfType<MovingItem>();
-				foreach (var i in movingItems)
+				foreach (var movingItem in movingItems)
 				{
-					i.Activate();
+					movingItem.Activate();
 				}
 
 				mainCameraSwitch.SwitchToMode(1, 0.5f);
@@ -593,7 +592,7 @@ namespace DeadlyRun.Game
 			// spawner with this place exists on this client.
 			while (playerSpawner == null)
 			{
-				playerSpawner = spawnPositions.SingleOrDefault(playerSpawner1 => playerSpawner1.Place == place);
+				playerSpawner = spawnPositions.SingleOrDefault(spawner => spawner.Place == place);
 				if (playerSpawner == null) yield return null;
 			}
 			
@@ -682,8 +681,8 @@ namespace DeadlyRun.Game
 
 		protected void CreateRewardsForPlayer()
 		{
-			var raceType = SingletonMonoBehaviour<GameSceneController>.Instance.GameMode;
-			var rewardEntries = raceType.CreateRewards(Level.Level, UserFinishPlace);
+			var gameMode = SingletonMonoBehaviour<GameSceneController>.Instance.GameMode;
+			var rewardEntries = gameMode.CreateRewards(Level.Level, UserFinishPlace);
 			Profile.Data.PushRewards(rewardEntries);
 		}
 
