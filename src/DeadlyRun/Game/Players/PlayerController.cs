@@ -465,11 +465,11 @@ namespace DeadlyRun.Game.Players
 			command.ApplyTo(this);
 		}
 
-		public void RespawnTo(Vector3 vector3)
+		public void RespawnTo(Vector3 respawnPosition)
 		{
 			if (!isRespawning && CurrentState.StateType != StateType.Disabled)
 			{
-				StartCoroutine(RespawnSequence(vector3));
+				StartCoroutine(RespawnSequence(respawnPosition));
 			}
 		}
 
@@ -478,7 +478,7 @@ namespace DeadlyRun.Game.Players
 		/// <summary>
 		/// Respawn sequence. Store last position, wait some time (gamebalance), move to last position, allow to continue to run
 		/// </summary>
-		protected IEnumerator RespawnSequence(Vector3 vector3)
+		protected IEnumerator RespawnSequence(Vector3 respawnPosition)
 		{
 			isRespawning = true;
 
@@ -491,14 +491,14 @@ namespace DeadlyRun.Game.Players
 			var time = Values.Get(PlayerParam.RespawnTime);
 			yield return new WaitForSeconds(time);
 
-			EndRespawn(vector3);
+			EndRespawn(respawnPosition);
 		}
 
-		protected virtual void EndRespawn(Vector3 vector3)
+		protected virtual void EndRespawn(Vector3 respawnPosition)
 		{
 			var oldPosition = transform.position;
 			RespawnStartTime = Time.time;
-			transform.position = vector3;
+			transform.position = respawnPosition;
 			SetPhysicsEnabled(true);
 			Respawning(oldPosition, transform.position);
 			HandleCommand(new RunCommand());
@@ -572,7 +572,7 @@ namespace DeadlyRun.Game.Players
 			PlayerPhysics.ApplyForce(force);
 		}
 
-		private void StomachOnMultiplierChanged(float f)
+		private void StomachOnMultiplierChanged(float multiplier)
 		{
 			RecalculateSpeed();
 		}

@@ -81,9 +81,9 @@ namespace DeadlyRun.Game.Players.BotController
             photonView.RPC("UpdatePlayerValues", PhotonTargets.AllBuffered, Values.Serialize());
         }
 
-        protected override void EndRespawn(Vector3 vector3)
+        protected override void EndRespawn(Vector3 respawnPosition)
         {
-            base.EndRespawn(vector3);
+            base.EndRespawn(respawnPosition);
             ((AIResolver) InputHandler).OnRespawn();
         }
 
@@ -103,12 +103,12 @@ namespace DeadlyRun.Game.Players.BotController
             GameSceneController.Instance.Race.Started += GameSceneControllerOnGameStarted;
         }
 
-        private void OnStomachFullnessChanged(int i)
+        private void OnStomachFullnessChanged(int fullness)
         {
-            if (i == 0) return;
+            if (fullness == 0) return;
             // The chance of emptying grows with fullness: a level of 1 gives a 1 in 3 chance, and
             // 3 or more always empties.
-            var probabilityOfCall = (float) i / 3;
+            var probabilityOfCall = (float) fullness / 3;
             if (Random.value > probabilityOfCall) return;
 
             // The int overload of Random.Range excludes its maximum, so the delay is 0, 1 or 2
