@@ -20,9 +20,9 @@ namespace DeadlyRun.Game.Players.Rewards
 		{
 			get
 			{
-				var obj = Icons.GetIconView();
-				obj.sprite = AppConfig.ClothesConfig.ClothById(cloth.Id).Icon;
-				return obj.gameObject;
+				var icon = Icons.GetIconView();
+				icon.sprite = AppConfig.ClothesConfig.ClothById(cloth.Id).Icon;
+				return icon.gameObject;
 			}
 		}
 

@@ -16,9 +16,9 @@ namespace DeadlyRun.Game.Players.Rewards
 		{
 			get
 			{
-				var obj = Icons.GetIconView();
-				obj.sprite = Icons.GetRewardIcon(Type);
-				return obj.gameObject;
+				var icon = Icons.GetIconView();
+				icon.sprite = Icons.GetRewardIcon(Type);
+				return icon.gameObject;
 			}
 		}
 

@@ -22,9 +22,9 @@ namespace DeadlyRun.Game.Players.Rewards
 		{
 			get
 			{
-				var obj = Icons.GetIconView();
-				obj.sprite = WeaponsInfo.Instance.GetWeaponByType(weaponType).Image;
-				return obj.gameObject;
+				var icon = Icons.GetIconView();
+				icon.sprite = WeaponsInfo.Instance.GetWeaponByType(weaponType).Image;
+				return icon.gameObject;
 			}
 		}
 
