@@ -122,8 +122,8 @@ namespace DeadlyRun.Game.Players.BotController
                     // Casts one tenth of the half-height above the feet, so it hits a platform's
                     // side wall rather than the ground under the bot.
                     eyeOrigin.y = playerBounds.min.y + playerBounds.extents.y / 10;
-                    var origin2 = new Vector3(1.3f, 0);
-                    var hit = Physics2D.Raycast(eyeOrigin + origin2, Vector3.right,
+                    var eyeOffset = new Vector3(1.3f, 0);
+                    var hit = Physics2D.Raycast(eyeOrigin + eyeOffset, Vector3.right,
                         AppConfig.GameConfig.BasicPlayerRunSpeed * 0.3f, platformLayer);
 
                     if (hit.collider && hit.collider.GetComponent<PlatformLevelItem>())
@@ -188,8 +188,7 @@ namespace DeadlyRun.Game.Players.BotController
 
         private bool IsSuccess(float probability)
         {
-            var random = Random.value;
-            return random <= probability;
+            return Random.value <= probability;
         }
     }
 }
