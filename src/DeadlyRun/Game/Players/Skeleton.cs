@@ -25,8 +25,7 @@ namespace DeadlyRun.Game.Players
             // copy current head
             get
             {
-                var head = Instantiate(headJoint, Vector3.zero, headJoint.transform.rotation)
-                    as GameObject;
+                var head = Instantiate(headJoint, Vector3.zero, headJoint.transform.rotation);
 
                 var renderers = head.GetComponentsInChildren<SpriteRenderer>();
                 foreach (var rendererComponent in renderers)

@@ -25,7 +25,7 @@ namespace DeadlyRun.Game.Items.Weapons
         [PunRPC]
         void StartBall(int ownerId)
         {
-            owner = ((Component)GetTargetByViewId(ownerId)).GetComponent<PlayerController>();
+            owner = GetTargetByViewId(ownerId).GetComponent<PlayerController>();
             myTime = owner.Values.Get(PlayerParam.DiscoBallDuration);
 
             foreach (PlayerController controller in FindObjectsOfType<PlayerController>().Where(controller => controller.IsControlledLocally))
