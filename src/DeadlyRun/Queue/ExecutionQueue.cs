@@ -65,8 +65,7 @@ namespace DeadlyRun.Queue
                 Queue<IExecutionCommand> targetQueue = commands[p];
                 if (targetQueue.Count > 0)
                 {
-                    IExecutionCommand command = targetQueue.Dequeue();
-                    return command;
+                    return targetQueue.Dequeue();
                 }
             }
 

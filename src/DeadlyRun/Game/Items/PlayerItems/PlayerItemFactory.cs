@@ -81,8 +81,7 @@ namespace DeadlyRun.Game.Items.PlayerItems
 
 		private static T CreateNetworkItem<T>() where T : PlayerItem
 		{
-			T item = PrefabFactory.CreateNetworkInstance<T>(Vector3.zero, Quaternion.identity, 0);
-			return item;
+			return PrefabFactory.CreateNetworkInstance<T>(Vector3.zero, Quaternion.identity, 0);
 		}
 	}
 }

@@ -130,9 +130,7 @@ namespace DeadlyRun.Game.Players.Wallet
         
         public async Task LoadOldData()
         {            
-            var saveType = SaveType.Wallet;
-            var cloudSaveTask = SaveController.Load<WalletSave>(saveType);
-            var cloudSave =  await cloudSaveTask;
+            var cloudSave = await SaveController.Load<WalletSave>(SaveType.Wallet);
             
             AddCurrency(CurrencyType.CoinZ, cloudSave.Currencies[CurrencyType.CoinZ] - Coinz, CurrencyItemType.FromOldSave);
             AddCurrency(CurrencyType.Teeth, cloudSave.Currencies[CurrencyType.Teeth] - Teeth, CurrencyItemType.FromOldSave);
