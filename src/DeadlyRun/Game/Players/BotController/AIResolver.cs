@@ -34,8 +34,8 @@ namespace DeadlyRun.Game.Players.BotController
         {
             // Stored as bit masks rather than layer indices, because Physics2D.Raycast takes a
             // layer mask.
-            platformLayer = 1 << LayerMask.NameToLayer("platform");
-            obstacleLayer = 1 << LayerMask.NameToLayer("obstacle");
+            platformLayer = 1 << LayerMask.NameToLayer(GlobalConst.PLATFORM_LAYER);
+            obstacleLayer = 1 << LayerMask.NameToLayer(GlobalConst.OBSTACLE_LAYER);
             config = AppConfig.BotConfig;
         }
 
