@@ -110,9 +110,9 @@ namespace DeadlyRun.Game.Players.Clothes
 			// Sections are split on ';' and ids on ','; the first token, with spaces removed,
 			// names the section, e.g. " Pants: ,7" gives Pants -> 7.
 			var clothStringArray = clothesString.Split(';');
-			for (var index1 = 0; index1 < clothStringArray.Length; index1++)
+			for (var sectionIndex = 0; sectionIndex < clothStringArray.Length; sectionIndex++)
 			{
-				var item = clothStringArray[index1];
+				var item = clothStringArray[sectionIndex];
 				string[] clothIdsString = item.Split(',');
 				clothIdsString[0] = clothIdsString[0].Replace(" ", "");
 				switch (clothIdsString[0])
