@@ -34,8 +34,8 @@ namespace DeadlyRun.Game.Players.BotController
         {
             // Stored as bit masks rather than layer indices, because Physics2D.Raycast takes a
             // layer mask.
-            platformLayer = 1 << LayerMask.NameToLayer("platform");
-            obstacleLayer = 1 << LayerMask.NameToLayer("obstacle");
+            platformLayer = 1 << LayerMask.NameToLayer(GlobalConst.PLATFORM_LAYER);
+            obstacleLayer = 1 << LayerMask.NameToLayer(GlobalConst.OBSTACLE_LAYER);
             config = AppConfig.BotConfig;
         }
 
@@ -122,8 +122,8 @@ namespace DeadlyRun.Game.Players.BotController
                     // Casts one tenth of the half-height above the feet, so it hits a platform's
                     // side wall rather than the ground under the bot.
                     eyeOrigin.y = playerBounds.min.y + playerBounds.extents.y / 10;
-                    var origin2 = new Vector3(1.3f, 0);
-                    var hit = Physics2D.Raycast(eyeOrigin + origin2, Vector3.right,
+                    var eyeOffset = new Vector3(1.3f, 0);
+                    var hit = Physics2D.Raycast(eyeOrigin + eyeOffset, Vector3.right,
                         AppConfig.GameConfig.BasicPlayerRunSpeed * 0.3f, platformLayer);
 
                     if (hit.collider && hit.collider.GetComponent<PlatformLevelItem>())
@@ -188,8 +188,7 @@ namespace DeadlyRun.Game.Players.BotController
 
         private bool IsSuccess(float probability)
         {
-            var random = Random.value;
-            return random <= probability;
+            return Random.value <= probability;
         }
     }
 }
