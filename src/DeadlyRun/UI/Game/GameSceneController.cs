@@ -269,9 +269,9 @@ namespace DeadlyRun.UI.Game
             }
         }
 
-        public void WarnPlayer(Transform transform1, ITargetedWeapon weapon)
+        public void WarnPlayer(Transform target, ITargetedWeapon weapon)
         {
-            gameUi.CreateWarning(transform1, weapon);
+            gameUi.CreateWarning(target, weapon);
         }
 
         public void AddWinFx(PlayerController player)
