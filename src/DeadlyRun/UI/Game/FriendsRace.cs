@@ -28,17 +28,17 @@ namespace DeadlyRun.UI.Game
 
         protected int friendsConnected = 0;
         
-        private async void OnPlayerConnected(PhotonPlayer obj)
+        private async void OnPlayerConnected(PhotonPlayer player)
         {
             if (PhotonNetwork.isMasterClient)
             {
                 Debug.Log("Connected new Player!");
-                Debug.Log("Player PlayFabId = " + obj.name);
+                Debug.Log("Player PlayFabId = " + player.name);
 
                 // Only the master client decides room visibility.
                 var playersRemain = PlayersCount - PlayersConnected;
 
-                if (PlayFabLobbyController.Instance.Own.Players.Find(x => x.PlayFabId == obj.name) != null)
+                if (PlayFabLobbyController.Instance.Own.Players.Find(x => x.PlayFabId == player.name) != null)
                 {
                     friendsConnected++;
                 }
