@@ -38,12 +38,11 @@ namespace DeadlyRun.UI.Game.Items
 
             var currentWeapon = player.CurrentWeapons;
 
-            // The name says the opposite of the value: this is true when the player is not
-            // controlled locally. That branch only changes state and skips the local pop-up and
-            // coins.
-            var myPlayer = !player.IsControlledByLocalPlayer;
+            // True when the player is not controlled by the local player. That branch only
+            // changes state and skips the local pop-up and coins.
+            var notMyPlayer = !player.IsControlledByLocalPlayer;
 
-            if (myPlayer)
+            if (notMyPlayer)
             {
                 this.Animator.SetTrigger("Revert");
                 this.GiveWeapon(player);
