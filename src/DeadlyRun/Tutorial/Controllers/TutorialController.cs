@@ -48,10 +48,10 @@ namespace DeadlyRun.Tutorial.Controllers
         /// Reparents by object name and keeps local coordinates, so a control can sit above the
         /// fade overlay. Both names must exist in the scene.
         /// </summary>
-        protected void Move(string obj, string parent)
+        protected void Move(string objectName, string parent)
         {
-            var o = GameObject.Find(obj);
-            o.transform.SetParent(GameObject.Find(parent).transform, false);
+            var movedObject = GameObject.Find(objectName);
+            movedObject.transform.SetParent(GameObject.Find(parent).transform, false);
         }
 
         protected void FadeIn()
