@@ -80,13 +80,13 @@ namespace DeadlyRun.Tutorial.Controllers
 
         protected override void Subscribe(PlayerController playerController)
         {
-            // Percent effect that brings cooldown x to weaponCooldownTime. Example: x = 10 and
-            // target 7 gives -100*(3)/10 = -30, and 10 reduced by 30% is 7. This divides by x, so
-            // x must not be 0.
-            float x = playerController.Values.Get(PlayerParam.WeaponCooldownTime);
+            // Percent effect that brings cooldown to weaponCooldownTime. Example: cooldown = 10 and
+            // target 7 gives -100*(3)/10 = -30, and 10 reduced by 30% is 7. This divides by
+            // cooldown, so cooldown must not be 0.
+            float cooldown = playerController.Values.Get(PlayerParam.WeaponCooldownTime);
             playerController.Values.ActivateEffect(new Effect(
                     PlayerParam.WeaponCooldownTime,
-                    -100 * (x - weaponCooldownTime) / x));
+                    -100 * (cooldown - weaponCooldownTime) / cooldown));
         }
 
         public override void DisableAllTriggers()
