@@ -40,7 +40,7 @@ namespace DeadlyRun.Tutorial.Controllers
             StartCoroutine(RaceStart());
         }
 
-        private void PlayerControllerOnGroundSpeedChanged(Vector3 vector3)
+        private void PlayerControllerOnGroundSpeedChanged(Vector3 speed)
         {
             // Any ground-speed change counts as the boost having been used.
             alreadyEaten = true;
