@@ -113,11 +113,11 @@ namespace DeadlyRun.Tutorial
 				// Old format is space-separated: field 0 is zombie created, 1 is tutorial
 				// completed, 8 is the race count and 9 is the daily reward state. A short or
 				// malformed string throws here.
-				string[] s = oldTutorialString.Split(' ');
-				bool tutorialCompleted = bool.Parse(s[1]);
-				bool zombieCreated = bool.Parse(s[0]);
-				racesDoneIncludingTutorial = int.Parse(s[8]);
-				DailyRewardState state = (DailyRewardState) int.Parse(s[9]);
+				string[] fields = oldTutorialString.Split(' ');
+				bool tutorialCompleted = bool.Parse(fields[1]);
+				bool zombieCreated = bool.Parse(fields[0]);
+				racesDoneIncludingTutorial = int.Parse(fields[8]);
+				DailyRewardState dailyRewardState = (DailyRewardState) int.Parse(fields[9]);
 
 				// Starts from the highest step and each later check overwrites it, so the last
 				// matching condition sets the result. An old save with no flags set ends up fully
@@ -128,9 +128,9 @@ namespace DeadlyRun.Tutorial
 					this.state = TutorialState.RaceTutorialComplete;
 				if (zombieCreated)
 					this.state = TutorialState.ZombieCreated;
-				if (state == DailyRewardState.TutorialReward)
+				if (dailyRewardState == DailyRewardState.TutorialReward)
 					this.state = TutorialState.WeaponryWindowTutorialComplete;
-				if (state == DailyRewardState.NormalDaily)
+				if (dailyRewardState == DailyRewardState.NormalDaily)
 					this.state = TutorialState.ChestTutorialComplete;	
 				
 				// Race count overrides the flag-based step: 3 races give boosters, 4 or more give
